@@ -1,0 +1,9 @@
+namespace BoldReports.RDL.Internal
+{
+    using Newtonsoft.Json;
+
+    [JsonObject]
+    internal class MapEngine : GroupingEngineBase
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using Newtonsoft.Json;
+
+namespace BoldReports.RDL.ItemModel
+{
+    [JsonObject]
+    class ChartLegandTileExp
+    {
+        [JsonProperty]
+        public string Caption { get; set; }
+        [JsonProperty]
+        public string TitleSeparator { get; set; }
+        [JsonProperty]
+        public string TileAlignment { get; set; }
+        [JsonProperty]
+        public string SeperatorStyle { get; set; }
+        [JsonProperty]
+        public string SeperatorColor { get; set; }
+        [JsonProperty]
+        public ItemStyleExp Style { get; set; }
+    }
+}

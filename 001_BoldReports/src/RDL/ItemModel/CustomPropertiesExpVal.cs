@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+using System.Collections.Generic;
+
+namespace BoldReports.RDL.ItemModel
+{
+    [JsonArray]
+    internal class CustomPropertiesExpVal : List<CustomPropertyExpVal>
+    {
+    }
+}

@@ -1,0 +1,29 @@
+using System.Web;
+using BoldReports.Model.ReportItems;
+using BoldReports.Processing;
+namespace BoldReports.Writer
+{
+    class TablixInfo
+    {
+        internal int startrow
+        {
+            get;
+            set;
+        }
+        internal int lastrow
+        {
+            get;
+            set;
+        }
+        internal int startcolumn
+        {
+            get;
+            set;
+        }
+        internal int lastcolumn
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using System.Linq.Expressions;
+using System.ComponentModel;
+
+namespace BoldReports.Linq
+{
+    /// <summary>
+    /// Provides the direction and property name to sort an IEnumerable source with the methods in the OrderByClauseHelper class.
+    /// </summary>                            
+    public struct SortDescription
+    {
+        private ListSortDirection direction;
+        private string propertyName;
+
+        public SortDescription(string propertyName, ListSortDirection direction)
+        {
+            this.direction = direction;
+            this.propertyName = propertyName;
+        }
+
+        public static bool operator !=(SortDescription sd1, SortDescription sd2)
+        {
+            return false;
+        }
+
+        public static bool operator ==(SortDescription sd1, SortDescription sd2)
+        {
+            return false;
+        }
+
+        public ListSortDirection Direction
+        {
+            get
+            {
+                return direction;
+            }
+            set
+            {
+                direction = value;
+            }
+        }
+
+        public string PropertyName
+        {
+            get
+            {
+                return propertyName;
+            }
+            set
+            {
+                propertyName = value;
+            }
+        }
+
+        public override bool Equals(object obj)
+        {
+            return true;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+namespace BoldReports.RDL.Internal
+{
+    [JsonObject]
+    class ReportingConstants
+    {
+        public const string NameColumn = "Name";
+        public const string SchemaColumn = "Schema";
+        public const string TableNameColumn = "Table";
+    }
+}

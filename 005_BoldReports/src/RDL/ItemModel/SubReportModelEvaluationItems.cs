@@ -1,0 +1,11 @@
+using Newtonsoft.Json;
+
+namespace BoldReports.RDL.ItemModel
+{
+    [JsonObject]
+    internal class SubReportModelEvaluationItems: ContainerEvaluationItems
+    {
+        [JsonProperty]
+        internal bool NoData { get; set; }
+    }
+}
