@@ -6,6 +6,7 @@ using BoldReports.TagHelpers;
 using Microsoft.AspNetCore.Razor.TagHelpers;
 using BoldReports.Models;
 using System.Linq;
+using System.Drawing.Design;
 
 
 namespace BoldReports
@@ -49,7 +50,7 @@ namespace BoldReports
         /// <returns></returns>
 		protected override object GetControlDetails()
         {
-            return new { dataModel = typeof(DataControl) };
+            return new { type = typeof(DataControl) };
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Web.UI;
 using Microsoft.AspNetCore.Razor.TagHelpers;
 using BoldReports.Shared.Serializer;
 using BoldReports.Models.ReportDesigner;

@@ -13,13 +13,13 @@ namespace BoldReports.Models
     [Serializable]
     [TypeConverter(typeof(ExpandableObjectConverter))]
     [HtmlTargetElement("bold-report-viewer")]
-    [RestrictChildren("b-export-settings", "b-custom-exportitem", "b-margins", "b-page-settings" ,"b-datasources", "b-report-parameter", "b-parameter-settings", "b-toolbar-settings", "b-custom-group", "b-custom-item", "b-tooltip")]
+    [RestrictChildren("b-export-settings", "b-custom-exportitem", "b-margins", "b-page-settings" ,"b-data-sources", "b-report-parameter", "b-parameter-settings", "b-toolbar-settings", "b-custom-group", "b-custom-item", "b-tooltip")]
     public class ReportViewerProperties : BoldReports.TagHelpers.ReportsTagHelper
     {
        /// <summary>Overrides the Tag helper and returns an object holding the ReportViewer type.</summary>
         protected override object GetControlDetails()
         {
-            return new { ControlType = typeof(BoldReports.ReportViewer) };
+            return new { type = typeof(BoldReports.ReportViewer) };
         }
 
         /// <summary>Gets or sets the value of the ReportServiceUrl property, The URL of the ReportWriter is mapped to control.</summary>

@@ -1,6 +1,5 @@
 using System;
 using BoldReports.Shared.Serializer;
-using BoldReports.Web;
 using System.Collections.Generic;
 using System.Text;
 using System.Text.RegularExpressions;

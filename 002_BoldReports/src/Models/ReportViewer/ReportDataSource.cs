@@ -24,6 +24,7 @@ namespace BoldReports.Models.ReportViewer
 
         #region Constructor
 
+        [Microsoft.Extensions.DependencyInjection.ActivatorUtilitiesConstructor]
         public ReportDataSource()
         {
 
