@@ -17,6 +17,11 @@ using System.Runtime.InteropServices;
 
 [assembly: ComVisible(false)]
 
+// The report service (004), the WPF build (005) and the tests use internal members.
+[assembly: InternalsVisibleTo("BoldReportsServer")]
+[assembly: InternalsVisibleTo("BoldReports.WPF")]
+[assembly: InternalsVisibleTo("BoldReports.Web.Tests")]
+
 // The assembly version has following format :
 //
 // Major Version

@@ -10,7 +10,7 @@ using System.Web.Script.Serialization;
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.Internal;
 using BoldReports.RDL.ItemModel;
-using BoldReports.RDL.Renderer;
+using CredentialRetrievalEnum = BoldReports.RDL.DOM.Server.CredentialRetrievalEnum;
 using System.Web.UI;
 #if !Documentit
 using System.Web.Services;
@@ -497,7 +497,7 @@ namespace BoldReports.DataExtensions.Odbc
     /// <summary>
     /// Represents the exposed methods for the ODBC driver communication.
     /// </summary>
-    public class OdbcDriver : RDL.Extensibility.IDriver
+    public class OdbcDriver : IDriver
     {
         /// <summary>
         /// Gets or sets the API Level value from the odbcinst.ini file.
@@ -530,7 +530,7 @@ namespace BoldReports.DataExtensions.Odbc
     /// <summary>
     /// Represents the exposed methods for the ODBC data source.
     /// </summary>
-    public class OdbcDsn : RDL.Extensibility.IDriver
+    public class OdbcDsn : IDriver
     {
         /// <summary>
         /// Gets or sets the ODBC data source category.

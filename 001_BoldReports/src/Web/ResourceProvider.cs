@@ -92,7 +92,7 @@ namespace BoldReports.Web
             {"RSIncrementalStateBlocked", new ErrorInformation {Code="RE0305", Message="The multithread feature is disabled by user configuration.", Detail= "Exporting the document to any formats are not performed based on the configuration."}},
         };
 
-        internal static ErrorInformation GetErrorInformation(String[] args)
+        internal static ErrorInformation GetErrorInformation(params String[] args)
         {
             ErrorInformation errorInformation = new ErrorInformation();
             errorInformation.Code = ProcessingErrors[args[0]].Code;

@@ -2,7 +2,7 @@ using System;
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.Internal;
 using Newtonsoft.Json;
-namespace BoldReports.Windows
+namespace BoldReports.Web
 {
     [JsonObject]
     public class ErrorInformation

@@ -2,7 +2,7 @@ using System;
 using BoldReports.RDL.DOM;
 using System.Linq;
 
-namespace BoldReports.Windows
+namespace BoldReports.Web
 {
     /// <summary>
     /// Default locale settings.

@@ -1,4 +1,4 @@
-namespace BoldReports.Windows
+namespace BoldReports.Web
 {
     using Newtonsoft.Json;
     using BoldReports.RDL.DOM;
@@ -43,7 +43,7 @@ namespace BoldReports.Windows
         /// Gets or sets the Language.
         /// </summary>
         [JsonProperty]
-        internal string Language { get; set; }
+        public string Language { get; set; }
 
         /// <summary>
         /// The method to disposes all resources associated with the current instance of UserProfile class.

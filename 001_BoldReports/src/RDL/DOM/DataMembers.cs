@@ -28,6 +28,7 @@ namespace BoldReports.RDL.DOM
         {
             while (!serializer.IsEndElement("DataMembers"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
                 if (serializer.IsElement("DataMember"))
                 {

@@ -465,7 +465,7 @@ namespace BoldReports.Web.ReportViewer
             ExportSettings = new ExportSettings();
             CacheSettings = new CacheSettings()
             {
-                CachingMode = CachingMode.Sliding,
+                CachingMode = CachingMode.SlidingTime,
                 ExpireDateTime = DateTime.Now.AddMinutes(60),
                 ExpireTimeSpan = new TimeSpan(0, 60, 0)
             };
@@ -601,7 +601,7 @@ namespace BoldReports.Web.ReportViewer
         /// </summary>
         public CacheSettings()
         {
-            CachingMode = CachingMode.Sliding;
+            CachingMode = CachingMode.SlidingTime;
             ReportCachingMode = ReportCachingMode.Live;
         }
 

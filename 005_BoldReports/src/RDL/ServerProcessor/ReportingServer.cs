@@ -1,12 +1,12 @@
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.DOM.Server;
-using BoldReports.Windows;
+using BoldReports.Web;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-namespace BoldReports.RDL.ServerProcessor
+namespace BoldReports.ServerProcessor
 {
     #region ReportingServer
 
@@ -116,7 +116,7 @@ namespace BoldReports.RDL.ServerProcessor
         public virtual DataSourceDefinition GetDataSourceDefinition(string dataSource)
         { return null; }
         
-        public virtual ItemDefinition GetItemDefinition(string itemName)
+        public virtual byte[] GetItemDefinition(string itemName)
         { return null; }
 
         public virtual Dictionary<string,string> GetAttributeValues(List<string> customAttributes,out string errorMessage, bool isIgnoreCache)
@@ -126,6 +126,12 @@ namespace BoldReports.RDL.ServerProcessor
         }
 
         public virtual List<CatalogItem> GetItems(string folderName,ItemTypeEnum type, string permissionType)
+        { return GetItems(folderName, type); }
+
+        /// <summary>
+        /// Gets the items of the given type in the folder; a host's server overrides it.
+        /// </summary>
+        public virtual List<CatalogItem> GetItems(string folderName, ItemTypeEnum type)
         { return null; }
 
         public virtual bool CreateItem(ItemTypeEnum itemType, string itemName,string folderName,bool Overwrite,byte[] itemData,out string exception)
@@ -179,6 +185,13 @@ namespace BoldReports.RDL.ServerProcessor
         /// </summary>
         public virtual bool HasDraftReport(out string exception)
         {
+            return CheckDraftReport(out exception);
+        }
+        /// <summary>
+        /// Checks whether a draft report exists on the server; a host's server overrides it.
+        /// </summary>
+        public virtual bool CheckDraftReport(out string exception)
+        {
             exception = null;
             return false;
         }
@@ -186,6 +199,13 @@ namespace BoldReports.RDL.ServerProcessor
         /// Creates a draft report
         /// </summary>
         public virtual bool CreateDraftReport(string reportname, byte[] reportdata, out string exception)
+        {
+            return AutoDraftReport(reportname, reportdata, out exception);
+        }
+        /// <summary>
+        /// Saves the report as a draft on the server; a host's server overrides it.
+        /// </summary>
+        public virtual bool AutoDraftReport(string reportname, byte[] reportdata, out string exception)
         {
             exception = null;
             return false;
@@ -210,7 +230,7 @@ namespace BoldReports.RDL.ServerProcessor
             return false;
         }
 
-        public virtual object CreateCategory(string parentId, string categoryName,string description,out string exception)
+        public virtual object CreateCategory(string categoryName,string description,out string exception)
         {
             exception = null;
             return null;
@@ -244,265 +264,6 @@ namespace BoldReports.RDL.ServerProcessor
         internal virtual List<ReferenceInfo> GetSharedDataSetReferences(ReportDefinition reportDefinition)
         { return null; }               
       
-    }
-    #endregion
-    #region SharedDataset
-    public class SharedDatasetinfo
-    {
-        public Stream DataSetStream { get; set; }
-        public DataSourceDefinition DataSourceDefinition { get; set; }
-        public string Guid { get; set; }
-    }
-    #endregion
-    #region Reference
-    public class ReferenceInfo
-    {
-        public string Name { get; set; }
-        public string ReferencePath { get; set; }
-    }
-    #endregion
-    #region CustomAttribute
-    public class DataSourceDefinition
-    {
-        #region CustomProperties
-
-        public CustomProperties CustomProperties { get; set; }
-  
-        [System.Xml.Serialization.XmlElementAttribute(Namespace = "http://schemas.microsoft.com/SQLServer/reporting/reportdesigner")]
-        public EmbeddedData EmbeddedData { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Namespace = "http://schemas.microsoft.com/SQLServer/reporting/reportdesigner")]
-        public SSHConnectionSettings SSHConnectionSettings { get; set; }
-
-        [System.Xml.Serialization.XmlElementAttribute(Namespace = "http://schemas.microsoft.com/SQLServer/reporting/reportdesigner")]
-        public SSLConnectionSettings SSLConnectionSettings { get; set; }
-        #endregion
-
-        #region CustomAttribute
-
-        private string name;
-
-        private string extensionField;
-
-        private string connectStringField;
-
-        private bool useOriginalConnectStringField;
-
-        private bool originalConnectStringExpressionBasedField;
-
-        private CredentialRetrievalEnum credentialRetrievalField;
-
-        private bool windowsCredentialsField;
-
-        private bool impersonateUserField;
-
-        private bool impersonateUserFieldSpecified;
-
-        private string promptField;
-
-        private string userNameField;
-
-        private string passwordField;
-
-        private bool enabledField;
-
-        private bool enabledFieldSpecified;
-
-        private string guid;
-
-
-        public string ConnectString
-        {
-            get
-            {
-                return this.connectStringField;
-            }
-            set
-            {
-                this.connectStringField = value;
-            }
-        }
-
-        public CredentialRetrievalEnum CredentialRetrieval
-        {
-            get
-            {
-                return this.credentialRetrievalField;
-            }
-            set
-            {
-                this.credentialRetrievalField = value;
-            }
-        }
-
-        public bool Enabled
-        {
-            get
-            {
-                return this.enabledField;
-            }
-            set
-            {
-                this.enabledField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool EnabledSpecified
-        {
-            get
-            {
-                return this.enabledFieldSpecified;
-            }
-            set
-            {
-                this.enabledFieldSpecified = value;
-            }
-        }
-
-        public string Extension
-        {
-            get
-            {
-                return this.extensionField;
-            }
-            set
-            {
-                this.extensionField = value;
-            }
-        }
-
-        public bool ImpersonateUser
-        {
-            get
-            {
-                return this.impersonateUserField;
-            }
-            set
-            {
-                this.impersonateUserField = value;
-            }
-        }
-
-        [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public bool ImpersonateUserSpecified
-        {
-            get
-            {
-                return this.impersonateUserFieldSpecified;
-            }
-            set
-            {
-                this.impersonateUserFieldSpecified = value;
-            }
-        }
-
-        public bool OriginalConnectStringExpressionBased
-        {
-            get
-            {
-                return this.originalConnectStringExpressionBasedField;
-            }
-            set
-            {
-                this.originalConnectStringExpressionBasedField = value;
-            }
-        }
-
-        public string Password
-        {
-            get
-            {
-                return this.passwordField;
-            }
-            set
-            {
-                this.passwordField = value;
-            }
-        }
-
-        public string Prompt
-        {
-            get
-            {
-                return this.promptField;
-            }
-            set
-            {
-                this.promptField = value;
-            }
-        }
-
-        public bool UseOriginalConnectString
-        {
-            get
-            {
-                return this.useOriginalConnectStringField;
-            }
-            set
-            {
-                this.useOriginalConnectStringField = value;
-            }
-        }
-
-        public string UserName
-        {
-            get
-            {
-                return this.userNameField;
-            }
-            set
-            {
-                this.userNameField = value;
-            }
-        }
-
-        public bool WindowsCredentials
-        {
-            get
-            {
-                return this.windowsCredentialsField;
-            }
-            set
-            {
-                this.windowsCredentialsField = value;
-            }
-        }
-
-        public string Name
-        {
-            get { return this.name; }
-            set { this.name = value; }
-        }  
-      
-
-        public string Guid
-        {
-            get { return this.guid; }
-            set { this.guid = value; }
-        }
-        
-        #endregion
-    }
-    #endregion
-    #region DataModel
-    public class CatalogItem
-    {
-        public string Name { get; set; }
-
-        public ItemTypeEnum Type { get; set; }
-
-        public string PartType { get; set; }
-
-        public string Id { get; set; }
-
-        public string Description { get; set; }
-
-        public string CreatedBy { get; set; }
-
-        public string LastModifiedBy { get; set; }
-
-        public string Extension { get; set; }
     }
     #endregion
 }

@@ -4,6 +4,9 @@ namespace BoldReports.Processing.Internal.ObjectModels
     using Newtonsoft.Json;
     using BoldReports.RDL.DOM;
     using BoldReports.RDL.Data;
+    using Parameters = BoldReports.Processing.ObjectModels.Parameters;
+    using ReportItems = BoldReports.Processing.ObjectModels.ReportItems;
+    using Variables = BoldReports.Processing.ObjectModels.Variables;
 
     public class ReportClass : IReportDispose
     {

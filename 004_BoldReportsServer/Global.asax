@@ -1,0 +1,1 @@
+<%@ Application Inherits="BoldReports.Server.Services.WebApiApplication" Language="C#" %>
