@@ -22,6 +22,11 @@ if (!string.IsNullOrEmpty(config["keys-file"]))
     security.WritePrivateKeys(config["keys-file"]);
 
 WebApplication app = builder.Build();
+app.UseExceptionHandler(failed => failed.Run(context =>
+{
+    context.Response.ContentType = "application/json";
+    return context.Response.WriteAsync(JsonConvert.SerializeObject(new { Message = "The report server failed to answer the request.", StatusCode = "500" }));
+}));
 
 // The service joins "/reports/..." and "/azureblob" to a server url ending in '/'.
 app.Use((context, next) =>

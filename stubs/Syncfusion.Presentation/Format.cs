@@ -338,4 +338,15 @@ namespace Syncfusion.Presentation
             return properties;
         }
     }
+
+    /// <summary>
+    /// Points to English Metric Units.
+    /// </summary>
+    internal static class Units
+    {
+        internal static int Emu(double points)
+        {
+            return (int)Math.Round(points * 12700);
+        }
+    }
 }

@@ -136,10 +136,10 @@ namespace Syncfusion.Presentation
             return new A.BodyProperties
             {
                 Wrap = A.TextWrappingValues.Square,
-                LeftInset = Emu(this.MarginLeft),
-                RightInset = Emu(this.MarginRight),
-                TopInset = Emu(this.MarginTop),
-                BottomInset = Emu(this.MarginBottom),
+                LeftInset = Units.Emu(this.MarginLeft),
+                RightInset = Units.Emu(this.MarginRight),
+                TopInset = Units.Emu(this.MarginTop),
+                BottomInset = Units.Emu(this.MarginBottom),
                 Anchor = this.Anchor
             };
         }
@@ -161,11 +161,6 @@ namespace Syncfusion.Presentation
             {
                 body.AppendChild(new A.Paragraph(new A.EndParagraphRunProperties { Language = "en-US" }));
             }
-        }
-
-        internal static int Emu(double points)
-        {
-            return (int)Math.Round(points * 12700);
         }
     }
 
@@ -225,12 +220,13 @@ namespace Syncfusion.Presentation
         internal void Write(A.Paragraph paragraph, Font paragraphFont, Func<string, string> link)
         {
             string[] lines = (this.Text ?? string.Empty).Replace("\r\n", "\n").Replace('\r', '\n').Split('\n');
+            string linkId = string.IsNullOrEmpty(this.hyperlink) ? null : link(this.hyperlink);
             for (int i = 0; i < lines.Length; i++)
             {
                 A.RunProperties properties = this.font.ToXml<A.RunProperties>(paragraphFont);
-                if (!string.IsNullOrEmpty(this.hyperlink))
+                if (linkId != null)
                 {
-                    properties.AppendChild(new A.HyperlinkOnClick { Id = link(this.hyperlink) });
+                    properties.AppendChild(new A.HyperlinkOnClick { Id = linkId });
                 }
 
                 if (i > 0)

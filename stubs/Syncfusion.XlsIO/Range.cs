@@ -27,7 +27,7 @@ namespace Syncfusion.XlsIO
         string Address { get; }
 
         /// <summary>Gets or sets the text. Setting a text that starts with the current one appends the rest,
-        /// so the fonts already set on the text stay.</summary>
+        /// so the fonts already set on the text stay; another text or value takes the font of the text's first part.</summary>
         string Text { get; set; }
 
         /// <summary>Sets a number.</summary>
@@ -91,14 +91,14 @@ namespace Syncfusion.XlsIO
         /// <summary>Gets or sets the horizontal alignment.</summary>
         public ExcelHAlign HorizontalAlignment
         {
-            get { return (ExcelHAlign)Array.IndexOf(HAligns, this.owner.Style.Alignment.Horizontal); }
+            get { return (ExcelHAlign)Math.Max(0, Array.IndexOf(HAligns, this.owner.Style.Alignment.Horizontal)); }
             set { this.owner.Style.Alignment.Horizontal = HAligns[(int)value]; }
         }
 
         /// <summary>Gets or sets the vertical alignment.</summary>
         public ExcelVAlign VerticalAlignment
         {
-            get { return (ExcelVAlign)Array.IndexOf(VAligns, this.owner.Style.Alignment.Vertical); }
+            get { return (ExcelVAlign)Math.Max(0, Array.IndexOf(VAligns, this.owner.Style.Alignment.Vertical)); }
             set { this.owner.Style.Alignment.Vertical = VAligns[(int)value]; }
         }
 
@@ -151,7 +151,7 @@ namespace Syncfusion.XlsIO
         {
             get
             {
-                return (ExcelLineStyle)Array.IndexOf(LineStyles, this.GetStyle());
+                return (ExcelLineStyle)Math.Max(0, Array.IndexOf(LineStyles, this.GetStyle()));
             }
 
             set
@@ -397,7 +397,8 @@ namespace Syncfusion.XlsIO.Implementation
                         }
                     }
 
-                    cell.Value = value;
+                    KeepFont(cell);
+                    cell.Value = value == null ? Blank.Value : (XLCellValue)value;
                 }
             }
         }
@@ -462,26 +463,33 @@ namespace Syncfusion.XlsIO.Implementation
         }
 
         /// <summary>
-        /// Sets a value that is not text. A cell's rich text goes, and the font of its first part becomes the cell's font.
+        /// Sets a value that is not text, keeping the cell's number format.
         /// </summary>
         private void SetValue(XLCellValue value)
         {
             foreach (IXLCell cell in this.Range.Cells())
             {
                 string format = cell.Style.NumberFormat.Format;
-                if (cell.HasRichText)
-                {
-                    foreach (IXLRichString part in cell.GetRichText())
-                    {
-                        CopyFont(part, cell.Style.Font);
-                        break;
-                    }
-                }
-
+                KeepFont(cell);
                 cell.Value = value;
                 if (!string.IsNullOrEmpty(format))
                 {
                     cell.Style.NumberFormat.Format = format;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Before a new value replaces a cell's rich text, the font of its first part becomes the cell's font.
+        /// </summary>
+        private static void KeepFont(IXLCell cell)
+        {
+            if (cell.HasRichText)
+            {
+                foreach (IXLRichString part in cell.GetRichText())
+                {
+                    CopyFont(part, cell.Style.Font);
+                    break;
                 }
             }
         }

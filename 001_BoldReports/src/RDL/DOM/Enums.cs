@@ -10,7 +10,6 @@
 using System;
 using Encoding = System.Text.Encoding;
 using System.Globalization;
-using BoldReports.UI.Xaml;
 using System.Diagnostics.CodeAnalysis;
 using BoldReports.Web;
 using System.Drawing;

@@ -6,7 +6,6 @@ using BoldReports.Base.Utils;
 using System.Diagnostics.CodeAnalysis;
 using BoldReports.RDL.Utils;
 using System.Xml;
-using BoldReports.RDL.DOM.InternalTypes;
 
 namespace BoldReports.RDL.DOM
 {

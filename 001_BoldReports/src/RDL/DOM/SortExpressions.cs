@@ -1,6 +1,8 @@
 /*
  * The sort of a data region, group or data member: a list of sort expressions, each a value
- * expression and a direction, read from and written to a SortExpressions element.
+ * expression and a direction, read from and written to a SortExpressions element. An entry is a
+ * SortBy (the schema's SortExpression element); the engine's own SortExpression
+ * (BoldReports.RDL.Internal) holds an entry once it is evaluated.
  */
 using System.Collections.Generic;
 using BoldReports.Base.Utils;
@@ -10,7 +12,7 @@ namespace BoldReports.RDL.DOM
     /// <summary>
     /// A collection of sort expressions, applied in order.
     /// </summary>
-    public class SortExpressions : List<SortExpression>
+    public class SortExpressions : List<SortBy>
     {
         #region Constructors
 
@@ -32,7 +34,7 @@ namespace BoldReports.RDL.DOM
             {
                 serializer.Read();
                 if (!serializer.CanIgnore() && serializer.IsElement("SortExpression"))
-                    this.Add(new SortExpression(serializer));
+                    this.Add(new SortBy(serializer));
             }
         }
 
@@ -43,7 +45,7 @@ namespace BoldReports.RDL.DOM
         internal void WriteElement(ReportSerializer serializer)
         {
             serializer.WriteStartElement("SortExpressions");
-            foreach (SortExpression sortExpression in this)
+            foreach (SortBy sortExpression in this)
                 sortExpression.WriteElement(serializer);
             serializer.WriteEndElement();
         }
@@ -54,23 +56,23 @@ namespace BoldReports.RDL.DOM
     /// <summary>
     /// An expression rows are sorted by, and the direction of the sort.
     /// </summary>
-    public class SortExpression
+    public class SortBy
     {
         #region Constructors
 
         /// <summary>
-        /// Initializes a new instance of the SortExpression class.
+        /// Initializes a new instance of the SortBy class.
         /// </summary>
-        public SortExpression()
+        public SortBy()
         {
         }
 
         /// <summary>
-        /// Initializes a new instance of the SortExpression class from the SortExpression element
+        /// Initializes a new instance of the SortBy class from the SortExpression element
         /// the serializer is on.
         /// </summary>
         /// <param name="serializer">The report serializer.</param>
-        public SortExpression(ReportSerializer serializer)
+        public SortBy(ReportSerializer serializer)
         {
             while (!serializer.IsEndElement("SortExpression"))
             {

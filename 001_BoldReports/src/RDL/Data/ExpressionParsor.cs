@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 namespace BoldReports.RDL.Data
 {
     [JsonObject]
-    internal class ExpressionParsor
+    internal class ExpressionParser
     {
         [JsonProperty]
         private string provider;
@@ -24,7 +24,7 @@ namespace BoldReports.RDL.Data
         [JsonProperty]
         private Random random;
 
-        public ExpressionParsor()
+        public ExpressionParser()
         {
             this.revfnctions = new Dictionary<string, string>();
             expErrors = new List<string>();

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using BoldReports.Windows;
+using BoldReports.Web;
 using System.Collections;
 using BoldReports.RDL.Internal;
 using Newtonsoft.Json;
@@ -231,11 +231,11 @@ namespace BoldReports.RDL.Data
                         }
 
                         //Setting Date Time Picker when Operator is Between or Relative For Parameter.
-                        if (rptParamInfo.ParameterElementType != BoldReports.Windows.ElementType.DateTime)
+                        if (rptParamInfo.ParameterElementType != BoldReports.Web.ElementType.DateTime)
                         {
                             if(rptParamInfo.Operator == "between" || rptParamInfo.Operator == "relative")
                             {
-                                rptParamInfo.ParameterElementType = BoldReports.Windows.ElementType.DateTime;
+                                rptParamInfo.ParameterElementType = BoldReports.Web.ElementType.DateTime;
                             }
                         }
 
@@ -917,28 +917,28 @@ namespace BoldReports.RDL.Data
             }
         }
 
-        private BoldReports.Windows.ElementType GetUIElementType(ReportParameter reportParameter)
+        private BoldReports.Web.ElementType GetUIElementType(ReportParameter reportParameter)
         {
             bool hideDropDown = (reportParameter.DataType == BoldReports.RDL.DOM.DataTypes.Boolean) && (reportParameter.ValidValues == null || (reportParameter.ValidValues != null && reportParameter.ValidValues.DataSetReference != null));
 
             if (reportParameter.DataType != BoldReports.RDL.DOM.DataTypes.Boolean && reportParameter.MultiValue)
             {
-                return BoldReports.Windows.ElementType.MultiValue;
+                return BoldReports.Web.ElementType.MultiValue;
             }
             else if (hideDropDown)
             {
-                return BoldReports.Windows.ElementType.RadioButton;
+                return BoldReports.Web.ElementType.RadioButton;
             }
             else if (reportParameter.ValidValues != null)
             {
-                return BoldReports.Windows.ElementType.ComboBox;
+                return BoldReports.Web.ElementType.ComboBox;
             }
             else if (reportParameter.DataType == BoldReports.RDL.DOM.DataTypes.DateTime)
             {
-                return BoldReports.Windows.ElementType.DateTime;
+                return BoldReports.Web.ElementType.DateTime;
             }
 
-            return BoldReports.Windows.ElementType.Textbox;
+            return BoldReports.Web.ElementType.Textbox;
         }
         #endregion
 
@@ -1946,7 +1946,7 @@ namespace BoldReports.RDL.Data
                         rptParamExpVal.Labels.Insert(0, tempValue);
                     }
                 }
-                if (rptParamExpVal.ElementType == BoldReports.Windows.ElementType.RadioButton)
+                if (rptParamExpVal.ElementType == BoldReports.Web.ElementType.RadioButton)
                 {
                     if ((defaultValues != null && defaultValues.Count > 0) && rptParamExpVal.Values.Count == 0)
                     {

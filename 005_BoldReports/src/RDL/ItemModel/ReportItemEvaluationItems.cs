@@ -1,6 +1,6 @@
 using BoldReports.RDL.Data;
 using BoldReports.RDL.Layout;
-using BoldReports.Windows;
+using BoldReports.Web;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 
