@@ -77,4 +77,55 @@ namespace BoldReports.Data
         /// </summary>
         Windows = 3
     }
+
+    /// <summary>
+    /// Type of the schema item listed by the data source
+    /// </summary>
+    public enum SchemaTypes
+    {
+        /// <summary>
+        /// Group of schema items such as tables, views or procedures
+        /// </summary>
+        Schema = 0,
+
+        /// <summary>
+        /// Database schema that owns the tables
+        /// </summary>
+        DataBase = 1,
+
+        /// <summary>
+        /// Table of the database
+        /// </summary>
+        Table = 2,
+
+        /// <summary>
+        /// View of the database
+        /// </summary>
+        View = 3,
+
+        /// <summary>
+        /// Stored procedure of the database
+        /// </summary>
+        Procedure = 4,
+
+        /// <summary>
+        /// Column of a table or view
+        /// </summary>
+        Field = 5,
+
+        /// <summary>
+        /// Parameter of a stored procedure
+        /// </summary>
+        Method = 6,
+
+        /// <summary>
+        /// Schema items filtered by a search text
+        /// </summary>
+        Filter = 7,
+
+        /// <summary>
+        /// Whole schema of the data source
+        /// </summary>
+        All = 8
+    }
 }

@@ -30,7 +30,7 @@ namespace BoldReports.Data
         /// <summary>
         /// Details about the database of the report
         /// </summary>
-        DataSource DataSource { get; set; }
+        BoldReports.RDL.DOM.DataSource DataSource { get; set; }
 
         /// <summary>
         /// Information about the dataset of the report

@@ -145,6 +145,22 @@ namespace BoldReports.Base.Utils
         }
 
         /// <summary>
+        /// Moves the alpha of an #AARRGGBB color to the end (#RRGGBBAA); other colors are returned as they are.
+        /// </summary>
+        public static string GetARGBColorString(string color)
+        {
+            if (!string.IsNullOrEmpty(color))
+            {
+                if (color.StartsWith("#") && color.Length == 9)
+                    return "#" + color.Substring(3) + color.Substring(1, 2);
+                else
+                    return color;
+            }
+            else
+                return null;
+        }
+
+        /// <summary>
         /// Method to Get String
         /// </summary>
         public static string GetString(object value)

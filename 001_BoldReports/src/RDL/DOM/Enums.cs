@@ -183,7 +183,8 @@ namespace BoldReports.RDL.DOM
 		SemiBold,
 		Bold,
 		ExtraBold,
-		Heavy
+		Heavy,
+		Bolder
 	};
 
 	public enum FormatText

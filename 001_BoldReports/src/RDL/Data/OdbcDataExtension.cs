@@ -164,7 +164,7 @@ namespace BoldReports.RDL.Data
             if (connectionString.EndsWith(";"))
                 connectionString = connectionString.TrimEnd(';');
             if (!string.IsNullOrEmpty(ConnectionProperties.UserName) || !string.IsNullOrEmpty(ConnectionProperties.Password))
-                connectionString += "; Uid=" + ConnectionProperties.UserName + "; Pwd=" + ConnectionProperties.Password;
+                connectionString += ";Uid=" + ConnectionProperties.UserName + ";Pwd=" + ConnectionProperties.Password;
             if (ConnectionProperties.IntegratedSecurity)
                 connectionString += ";Integrated Security = true;";
 

@@ -11,7 +11,6 @@
  */
 using BoldReports.ItemModels;
 using BoldReports.RDL.DOM;
-using BoldReports.Report.Rendering;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -90,6 +90,50 @@ namespace BoldReports.RDL.ItemModel
     /// <summary>
     /// Defines the ImageActionInfoExp .
     /// </summary>
+    /// <summary>
+    /// Holds the expression keys of an image; the models cloned for the rows of a data region share it.
+    /// </summary>
+    [JsonObject]
+    internal class ImagePropertiesExp
+    {
+        [JsonProperty]
+        public Source Source { get; set; }
+
+        [JsonProperty]
+        public string Value { get; set; }
+
+        [JsonProperty]
+        public string MIMEType { get; set; }
+
+        [JsonProperty]
+        public Sizing Sizing { get; set; }
+
+        [JsonProperty]
+        public string Hidden { get; set; }
+
+        [JsonProperty]
+        public string Bookmark { get; set; }
+
+        [JsonProperty]
+        public string DocumentMapLabel { get; set; }
+
+        [JsonProperty]
+        public string ToolTip { get; set; }
+
+        [JsonProperty]
+        public BorderExp Border { get; set; }
+
+        [JsonProperty]
+        public ThicknessExp Padding { get; set; }
+
+        [JsonProperty]
+        public ReportActionInfoExp ActionInfo { get; set; }
+
+        [JsonProperty]
+        public CustomPropertiesExp CustomProperties { get; set; }
+    }
+
+
     [JsonObject]
     internal class ImageActionInfoExp
     {

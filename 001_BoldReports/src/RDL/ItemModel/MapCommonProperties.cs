@@ -87,7 +87,7 @@ namespace BoldReports.RDL.ItemModel
         /// silences a naming warning and has no effect on the JSON.
         /// </summary>
         [JsonProperty, SuppressMessage("Microsoft.Naming", @"CA1724: Type names should not match namespaces")]
-        public Layout Layout { get; set; }
+        public DOM.Layout Layout { get; set; }
 
         [JsonProperty]
         public MapLegendTitleExpVal MapLegendTitle { get; set; }

@@ -100,6 +100,36 @@ namespace BoldReports.RDL.ItemModel
             this.SetErrorInformation("RE0555");
         }
 
+        /// <summary>
+        /// Creates the text box that shows the no-rows message of a data region or a subreport in its place.
+        /// </summary>
+        /// <param name="owner">The data region or subreport.</param>
+        /// <param name="message">The no-rows message, a text or an expression.</param>
+        /// <param name="pageModel">The report model.</param>
+        /// <param name="isTablixChild">Whether the owner is in a cell of a data region.</param>
+        /// <returns>The text box model, marked as a no-rows message.</returns>
+        internal static TextboxModel GetNoRowsMessageModel(ReportItem owner, string message, ReportModel pageModel, bool isTablixChild)
+        {
+            TextRun textRun = new TextRun();
+            textRun.Value = message;
+            Paragraph paragraph = new Paragraph();
+            paragraph.TextRuns = new TextRuns();
+            paragraph.TextRuns.Add(textRun);
+            TextBox textBox = new TextBox();
+            textBox.Name = owner.Name + "_NoRowsMessage";
+            textBox.Top = owner.Top;
+            textBox.Left = owner.Left;
+            textBox.Width = owner.Width;
+            textBox.Height = owner.Height;
+            textBox.Style = owner.Style;
+            textBox.CanGrow = true;
+            textBox.Paragraphs = new Paragraphs();
+            textBox.Paragraphs.Add(paragraph);
+            TextboxModel textboxModel = new TextboxModel(textBox, pageModel, isTablixChild, false);
+            textboxModel.IsNoRowMessage = true;
+            return textboxModel;
+        }
+
         #endregion
 
         #region Parsing

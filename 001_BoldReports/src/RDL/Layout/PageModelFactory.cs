@@ -194,6 +194,13 @@ namespace BoldReports.RDL.Layout
         internal bool IsPrintMode { get; set; }
 
         /// <summary>
+        /// Gets or sets the number of blank pages a writer has left out so far; the page numbers of the pages after
+        /// them count without them.
+        /// </summary>
+        [JsonProperty]
+        internal int RemovedPDFBlankPageCount { get; set; }
+
+        /// <summary>
         /// Gets or sets the pages of the interactive layout.
         /// </summary>
         [JsonProperty]
@@ -533,15 +540,13 @@ namespace BoldReports.RDL.Layout
                 int startPage = this.ContainerModel != null ? this.ContainerModel.LayoutPageTopNumber : this.LayoutTopStartPage;
                 this.LayoutVertical(this.ContainerModel, pass, new LayoutPosition(startPage, 0));
                 this.UpdateRepeatedItems(pass);
-                this.CreatePages(pass, startPage);
+                this.CreatePages(pass);
             }
         }
 
         private LayoutPass CreateLayoutPass(ReportItemViewMode viewMode)
         {
-            double height = this.GetLayoutHeight(viewMode);
-            bool breaksPages = height != double.MaxValue || viewMode == ReportItemViewMode.Flow;
-            return new LayoutPass(this, viewMode, this.GetLayoutWidth(viewMode), height, viewMode == ReportItemViewMode.Print && this.IsMultiColumnReport, breaksPages);
+            return new LayoutPass(this, viewMode, this.GetLayoutWidth(viewMode), this.GetLayoutHeight(viewMode), viewMode == ReportItemViewMode.Print && this.IsMultiColumnReport, true);
         }
 
         /// <summary>
@@ -718,8 +723,8 @@ namespace BoldReports.RDL.Layout
                     pass.PageNames.Add(key, pageName);
             }
 
-            if (isVisible)
-                this.AddResetPages(item, pass, start);
+            if (isVisible && item.ResetPageNumber)
+                pass.ResetKeys.Add(pass.GetPageKey(start.Page, item.LayoutPageLeftNumber));
 
             int verticalCount = (pageCount + columnCount - 1) / columnCount;
             if (verticalCount <= 1)
@@ -730,24 +735,6 @@ namespace BoldReports.RDL.Layout
 
             ReportPageInfo lastPage = pages[(verticalCount - 1) * columnCount];
             return new LayoutPosition(start.Page + verticalCount - 1, lastPage != null ? lastPage.Height : 0);
-        }
-
-        /// <summary>
-        /// Records the pages where page numbering starts again: the first page of an item that resets it, and the
-        /// pages of a tablix where a group instance that resets it begins.
-        /// </summary>
-        private void AddResetPages(ReportItemModeler item, LayoutPass pass, LayoutPosition start)
-        {
-            if (item.ResetPageNumber)
-                pass.ResetKeys.Add(pass.GetPageKey(start.Page, item.LayoutPageLeftNumber));
-
-            TablixModel tablix = item as TablixModel;
-            if (tablix != null && tablix.resetPageNumbers != null)
-            {
-                int columnCount = pass.ViewMode == ReportItemViewMode.Print && item.PrintPageColumnCount > 1 ? item.PrintPageColumnCount : 1;
-                foreach (int index in tablix.resetPageNumbers)
-                    pass.ResetKeys.Add(pass.GetPageKey(start.Page + index / columnCount, item.LayoutPageLeftNumber + index % columnCount));
-            }
         }
 
         /// <summary>
@@ -800,7 +787,7 @@ namespace BoldReports.RDL.Layout
         /// Builds the page dictionary of the layout from the placed items, in the order they were placed, so that a
         /// container comes before its items.
         /// </summary>
-        private void CreatePages(LayoutPass pass, int startPage)
+        private void CreatePages(LayoutPass pass)
         {
             Dictionary<int, ReportPageInfo> pages = new Dictionary<int, ReportPageInfo>();
             Dictionary<int, double> bottoms = new Dictionary<int, double>();
@@ -942,9 +929,9 @@ namespace BoldReports.RDL.Layout
             int sectionEnd = resetPages.Where(page => page > pageNumber).DefaultIfEmpty(Math.Max(totalPages, pageNumber + 1)).Min();
 
             ReportPageInfo page;
-            this.Model.Globals.OverallPageNumber = pageNumber + 1;
+            this.Model.Globals.OverallPageNumber = pageNumber + 1 - this.RemovedPDFBlankPageCount;
             this.Model.Globals.OverallTotalPages = Math.Max(totalPages, pageNumber + 1);
-            this.Model.Globals.PageNumber = pageNumber - sectionStart + 1;
+            this.Model.Globals.PageNumber = pageNumber - sectionStart + 1 - (sectionStart == 0 ? this.RemovedPDFBlankPageCount : 0);
             this.Model.Globals.TotalPages = sectionEnd - sectionStart;
             this.Model.Globals.PageName = pages != null && pages.TryGetValue(pageIndex, out page) && page != null ? page.PageName : null;
         }
@@ -1039,8 +1026,7 @@ namespace BoldReports.RDL.Layout
             internal bool IsColumnLayout { get; private set; }
 
             /// <summary>
-            /// Gets whether page breaks start new pages: in the print, interactive with a page height, and flow layouts
-            /// of a body, not in a page header or footer.
+            /// Gets whether page breaks start new pages: in the layouts of a body, not in a page header or footer.
             /// </summary>
             internal bool BreaksPages { get; private set; }
 

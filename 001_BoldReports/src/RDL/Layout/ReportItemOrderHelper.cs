@@ -1,5 +1,4 @@
 using BoldReports.RDL.Internal;
-using BoldReports.RDL.Text;
 using Newtonsoft.Json;
 using System;
 using System.Collections;

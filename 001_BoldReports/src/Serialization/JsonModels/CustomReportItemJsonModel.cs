@@ -7,7 +7,6 @@ namespace BoldReports.Serialization.JsonModels
     using BoldReports.RDL.Layout;
     using BoldReports.RDL.ItemModel;
     using BoldReports.RDL.Data;
-    using BoldReports.RDL.DataVisualization.Chart;
     using DrillThroughClientModel = BoldReports.Web.ReportViewer.Internal.DrillDownClientModel;
     using SortingModel = BoldReports.Web.ReportViewer.Internal.SortingModel;
     using System.Diagnostics.CodeAnalysis;

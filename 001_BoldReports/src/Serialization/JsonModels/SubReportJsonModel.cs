@@ -1,13 +1,10 @@
 namespace BoldReports.Serialization.JsonModels
 {
     using System.Collections.Generic;
-    using RDL.ExpVal;
     using RDL.ItemModel;
     using RDL.Internal;
     using RDL.Layout;
     using RDL.Data;
-    using RDL.Page;
-    using RDL.Common;
     using Web;
     using System;
 
@@ -417,6 +414,7 @@ namespace BoldReports.Serialization.JsonModels
                             _tablixJsonModel.IsClient = this.IsClient;
                             _tablixJsonModel.EmbedImageData = this.EmbedImageData;
                             _tablixJsonModel.ResourceHandler = this.ResourceHandler;
+                            subReportJsonModel.ReportItemModels[i] = _tablixJsonModel.GetModel(_ireport, IsPrintMode, _currentPage, null);
                             _tablixJsonModel.Dispose();
                             _tablixJsonModel = null;
                         }

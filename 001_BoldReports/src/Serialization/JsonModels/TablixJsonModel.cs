@@ -623,7 +623,7 @@ namespace BoldReports.Serialization.JsonModels
             return instance;
         }
 
-        private BorderVal GetBorderModel(BorderExpval border)
+        internal static BorderVal GetBorderModel(BorderExpval border)
         {
             BorderVal instance = new BorderVal();
             if (border.Default != null)
@@ -649,7 +649,7 @@ namespace BoldReports.Serialization.JsonModels
             return instance;
         }
 
-        private BorderProperties GetBorderProperties(BorderExpvalProperties border)
+        private static BorderProperties GetBorderProperties(BorderExpvalProperties border)
         {
             BorderProperties instance = new BorderProperties();
             if (border.BorderBrush != null && border.BorderBrush.StartsWith("#") && border.BorderBrush.Length == 9)

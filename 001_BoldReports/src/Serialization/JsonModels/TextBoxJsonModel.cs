@@ -152,7 +152,7 @@ namespace BoldReports.Serialization.JsonModels
 				jsonModel.Sorting.ItemName = txtModel.Name;
 				if (dir != SortDirection.None)
 				{
-					jsonModel.Sorting.Sorting = dir == SortDirection.Asc ? "Up" : "Down";
+					jsonModel.Sorting.Sorting = dir == SortDirection.Ascending ? "Up" : "Down";
 				}
 			}
 		}
@@ -357,7 +357,7 @@ namespace BoldReports.Serialization.JsonModels
 
 				jsonTextbox.Bookmark = txtModel.Bookmark;				
 
-				jsonTextbox.Direction = txtModel.TextBoxProperties.Direction != TextDirections.LTR ? txtModel.TextBoxProperties.Direction.ToString() : "Default";
+				jsonTextbox.Direction = txtModel.TextBoxProperties.Direction != RDL.DOM.Direction.LTR ? txtModel.TextBoxProperties.Direction.ToString() : "Default";
 
 				if (txtModel.TextBoxProperties.BackgroundImage != null)
 				{
@@ -474,7 +474,7 @@ namespace BoldReports.Serialization.JsonModels
 						paval.ListLevel = listLevel;
 					}
 
-					paval.ListStyle = parapval.ListStyle != ListStyles.None ? parapval.ListStyle.ToString() : "None";
+					paval.ListStyle = parapval.ListStyle != ListStyle.None ? parapval.ListStyle.ToString() : "None";
 					jsonTextbox.Paragraphval.Add(paval);
 				}				
 			}

@@ -11,7 +11,6 @@ using BoldReports.RDL.Internal;
 using BoldReports.Web.ReportDesigner.Internal;
 using BoldReports.Web.ReportDesigner.Internal.JsonModel;
 using BoldReports.Web.ReportDesigner.Internal.Util;
-using BoldReports.Web.ReportDesigner.Models;
 using BoldReports.RDL.DOM;
 using JSONModel = BoldReports.Web.ReportDesigner.Internal.JsonModel;
 using CommandType = BoldReports.Data.CommandType;
@@ -19,6 +18,8 @@ using DataSet = BoldReports.RDL.DOM.DataSet;
 using DataSource = BoldReports.RDL.DOM.DataSource;
 using SecurityType = BoldReports.RDL.DOM.SecurityType;
 using Parameter = BoldReports.Data.Parameter;
+using IDataExtension = BoldReports.Data.IDataExtension;
+using ReportUtil = BoldReports.Web.ReportDesigner.Internal.Util.ReportUtil;
 using System.Reflection;
 using System.Text.RegularExpressions;
 
@@ -569,7 +570,7 @@ namespace BoldReports.Web.ReportDesigner
                     {
                         case BoldReports.RDL.DOM.Server.CredentialRetrievalEnum.Prompt:
                             DataSource.IsIntegrated = false;                           
-                            DataSource.SecurityType = (source.WindowsCredentials) ? SecurityType.Windows : SecurityType.Prompt;
+                            DataSource.SecurityType = (source.WindowsCredentials) ? SecurityType.Windows : SecurityType.DataBase;
                             DataSource.Password = datasoucre.ConnectionProperties.PassWord;
                             DataSource.Username = datasoucre.ConnectionProperties.UserName;
                             break;

@@ -12,7 +12,7 @@ namespace BoldReports.Web.ReportDesigner
     using BoldReports.Web.ReportDesigner.Internal.Util;
     using System.Drawing.Imaging;
     using System.Drawing;
-    using BoldReports.Base.Utils.ReportUtil;
+    using static BoldReports.Base.Utils.ReportUtil;
     using Newtonsoft.Json.Linq;
 
     /// <summary>
@@ -43,7 +43,7 @@ namespace BoldReports.Web.ReportDesigner
         /// <param name="httpPostedFile">Uploaded file in HttpPostedFile format.</param>
         /// <returns>The processed data from the Report Designer server like image upload.</returns>
         [System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.NamingRules", "SA1305:FieldNamesMustNotUseHungarianNotation", Justification = "Reviewed.")]
-        public static object ProcessDesigner(Dictionary<string, object> jsonArray, IReportDesignerController designer, HttpPostedFile httpPostedFile)
+        public static object ProcessDesigner(Dictionary<string, object> jsonArray, IReportDesignerController designer, HttpPostedFile httpPostedFile = null)
         {
             ReportDesignerInternalHelper designerPageHelper = new ReportDesignerInternalHelper();
             designerPageHelper.DesignerApiController = designer;

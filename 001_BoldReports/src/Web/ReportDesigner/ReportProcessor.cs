@@ -11,6 +11,9 @@ using BoldReports.Web.ReportDesigner.Internal;
 using BoldReports.Web.ReportDesigner.Internal.JsonModel;
 using BoldReports.Web.ReportDesigner.Internal.Util;
 using Syncfusion.Reports.EJ.Server;
+using CatalogItem = Syncfusion.Reports.EJ.Server.CatalogItem;
+using ItemTypeEnum = Syncfusion.Reports.EJ.Server.ItemTypeEnum;
+using DataSourceDefinition = BoldReports.RDL.DOM.Server.DataSourceDefinition;
 
 namespace BoldReports.Web.ReportDesigner
 {
@@ -34,7 +37,7 @@ namespace BoldReports.Web.ReportDesigner
 
         internal DesignHelperSettings DesignConfig { get; set; }
 
-        public ReportProcessor(DesignHelperSettings designConfig, Dictionary<string, object> reportJson)
+        public ReportProcessor(DesignHelperSettings designConfig, Dictionary<string, object> reportJson = null)
         {
             this.DesignConfig = designConfig;
             this.ReportServer = designConfig.ReportServer;

@@ -2,7 +2,6 @@ using System;
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.Data;
 using Newtonsoft.Json;
-using static BoldReports.RDL.ItemModel.ItemModelEnum;
 using BoldReports.Base.Utils;
 
 namespace BoldReports.RDL.ItemModel
@@ -235,7 +234,7 @@ namespace BoldReports.RDL.ItemModel
                 if (gaugescale.ScaleLabels.Style != null)
                 {
                     scaleProperties.ScaleLabel.LabelStyle.FontFamily = GetExpressionKey(gaugescale.ScaleLabels.Style.FontFamily);
-                    scaleProperties.ScaleLabel.LabelStyle.FontSizeValue = gaugescale.ScaleLabels.Style.FontSize.size;
+                    scaleProperties.ScaleLabel.LabelStyle.FontSizeValue = gaugescale.ScaleLabels.Style.FontSize;
                     scaleProperties.ScaleLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.ScaleLabels.Style.FontSize.size);
                     scaleProperties.ScaleLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.ScaleLabels.Style.FontStyle);
                     scaleProperties.ScaleLabel.LabelStyle.FontWeight = GetExpressionKey(gaugescale.ScaleLabels.Style.FontWeight);

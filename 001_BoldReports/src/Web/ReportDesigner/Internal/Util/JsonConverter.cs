@@ -13,6 +13,8 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
     using Newtonsoft.Json;
     using Newtonsoft.Json.Linq;
     using Newtonsoft.Json.Serialization;
+    using CustomReportItem = BoldReports.RDL.DOM.CustomReportItem;
+    using DataRow = System.Data.DataRow;
 
     #pragma warning disable SA1650
     [SuppressMessage("StyleCop.CSharp.DocumentationRules", "SA1650:ElementDocumentationMustBeSpelledCorrectly", Justification = "Reviewed.")]

@@ -25,6 +25,7 @@ using DataSource = BoldReports.RDL.DOM.DataSource;
 using Image = System.Drawing.Image;
 using Query = BoldReports.RDL.DOM.Query;
 using Rectangle = BoldReports.RDL.DOM.Rectangle;
+using SharedDataSet = BoldReports.RDL.DOM.Server.SharedDataSet;
 
 namespace BoldReports.Web.ReportDesigner.Internal.Util
 {
@@ -1004,7 +1005,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                 {
                     case CredentialRetrievalEnum.Prompt:
                         dataSource.ConnectionProperties.IntegratedSecurity = false;
-                        dataSource.SecurityType = sharedDataSource.WindowsCredentials ? SecurityType.IntegratedWindows : SecurityType.DataBase;
+                        dataSource.SecurityType = sharedDataSource.WindowsCredentials ? SecurityType.Windows : SecurityType.DataBase;
                         dataSource.ConnectionProperties.PassWord = sharedDataSource.Password;
                         dataSource.ConnectionProperties.UserName = sharedDataSource.UserName;
                         break;
