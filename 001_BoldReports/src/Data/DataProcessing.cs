@@ -177,6 +177,10 @@ namespace BoldReports.Data
         public string RightField { get; set; }
         public string OperatorType { get; set; }
 
+        public bool IsValueChecked { get; set; }
+
+        public string FieldValue { get; set; }
+
         public Object Clone()
         {
             JoinField joinField = new JoinField();
@@ -184,6 +188,8 @@ namespace BoldReports.Data
             joinField.LeftField = LeftField;
             joinField.RightField = RightField;
             joinField.OperatorType = OperatorType;
+            joinField.IsValueChecked = IsValueChecked;
+            joinField.FieldValue = FieldValue;
 
             return joinField;
         }
@@ -447,6 +453,39 @@ namespace BoldReports.Data
         public virtual BoldReports.RDL.DOM.DataSource GetDataSource(string name)
         {
             return null;
+        }
+
+        /// <summary>
+        /// Builds the query that reads the data of a report item from the dataset's query
+        /// </summary>
+        /// <param name="queryBuilderModel">Dataset query with the report item's groups and aggregates</param>
+        /// <returns>Query to run; an extension that builds no query runs the dataset's query</returns>
+        public virtual string GenerateQuery(QueryBuilderModel queryBuilderModel)
+        {
+            return queryBuilderModel.Query;
+        }
+
+        /// <summary>
+        /// Gets one batch of the data from the database
+        /// </summary>
+        /// <param name="error">Error message if the data is not populated</param>
+        /// <param name="batchStartRowNumber">Row number the batch starts at</param>
+        /// <param name="maxRowsPerBatch">Number of rows in a batch</param>
+        /// <returns>Data of the batch; an extension that reads no batches returns all the data</returns>
+        public virtual object GetDataOnDemand(out string error, long batchStartRowNumber = 0, long maxRowsPerBatch = 0)
+        {
+            return GetData(out error);
+        }
+
+        /// <summary>
+        /// Gets the query designer features the extension enables
+        /// </summary>
+        /// <param name="errorMessage">Error message if the state is not found</param>
+        /// <returns>Custom properties that enable the query designer features</returns>
+        public virtual object GetDesignerState(out string errorMessage)
+        {
+            errorMessage = string.Empty;
+            return CustomProperties;
         }
 
         public static List<string> GetDataSetNamesInQuery(string commandText)

@@ -15,11 +15,7 @@ using Newtonsoft.Json;
 using BoldReports.ServerProcessor;
 using System.Net;
 using BoldReports.Web;
-using BoldReports.SpreadSheetRenderer;
-using BoldReports.PPTRenderer;
-using BoldReports.PDFRenderer;
-using BoldReports.DocumentProcessor.WordProcessor;
-using BoldReports.HTMLRenderer;
+using ReportParameter = BoldReports.Web.ReportParameter;
 
 #region Bold.Reports.Utilities
 namespace BoldReports.Utilities

@@ -76,7 +76,7 @@ namespace BoldReports.Utilities
         private static Assembly ResolveAssembly(AssemblyName name)
         {
             Assembly assembly = typeof(ReportDefinition).Assembly;
-            return AssemblyName.ReferenceMatchesDefinition(name, assembly.GetName()) ? assembly : null;
+            return System.Reflection.AssemblyName.ReferenceMatchesDefinition(name, assembly.GetName()) ? assembly : null;
         }
 
         public override string ResolveTypeId(Type type)

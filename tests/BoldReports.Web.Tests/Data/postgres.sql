@@ -1,5 +1,5 @@
 -- Test database of the ODBC data extension's tests; .ci/run loads it as the postgres user.
-DROP DATABASE IF EXISTS boldreports_test;
+DROP DATABASE IF EXISTS boldreports_test WITH (FORCE);
 DROP ROLE IF EXISTS boldreports;
 CREATE ROLE boldreports LOGIN PASSWORD 'boldreports';
 CREATE DATABASE boldreports_test OWNER boldreports;

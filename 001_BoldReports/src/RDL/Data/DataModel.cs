@@ -1,8 +1,6 @@
-using BoldReports.RDL.DataProcessing.PredictionAlgorithms.Holt_Winters;
 using BoldReports.RDL.DOM;
 using System;
 using System.Xml.Serialization;
-using BoldReports.RDL.DataProcessing;
 using Newtonsoft.Json;
 
 using System.Xml;

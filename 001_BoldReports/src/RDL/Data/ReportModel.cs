@@ -22,7 +22,6 @@ namespace BoldReports.RDL.Data
     using BoldReports.Intenal.Server;
     using BoldReports.Processing;
     using BoldReports.Processing.Internal.ObjectModels;
-    using BoldReports.Processing.ObjectModels;
     using BoldReports.RDL.DOM;
     using BoldReports.RDL.Internal;
     using BoldReports.RDL.ItemModel;
@@ -31,6 +30,10 @@ namespace BoldReports.RDL.Data
     using Newtonsoft.Json;
     using DataSet = BoldReports.RDL.DOM.DataSet;
     using DataSource = BoldReports.RDL.DOM.DataSource;
+    using DataSets = BoldReports.RDL.DOM.DataSets;
+    using DataSources = BoldReports.RDL.DOM.DataSources;
+    using ReportItems = BoldReports.RDL.DOM.ReportItems;
+    using TablixRow = BoldReports.RDL.DOM.TablixRow;
     using Globals = BoldReports.Processing.ObjectModels.Globals;
     using ReportItem = BoldReports.RDL.DOM.ReportItem;
     using ReportParameter = BoldReports.Web.ReportParameter;
@@ -170,6 +173,12 @@ namespace BoldReports.RDL.Data
         [JsonProperty]
         public bool IsStorageSettings { get; set; }
 
+        /// <summary>
+        /// Gets or sets the storage the viewer keeps the processed report in, when it keeps it outside memory.
+        /// </summary>
+        [JsonIgnore]
+        public StorageSettings StorageSettings { get; set; }
+
         [JsonProperty]
         public bool isGetSchemaRequest { get; set; }
 
@@ -238,10 +247,48 @@ namespace BoldReports.RDL.Data
         public bool ConsumeContainerWhitespace { get; set; }
 
         /// <summary>
+        /// Gets the space below the lowest item of the body.
+        /// </summary>
+        [JsonIgnore]
+        public double BodyBottomGap
+        {
+            get
+            {
+                double height = this.Body != null && this.Body.Height != null ? this.Body.Height.PixelValue : 0;
+                return ReportUtil.GetRoundValue(this.RoundLayoutMeasures, Math.Max(0, height - this.GetBodyItemsExtent(false)), 0);
+            }
+        }
+
+        /// <summary>
+        /// Gets the space right of the rightmost item of the body.
+        /// </summary>
+        [JsonIgnore]
+        public double BodyRightGap
+        {
+            get
+            {
+                ReportSection section = this.Report != null && this.Report.ReportSections != null && this.Report.ReportSections.Count > 0 ? this.Report.ReportSections[0] : null;
+                Size width = section != null && section.Width != null ? section.Width : this.Report != null ? this.Report.Width : null;
+                return ReportUtil.GetRoundValue(this.RoundLayoutMeasures, Math.Max(0, (width != null ? width.PixelValue : 0) - this.GetBodyItemsExtent(true)), 0);
+            }
+        }
+
+        /// <summary>
         /// Gets or sets the data sets and what they depend on.
         /// </summary>
         [JsonProperty]
         public List<DataSetInfo> DataSetDetails { get; set; }
+
+        private double GetBodyItemsExtent(bool isWidth)
+        {
+            List<IReportItemModeler> items = this.BodyReportItemModels != null ? this.BodyReportItemModels.Where(item => item != null && item.ContainerModel == null).ToList() : new List<IReportItemModeler>();
+            if (items.Count == 0)
+            {
+                return 0;
+            }
+
+            return isWidth ? items.Max(item => item.Left + item.Width) : items.Max(item => item.Top + item.Height);
+        }
 
         #endregion
 

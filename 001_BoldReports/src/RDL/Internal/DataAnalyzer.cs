@@ -14,7 +14,6 @@ namespace BoldReports.RDL.Internal
     using BoldReports.RDL.DOM;
     using BoldReports.RDL.Data;
     using BoldReports.Base.Utils;
-    using BoldReports.RDL.Internal.Inbuilt;
     using Newtonsoft.Json;
     using System;
     using System.Collections;
@@ -321,7 +320,7 @@ namespace BoldReports.RDL.Internal
                                 }
                                 else if (this.Keys[index] != null && argKey.Keys[index] != null &&
                                     !this.Keys[index].GetType().Equals(argKey.Keys[index].GetType()) &&
-                                    ReportUtil.IsNumeric(this.Keys[index]) && ReportUtil.IsNumeric(argKey.Keys[index]))
+                                    BoldReports.Base.Utils.ReportUtil.IsNumeric(this.Keys[index]) && BoldReports.Base.Utils.ReportUtil.IsNumeric(argKey.Keys[index]))
                                 {
                                     // Numbers of different runtime types are widened to double
                                     // before comparing, because CompareTo on a boxed int rejects a
@@ -588,7 +587,7 @@ namespace BoldReports.RDL.Internal
         /// </summary>
         public BaseGroupInfo()
         {
-            if (!ReportUtil.IsSerializer)
+            if (!BoldReports.Base.Utils.ReportUtil.IsSerializer)
             {
                 this.GroupValues = new List<GroupValueInfo>();
             }

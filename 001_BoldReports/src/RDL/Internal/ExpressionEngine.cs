@@ -8,7 +8,6 @@ using System.IO;
 using System.Security.Principal;
 using System.Text.RegularExpressions;
 using BoldReports.RDL.DOM;
-using BoldReports.RDL.Resources;
 using BoldReports.Processing.ObjectModels;
 using BoldReports.RDL.Internal;
 using BoldReports.RDL.ItemModel;
@@ -1426,13 +1425,13 @@ namespace BoldReports.RDL.Internal
                 if (this.IsVariableExpression(expression))
                 {
                     throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                        "RE0152", errorParameters: parameterName, customMsgParameters: "value");
+                        "RE0152", reportItemName: parameterName, propertyName: "value");
                 }
 
                 if (this.IsFieldExpression(expression))
                 {
                     throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                        "RE0576", errorParameters: parameterName, customMsgParameters: "value");
+                        "RE0576", reportItemName: parameterName, propertyName: "value");
                 }
 
                 Match fnMatch = ExpressionMatch.Function.Match(expression);
@@ -1442,7 +1441,7 @@ namespace BoldReports.RDL.Internal
                     if (this.IsParsingFunctions(fnName))
                     {
                         throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                        "RE0152", errorParameters: parameterName, customMsgParameters: "value");
+                        "RE0152", reportItemName: parameterName, propertyName: "value");
                     }
 
                     if (paramValueType != ParameterValueType.ValidLabel
@@ -1464,7 +1463,7 @@ namespace BoldReports.RDL.Internal
             if (!isValid)
             {
                 throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                     "RE0080", errorParameters: parameterName, customMsgParameters: invalidParamValueName);
+                     "RE0080", reportItemName: parameterName, propertyName: invalidParamValueName);
             }
             return true;
         }
@@ -1596,7 +1595,7 @@ namespace BoldReports.RDL.Internal
                 if (parameters.Count < 3 || parameters.Count > 3)
                 {
                     throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0331",
-                        errorParameters: this.ReportItemName, customMsgParameters: "value", functionParameters: fnName);
+                        reportItemName: this.ReportItemName, propertyName: "value", invalidValue: fnName);
                 }
 
                 functionInfo.FunctionType = FunctionInfoType.RunningValueAggregate;
@@ -1672,7 +1671,7 @@ namespace BoldReports.RDL.Internal
                 if (parameters.Count == 3 && this.IsScopeFunctions(fnName))
                 {
                     throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0194",
-                        errorParameters: this.ReportItemName, customMsgParameters: "value");
+                        reportItemName: this.ReportItemName, propertyName: "value");
                 }
 
                 if (parameters.Count == 3)
@@ -1738,7 +1737,7 @@ namespace BoldReports.RDL.Internal
                             if (isTablixMember_ || isTablixMember)
                             {
                                 throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0299",
-                                    errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                    reportItemName: this.ReportItemName, propertyName: "value");
                             }
                         }
 
@@ -1805,13 +1804,13 @@ namespace BoldReports.RDL.Internal
                                 if (isMatrixCell || isMatrixItem)
                                 {
                                     throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0197",
-                                        errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                        reportItemName: this.ReportItemName, propertyName: "value");
                                 }
 
                                 if (functionInfo.FunctionType == FunctionInfoType.Previous)
                                 {
                                     throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0212",
-                                        errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                        reportItemName: this.ReportItemName, propertyName: "value");
                                 }
 
                                 if (!this.ReportItemModel.IsTablixChild)
@@ -1824,17 +1823,17 @@ namespace BoldReports.RDL.Internal
                                     && functionInfo.FunctionType != FunctionInfoType.RunningValueAggregate)
                             {
                                 throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0193",
-                                    errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                    reportItemName: this.ReportItemName, propertyName: "value");
                             }
                             else if (isAggregateFnCall && !string.IsNullOrEmpty(functionInfo.FunctionName) && functionInfo.FunctionName == "runningvalue")
                             {
                                 throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0294",
-                                            errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                            reportItemName: this.ReportItemName, propertyName: "value");
                             }
                             else if (isAggregateFnCall && !string.IsNullOrEmpty(functionInfo.FunctionName) && functionInfo.FunctionType == FunctionInfoType.RunningValueAggregate)
                             {
                                 throw ReportUtil.UpdateException(PageModel.CommonProperties, "RE0223",
-                                            errorParameters: this.ReportItemName, customMsgParameters: "value");
+                                            reportItemName: this.ReportItemName, propertyName: "value");
                             }
                             else if (!string.IsNullOrEmpty(functionInfo.FunctionName) && functionInfo.FunctionType == FunctionInfoType.Level)
                             {
@@ -2106,7 +2105,7 @@ namespace BoldReports.RDL.Internal
         private void NullScope(string errorCode, string scope, string expression)
         {
             throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                   errorCode, expression, errorParameters: scope, customMsgParameters: "value");
+                   errorCode, expression, reportItemName: scope, propertyName: "value");
         }
 
         private void NotSupportedException(string errorCode, string expression)
@@ -2132,8 +2131,8 @@ namespace BoldReports.RDL.Internal
             {
                 if (funcEndIndex >= expression.Length)
                 {
-                    throw ReportUtil.UpdateException(this.PageModel.CommonProperties, "RE0333", null, errorParameters: ReportItemName
-                            , customMsgParameters: expression);
+                    throw ReportUtil.UpdateException(this.PageModel.CommonProperties, "RE0333", null, reportItemName: ReportItemName
+                            , propertyName: expression);
                 }
 
                 if (!isString && expression[funcEndIndex] == ')')
@@ -2286,12 +2285,12 @@ namespace BoldReports.RDL.Internal
                 if (!string.IsNullOrEmpty(parameter))
                 {
                     throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                   "RE0075", errorParameters: "'" + parameter + "' ");
+                   "RE0075", reportItemName: "'" + parameter + "' ");
                 }
                 else
                 {
                     throw ReportUtil.UpdateException(this.PageModel.CommonProperties, "RE0129", parameter,
-                        errorParameters: null, customMsgParameters: null);
+                        reportItemName: null, propertyName: null);
                 }
             }
             BoldReports.Web.ReportParameterInfo modelParameter = (from modelParamter in PageModel.ParameterModel.ParametersExpVal where modelParamter.Name.Equals(parameter) select modelParamter).FirstOrDefault();
@@ -2432,7 +2431,7 @@ namespace BoldReports.RDL.Internal
                 return;
             }
             throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                  "RE0075", errorParameters: "'" + parameter + "' ");
+                  "RE0075", reportItemName: "'" + parameter + "' ");
         }
         #endregion
 
@@ -2463,7 +2462,7 @@ namespace BoldReports.RDL.Internal
                     catch
                     {
                         throw ReportUtil.UpdateException(this.PageModel.CommonProperties,
-                        "RE0015", errorParameters: "body", customMsgParameters: null);
+                        "RE0015", reportItemName: "body", propertyName: null);
                     }
                 }
 

@@ -1,16 +1,12 @@
 #region Namespace
-using Helpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
-using Aggregate = BoldReports.RDL.Data.Aggregate;
 using ReportItem = BoldReports.RDL.DOM.ReportItem;
 using DataSet = BoldReports.RDL.DOM.DataSet;
 using Group = BoldReports.RDL.DOM.Group;
-using Report = BoldReports.RDL.DOM.Report;
 using Expression = BoldReports.RDL.DOM.Expression;
-using ReportUrl = BoldReports.RDL.DOM.ReportUrl;
 #endregion Namespace
 
 namespace BoldReports.RDL.Internal

@@ -7,7 +7,6 @@ using BoldReports.RDL.DOM;
 using System.Windows.Markup;
 using BoldReports.RDL.ItemModel;
 using BoldReports.RDL.Data;
-using BoldReports.RDL.RDLExpImplementor;
 using ReportItem = BoldReports.RDL.DOM.ReportItem;
 
 namespace BoldReports.RDL.Internal

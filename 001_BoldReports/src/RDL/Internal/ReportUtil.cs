@@ -2,7 +2,6 @@ namespace BoldReports.RDL.Internal
 {
     using BoldReports.Intenal.Server;
     using BoldReports.RDL.DOM;
-    using BoldReports.RDL.Internal.Processing;
     using System.IO;
     using System;
     using System.Text.RegularExpressions;
@@ -11,7 +10,7 @@ namespace BoldReports.RDL.Internal
     using System.Windows;
     using System.Xml;
     using System.Xml.Serialization;
-    using BoldReports.RDL.DataProcessing;
+    using SharedDataSet = BoldReports.RDL.Data.SharedDataSet;
     using BoldReports.RDL.Layout;
 
     using BoldReports.RDL.DOM.Server;

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using DataRow = System.Data.DataRow;
 
 namespace BoldReports.RDL.Internal
 {

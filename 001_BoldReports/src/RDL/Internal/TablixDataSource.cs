@@ -8,8 +8,6 @@ using BoldReports.RDL.DOM;
 using BoldReports.RDL.Layout;
 using BoldReports.RDL.ItemModel;
 using Newtonsoft.Json;
-using BoldReports.RDL.RenderProcessing;
-using BoldReports.RDL.Rendering;
 using System.Diagnostics;
 namespace BoldReports.RDL.Internal
 {
@@ -248,7 +246,7 @@ namespace BoldReports.RDL.Internal
         /// </summary>
         public TablixRow()
         {
-            if (!ReportUtil.IsSerializer)
+            if (!BoldReports.Base.Utils.ReportUtil.IsSerializer)
             {
                 CellEvalInfo = new List<TablixCellEvalInfo>();
                 CellInfo = new List<TablixCellInfo>();

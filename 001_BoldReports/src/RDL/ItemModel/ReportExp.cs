@@ -4,7 +4,8 @@ using Newtonsoft.Json;
 namespace BoldReports.RDL.ItemModel
 {
     /// <summary>
-    /// Holds the source and the value expression key of an image used as a background.
+    /// Holds the source and the value expression key of an image used as a background, and the expression keys of the
+    /// custom properties of the report.
     /// </summary>
     [JsonObject]
     internal class ReportExp
@@ -14,10 +15,14 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public string ImageValue { get; set; }
+
+        [JsonProperty]
+        public CustomPropertiesExp CustomPropertiesExp { get; set; }
     }
 
     /// <summary>
-    /// Holds the evaluated source, value and format of an image used as a background.
+    /// Holds the evaluated source, value and format of an image used as a background; for the report, its body, page
+    /// header and page footer, also their background color, border and custom properties.
     /// </summary>
     [JsonObject]
     internal class ReportExpval
@@ -33,5 +38,14 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public string BackgroundRepeat { get; set; }
+
+        [JsonProperty]
+        public string BackgroudColor { get; set; }
+
+        [JsonProperty]
+        public BorderExpval Border { get; set; }
+
+        [JsonProperty]
+        public CustomPropertiesExpVal CustomPropertiesExpVal { get; set; }
     }
 }

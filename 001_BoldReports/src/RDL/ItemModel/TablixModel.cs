@@ -221,7 +221,7 @@ namespace BoldReports.RDL.ItemModel
             Model.UpdateOnDemandProcessLimitation(!string.IsNullOrEmpty(tablix.DocumentMapLabel));
             exp.PageName = GetExpressionKey(tablix.PageName);
             exp.NoRowsMessage = tablix.NoRowsMessage;
-            this.ExpFilters = this.GetExpFilters(tablix.Filters);
+            this.ExpFilters = this.Model.GetExpFilters(tablix.Filters);
             this.ExpSorting = this.GetSortExpressions(tablix.SortExpressions);
 
             Style style = tablix.Style;
@@ -295,6 +295,7 @@ namespace BoldReports.RDL.ItemModel
                 {
                     this.ParseRowMembers(tablix, rowMembers, this.TablixGroup, this.RootGroup, 0, ref bodyRowIndex);
                 }
+                this.BindUserSorts();
             }
             finally
             {
@@ -374,14 +375,12 @@ namespace BoldReports.RDL.ItemModel
                 node.FixedData = member.FixedData;
                 node.DataElementName = member.DataElementName;
                 node.DataElementOutput = member.DataElementOutput;
-                node.SortExpressions = this.GetSortExpressions(member.SortExpressions);
                 GroupInfo scope = dynamicParent;
                 if (member.Group != null)
                 {
                     Group group = member.Group;
                     node.Name = Model.IsSubReport ? Model.SubReportName + "_" + group.Name : group.Name;
                     node.Type = group.GroupExpressions != null && group.GroupExpressions.Count > 0 ? GroupType.Group : GroupType.Detail;
-                    node.Filters = this.GetExpFilters(group.Filters);
                     node.PageNameExp = GetExpressionKey(group.PageName);
                     node.DocumentMapKey = GetExpressionKey(group.DocumentMapLabel);
                     if (group.PageBreak != null)
@@ -401,6 +400,8 @@ namespace BoldReports.RDL.ItemModel
                     this.GroupCollection.Add(node);
                     this.Model.ExpressionEngine.PushScope(node);
                     scope = node;
+                    node.Filters = this.Model.GetExpFilters(group.Filters);
+                    node.SortExpressions = this.GetSortExpressions(member.SortExpressions);
                 }
                 else
                 {
@@ -482,39 +483,20 @@ namespace BoldReports.RDL.ItemModel
             return cell;
         }
 
+        [JsonIgnore]
+        private List<TextBox> pendingUserSorts;
+
         /// <summary>
-        /// Registers the interactive sort of a text box of the tablix with the groups it sorts.
+        /// Keeps a text box with an interactive sort until the groups it sorts are parsed.
         /// </summary>
         private void AddUserSort(TextBox textBox)
         {
-            UserSort userSort = textBox.UserSort;
-            UserSortInfo sortInfo = this.Model.GetSortInfo(textBox.Name);
-            if (sortInfo != null)
+            if (this.pendingUserSorts == null)
             {
-                sortInfo.Name = textBox.Name;
-                sortInfo.DataRegionName = this.Name;
-                sortInfo.UserSort = userSort;
+                this.pendingUserSorts = new List<TextBox>();
             }
-            this.PendingUserSorts.Add(textBox);
+            this.pendingUserSorts.Add(textBox);
         }
-
-        /// <summary>
-        /// Gets the text boxes with an interactive sort, bound to their groups once the hierarchies are parsed.
-        /// </summary>
-        private List<TextBox> PendingUserSorts
-        {
-            get
-            {
-                if (this.pendingUserSorts == null)
-                {
-                    this.pendingUserSorts = new List<TextBox>();
-                }
-                return this.pendingUserSorts;
-            }
-        }
-
-        [JsonIgnore]
-        private List<TextBox> pendingUserSorts;
 
         /// <summary>
         /// Binds each interactive sort to the groups it orders: the group its scope names, or else the outermost dynamic
@@ -536,6 +518,8 @@ namespace BoldReports.RDL.ItemModel
                     targets = this.GroupCollection.OfType<GroupInfo>().Where(group => group.ParentGroup == this.RootGroup).ToList();
                 }
                 UserSortInfo sortInfo = this.Model.GetSortInfo(textBox.Name);
+                sortInfo.DataRegionName = this.Name;
+                sortInfo.UserSort = userSort;
                 foreach (GroupInfo target in targets)
                 {
                     this.Model.ExpressionEngine.PushScope(target);
@@ -554,85 +538,13 @@ namespace BoldReports.RDL.ItemModel
                     {
                         this.Model.ExpressionEngine.PopScope();
                     }
-                    if (sortInfo != null && !sortInfo.Groups.Contains(target))
+                    if (!sortInfo.Groups.Contains(target))
                     {
                         sortInfo.Groups.Add(target);
                     }
                 }
             }
             this.pendingUserSorts = null;
-        }
-
-        private List<ExpFilter> GetExpFilters(Filters filters)
-        {
-            if (filters == null || filters.Count == 0)
-            {
-                return null;
-            }
-            List<ExpFilter> expFilters = new List<ExpFilter>();
-            foreach (Filter filter in filters)
-            {
-                string expression = filter.FilterExpression != null ? filter.FilterExpression.Trim().TrimStart('=') : string.Empty;
-                List<string> values = filter.FilterValues != null ? filter.FilterValues.Select(value => GetFilterValue(value)).ToList() : new List<string>();
-                ExpFilter expFilter = new ExpFilter() { OperatorType = filter.Operator };
-                switch (filter.Operator)
-                {
-                    case FilterOperators.TopN:
-                    case FilterOperators.BottomN:
-                    case FilterOperators.TopPercent:
-                    case FilterOperators.BottomPercent:
-                        expFilter.IsSelectType = true;
-                        expFilter.FilterExp = GetExpressionKey("=" + expression);
-                        expFilter.FieldValue = GetExpressionKey("=" + (values.Count > 0 ? values[0] : "0"));
-                        break;
-                    case FilterOperators.In:
-                        expFilter.FilterExp = GetExpressionKey("=" + string.Join(" Or ", values.Select(value => "(" + expression + ") = " + value)));
-                        break;
-                    case FilterOperators.Between:
-                        expFilter.FilterExp = GetExpressionKey("=(" + expression + ") >= " + values[0] + " And (" + expression + ") <= " + values[1]);
-                        break;
-                    default:
-                        expFilter.FilterExp = GetExpressionKey("=(" + expression + ") " + GetOperator(filter.Operator) + " " + (values.Count > 0 ? values[0] : "Nothing"));
-                        break;
-                }
-                expFilters.Add(expFilter);
-            }
-            return expFilters;
-        }
-
-        private static string GetFilterValue(FilterValue value)
-        {
-            string text = value.Value ?? string.Empty;
-            if (text.Trim().StartsWith("="))
-            {
-                return "(" + text.Trim().Substring(1) + ")";
-            }
-            if (value.DataType == DataTypes.String || value.DataType == DataTypes.DateTime)
-            {
-                return "\"" + text.Replace("\"", "\"\"") + "\"";
-            }
-            return text;
-        }
-
-        private static string GetOperator(FilterOperators filterOperator)
-        {
-            switch (filterOperator)
-            {
-                case FilterOperators.NotEqual:
-                    return "<>";
-                case FilterOperators.GreaterThan:
-                    return ">";
-                case FilterOperators.GreaterThanOrEqual:
-                    return ">=";
-                case FilterOperators.LessThan:
-                    return "<";
-                case FilterOperators.LessThanOrEqual:
-                    return "<=";
-                case FilterOperators.Like:
-                    return "Like";
-                default:
-                    return "=";
-            }
         }
 
         private List<SortExpression> GetSortExpressions(SortExpressions sortExpressions)
@@ -691,7 +603,6 @@ namespace BoldReports.RDL.ItemModel
                     return;
                 }
                 this.Model.ExpressionEngine.ReportItemName = this.Name;
-                this.BindUserSorts();
                 this.Hidden = this.TablixExp.Hidden != null && this.TryParse<bool>(GetEvalExpressionString(this.TablixExp.Hidden));
                 if (!string.IsNullOrEmpty(this.TablixExp.Bookmark))
                 {
@@ -852,10 +763,9 @@ namespace BoldReports.RDL.ItemModel
             {
                 records = this.DataSource as IEnumerable;
             }
-            else if (this.Model.ProcessedData != null && this.Model.ProcessedData.DataSourceObjects != null && this.DataSetName != null
-                && this.Model.ProcessedData.DataSourceObjects.ContainsKey(this.DataSetName))
+            else if (this.Model.ProcessedData != null && !string.IsNullOrEmpty(this.DataSetName))
             {
-                records = this.Model.ProcessedData.DataSourceObjects[this.DataSetName];
+                records = this.Model.ProcessedData.GetDataSource(this.DataSetName);
             }
             if (records != null && this.ExpFilters != null && this.ExpFilters.Count > 0)
             {
@@ -1002,32 +912,18 @@ namespace BoldReports.RDL.ItemModel
                     }
                     foreach (GroupValueInfo value in helper.Values.ToList())
                     {
-                        if (node.Type == GroupType.Detail)
+                        this.EnterScope(node, value, value.DataSources);
+                        try
                         {
-                            foreach (object record in value.DataSources)
+                            // A detail group has one instance per row.
+                            foreach (object data in node.Type == GroupType.Detail ? value.DataSources : new List<object>() { value.DataSources })
                             {
-                                this.EnterScope(node, value, record);
-                                try
-                                {
-                                    this.AddMemberInstance(node, value, record, collection);
-                                }
-                                finally
-                                {
-                                    this.ExitScope(value);
-                                }
+                                this.AddMemberInstance(node, value, data, collection);
                             }
                         }
-                        else
+                        finally
                         {
-                            this.EnterScope(node, value, value.DataSources);
-                            try
-                            {
-                                this.AddMemberInstance(node, value, value.DataSources, collection);
-                            }
-                            finally
-                            {
-                                this.ExitScope(value);
-                            }
+                            this.ExitScope(value);
                         }
                     }
                 }
@@ -1045,7 +941,7 @@ namespace BoldReports.RDL.ItemModel
                 DataSource = data,
                 FieldValues = this.Model.ExpressionEngine.ExpressionFieldValues != null ? new List<ReportFieldValue>(this.Model.ExpressionEngine.ExpressionFieldValues) : null
             };
-            TablixGroupInfo groupInfo = new TablixGroupInfo() { Info = node, Type = node.Type, HeaderLevel = node.HeaderLevel, StartIndex = this.Data.Count };
+            TablixGroupInfo groupInfo = new TablixGroupInfo() { Info = node, Type = node.Type, HeaderLevel = node.HeaderLevel, StartIndex = this.openRow != null ? this.Data.Count - 1 : this.Data.Count };
             groupInfo.KeepWithGroup = node.KeepWithGroup;
             groupInfo.RepeatOnNewPage = node.RepeatOnNewPage;
             groupInfo.KeepTogether = node.KeepTogether;
@@ -1062,7 +958,6 @@ namespace BoldReports.RDL.ItemModel
             if (node.HeaderInfo != null)
             {
                 int row = this.GetOpenRow();
-                groupInfo.StartIndex = row;
                 header = this.EvaluateCell(node.HeaderInfo, row, node.HeaderLevel - 1, node.HeaderInfo.Height);
                 groupInfo.HeaderInfo = header;
             }
@@ -1073,7 +968,6 @@ namespace BoldReports.RDL.ItemModel
             else if (node.Row != null)
             {
                 int row = this.GetOpenRow();
-                groupInfo.StartIndex = Math.Min(groupInfo.StartIndex, row);
                 for (int cellIndex = 0; cellIndex < node.Row.Count; cellIndex++)
                 {
                     if (node.Row[cellIndex] != null)
@@ -1081,7 +975,6 @@ namespace BoldReports.RDL.ItemModel
                         this.EvaluateCell(node.Row[cellIndex], row, this.RowHeaderCount + cellIndex, node.Row[cellIndex].Height);
                     }
                 }
-                this.openRow = null;
             }
             this.openRow = null;
             groupInfo.Count = this.Data.Count - groupInfo.StartIndex;
@@ -1106,6 +999,7 @@ namespace BoldReports.RDL.ItemModel
             if (!this.Model.ToggleItemsModel.Keys.Contains(toggleItem))
             {
                 this.Model.ToggleItemsModel.Add(toggleItem, new ReportToggleInfo());
+                this.Model.AddToggleInfo(this.Model.ToggleItemsModel[toggleItem]);
             }
             this.Model.ToggleItemsModel[toggleItem].Groups.Add(groupInfo);
             this.Model.isContainsToggle = true;
@@ -1117,6 +1011,11 @@ namespace BoldReports.RDL.ItemModel
         private TablixCellInfo EvaluateCell(TablixCellInfo template, int row, int column, double height)
         {
             TablixCellInfo cell = template.Clone() as TablixCellInfo;
+            if (cell == template)
+            {
+                // Virtual evaluation shares the item model; each position keeps its own spans and sizes.
+                cell = new TablixCellInfo() { ItemModel = template.ItemModel, ColumnSpan = template.ColumnSpan, RowSpan = template.RowSpan };
+            }
             cell.TablixModel = this;
             cell.Height = height > 0 ? height : template.Height;
             cell.Width = column < this.ColumnWidths.Count ? this.ColumnWidths.Skip(column).Take(cell.ColumnSpan).Sum() : template.Width;
@@ -1246,32 +1145,31 @@ namespace BoldReports.RDL.ItemModel
             List<Dictionary<string, object>> rows = new List<Dictionary<string, object>>();
             for (int rowIndex = this.DetailRowStartIndex; rowIndex < this.Data.Count; rowIndex++)
             {
-                Dictionary<string, object> values = new Dictionary<string, object>();
-                for (int cellRow = 0; cellRow <= rowIndex; cellRow++)
+                rows.Add(new Dictionary<string, object>());
+            }
+
+            // A header cell gives its value to every row it spans.
+            for (int rowIndex = this.DetailRowStartIndex; rowIndex < this.Data.Count; rowIndex++)
+            {
+                foreach (TablixCellInfo cell in this.Data[rowIndex].CellInfo)
                 {
-                    List<TablixCellInfo> cells = this.Data[cellRow].CellInfo;
-                    for (int column = 0; column < cells.Count; column++)
+                    TextboxModel textbox = cell != null ? cell.ItemModel as TextboxModel : null;
+                    if (textbox == null || !textbox.hasExpression || (filterColumns != null && !filterColumns.Contains(textbox.Name)))
                     {
-                        TablixCellInfo cell = cells[column];
-                        TextboxModel textbox = cell != null ? cell.ItemModel as TextboxModel : null;
-                        if (textbox == null || !textbox.hasExpression || cellRow + cell.RowSpan <= rowIndex || (cellRow != rowIndex && cellRow < this.DetailRowStartIndex)
-                            || (filterColumns != null && !filterColumns.Contains(textbox.Name)))
-                        {
-                            continue;
-                        }
-                        object value = textbox.GetItemData().Value;
-                        values[textbox.Name] = value;
-                        if (!columnTypes.ContainsKey(textbox.Name) || (value != null && columnTypes[textbox.Name] == null))
-                        {
-                            columnTypes[textbox.Name] = value != null ? textbox.GetItemData(null, true).DataType : null;
-                        }
+                        continue;
+                    }
+                    ReportDataResult value = textbox.GetItemData();
+                    for (int spanIndex = rowIndex; spanIndex < rowIndex + Math.Max(cell.RowSpan, 1) && spanIndex < this.Data.Count; spanIndex++)
+                    {
+                        rows[spanIndex - this.DetailRowStartIndex][textbox.Name] = value.Value;
+                    }
+                    if (!columnTypes.ContainsKey(textbox.Name) || (value.Value != null && columnTypes[textbox.Name] == null))
+                    {
+                        columnTypes[textbox.Name] = value.Value != null ? value.DataType : null;
                     }
                 }
-                if (values.Count > 0)
-                {
-                    rows.Add(values);
-                }
             }
+            rows.RemoveAll(values => values.Count == 0);
             foreach (KeyValuePair<string, string> column in columnTypes)
             {
                 result.DataColumns.Add(isSchema ? (object)new ReportDataResult() { Name = column.Key, DataType = column.Value ?? DataTypes.String.ToString() } : column.Key);
@@ -1302,7 +1200,6 @@ namespace BoldReports.RDL.ItemModel
             tablix.RowHeaderCount = this.RowHeaderCount;
             tablix.DetailRowStartIndex = this.DetailRowStartIndex;
             tablix.HasParentToggle = this.HasParentToggle;
-            tablix.pendingUserSorts = this.pendingUserSorts;
             return tablix;
         }
 

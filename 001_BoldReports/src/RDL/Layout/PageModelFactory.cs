@@ -611,8 +611,9 @@ namespace BoldReports.RDL.Layout
 
         /// <summary>
         /// Places the items of a container from top to bottom: an item below others keeps its distance to the
-        /// lowest of them as they grow or shrink; page breaks before and after items, keep-together items that
-        /// don't fit in the rest of the page, and the pages of items that span pages decide the pages.
+        /// lowest of them as they grow or shrink (an item that can grow or shrink takes the height its size update
+        /// measured); page breaks before and after items, keep-together items that don't fit in the rest of the
+        /// page, and the pages of items that span pages decide the pages.
         /// </summary>
         private void LayoutVertical(IReportItemModeler container, LayoutPass pass, LayoutPosition origin)
         {
@@ -668,6 +669,8 @@ namespace BoldReports.RDL.Layout
 
                 double firstPageHeight = pass.Height == double.MaxValue ? double.MaxValue : pass.Height - start.Offset;
                 item.UpdateHeight(firstPageHeight, info, pass.Height, viewMode);
+                if (isVisible && (item.CanGrow || item.CanShrink) && !(item is ContainerItemModel) && !(item is TablixModel) && GetItemPages(item, viewMode) == null)
+                    info.ActualHeight = ReportUtil.GetRoundValue(this.Model.RoundLayoutMeasures, item.ActualHeight, 0);
 
                 LayoutPosition end = this.UpdatePages(item, info, pass, start, isVisible);
                 bottomEdges[item.Name ?? string.Empty] = end;

@@ -1,6 +1,6 @@
 using BoldReports.RDL;
 using BoldReports.RDL.Internal;
-using BoldReports.Windows.Data;
+using BoldReports.Data;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,7 +13,7 @@ using System.Text.RegularExpressions;
 namespace BoldReports.RDL.Data
 {
     [Newtonsoft.Json.JsonObjectAttribute]
-    class SqlDataExtension : BoldReports.Windows.Data.DataExtensionBase
+    class SqlDataExtension : BoldReports.Data.DataExtensionBase
     {
         public SqlSchema SchemaHelper { get; set; }
 
@@ -1103,7 +1103,7 @@ namespace BoldReports.RDL.Data
                             {
                                 command.CommandTimeout = Command.Timeout;
                             }
-                            command.CommandType = Command.CommandType == BoldReports.Windows.Data.CommandType.StoredProcedure ? System.Data.CommandType.StoredProcedure : System.Data.CommandType.Text;
+                            command.CommandType = Command.CommandType == BoldReports.Data.CommandType.StoredProcedure ? System.Data.CommandType.StoredProcedure : System.Data.CommandType.Text;
                             this.UpdateParameters(command);
                             SqlDataReader reader = command.ExecuteReader(CommandBehavior.SingleRow);
                             dataTable.Load(reader);
@@ -1162,7 +1162,7 @@ namespace BoldReports.RDL.Data
         {
             using (SqlCommand command = new SqlCommand(query, (SqlConnection)dbConnection))
             {
-                command.CommandType = (Command.CommandType == BoldReports.Windows.Data.CommandType.StoredProcedure) ? System.Data.CommandType.StoredProcedure : System.Data.CommandType.Text;
+                command.CommandType = (Command.CommandType == BoldReports.Data.CommandType.StoredProcedure) ? System.Data.CommandType.StoredProcedure : System.Data.CommandType.Text;
                 this.UpdateParameters(command);
                 command.CommandTimeout = 0;
                 using (SqlDataAdapter da = new SqlDataAdapter(command))
@@ -1203,7 +1203,7 @@ namespace BoldReports.RDL.Data
             {
                 command.CommandTimeout = DataSet.Query.Timeout;
             }
-            if (this.Command.CommandType == BoldReports.Windows.Data.CommandType.StoredProcedure)
+            if (this.Command.CommandType == BoldReports.Data.CommandType.StoredProcedure)
             {
                 command.CommandType = System.Data.CommandType.StoredProcedure;
             }
@@ -1274,7 +1274,7 @@ namespace BoldReports.RDL.Data
             {
 
                 // Check if fetchLimit is valid and if the query type is not a stored procedure.
-                if (fetchLimit > 0 && this.Command.CommandType != BoldReports.Windows.Data.CommandType.StoredProcedure)
+                if (fetchLimit > 0 && this.Command.CommandType != BoldReports.Data.CommandType.StoredProcedure)
                 {
                     var queryResult = AddLimitClause(command.CommandText, fetchLimit);
                     if (queryResult.Item2)

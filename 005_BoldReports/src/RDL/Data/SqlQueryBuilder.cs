@@ -9,11 +9,10 @@ using Newtonsoft.Json.Serialization;
 
 namespace BoldReports.RDL.Data
 {
-#if BoldReports
     [JsonObject]
     internal class SqlQueryBuilder
     {
-        public string BuildSQLQuery(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Windows.Data.Command command)
+        public string BuildSQLQuery(BoldReports.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Data.Command command)
         {
             string sql = string.Empty;
 
@@ -38,7 +37,7 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildSQLExp(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Windows.Data.Expression expression)
+        private string BuildSQLExp(BoldReports.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Data.Expression expression)
         {
             string sql = string.Empty;
 
@@ -53,10 +52,10 @@ namespace BoldReports.RDL.Data
 
         }
 
-        private string BuildStoreProcedure(BoldReports.Windows.Data.StoredProcedure procedure, BoldReports.Windows.Data.CommandType commandType)
+        private string BuildStoreProcedure(BoldReports.Data.StoredProcedure procedure, BoldReports.Data.CommandType commandType)
         {
             string sql = string.Empty;
-            if (commandType == BoldReports.Windows.Data.CommandType.StoredProcedure)
+            if (commandType == BoldReports.Data.CommandType.StoredProcedure)
             {
                 sql = "exec ";
                 sql = sql + this.GetSchemaName(procedure.ProcedureInfo) + "." + this.GetTableName(procedure.ProcedureInfo) + " ";
@@ -64,7 +63,7 @@ namespace BoldReports.RDL.Data
                 {
                     for (int index = 0; index < procedure.Parameters.Count; index++)
                     {
-                        BoldReports.Windows.Data.SParameter item = procedure.Parameters[index];
+                        BoldReports.Data.SParameter item = procedure.Parameters[index];
                         if (index != 0)
                         {
                             sql += ",";
@@ -80,15 +79,15 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildSelectClause(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo)
+        private string BuildSelectClause(BoldReports.Data.QueryBuilderDesignInfo queryInfo)
         {
             string sql = string.Empty;
             for (int count = 0; count < queryInfo.Tables.Count; count++)
             {
-                BoldReports.Windows.Data.Table item = queryInfo.Tables[count];
+                BoldReports.Data.Table item = queryInfo.Tables[count];
                 for (int index = 0; index < item.Columns.Count; index++)
                 {
-                    BoldReports.Windows.Data.Field field = item.Columns[index];
+                    BoldReports.Data.Field field = item.Columns[index];
                     if (field.IsSelected == true)
                     {
                         string aliasName = string.Empty;
@@ -103,7 +102,7 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildExpClause(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo, bool isColumn)
+        private string BuildExpClause(BoldReports.Data.QueryBuilderDesignInfo queryInfo, bool isColumn)
         {
             string sql = string.Empty;
             if (queryInfo.Expressions != null && queryInfo.Expressions.Count > 0)
@@ -122,7 +121,7 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildExpColumn(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Windows.Data.Expression exp)
+        private string BuildExpColumn(BoldReports.Data.QueryBuilderDesignInfo queryInfo, BoldReports.Data.Expression exp)
         {
             string exps = exp.QueryExp;
             string name = exp.Name;
@@ -133,10 +132,10 @@ namespace BoldReports.RDL.Data
             if (errors != null && errors.Any()) { throw new Exception(string.Join(",", errors.ToArray())); }
             for (int count = 0; count < queryInfo.Tables.Count; count++)
             {
-                BoldReports.Windows.Data.Table item = queryInfo.Tables[count];
+                BoldReports.Data.Table item = queryInfo.Tables[count];
                 for (int index = 0; index < item.Columns.Count; index++)
                 {
-                    BoldReports.Windows.Data.Field field = item.Columns[index];
+                    BoldReports.Data.Field field = item.Columns[index];
                     string name1 = "[" + field.Name + "]";
                     if (!string.IsNullOrEmpty(field.AliasName) && field.AliasName.Length > 0)
                     {
@@ -153,7 +152,7 @@ namespace BoldReports.RDL.Data
             return exps;
         }
 
-        private string BuildFromClause(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo)
+        private string BuildFromClause(BoldReports.Data.QueryBuilderDesignInfo queryInfo)
         {
             string sql = string.Empty;
             if (queryInfo.Tables != null && queryInfo.Tables.Count == 1)
@@ -172,7 +171,7 @@ namespace BoldReports.RDL.Data
                 while (count < queryInfo.Joins.Count)
                 {
                     string table = string.Empty;
-                    List<BoldReports.Windows.Data.JoinField> fields = new List<BoldReports.Windows.Data.JoinField>();
+                    List<BoldReports.Data.JoinField> fields = new List<BoldReports.Data.JoinField>();
                     string LParentTableSchema = this.GetSchemaName(queryInfo.Joins[joinCount].LeftTableInfo);
                     string LParentTableName = this.GetTableName(queryInfo.Joins[joinCount].LeftTableInfo);
                     string LChildTableSchema = this.GetSchemaName(queryInfo.Joins[joinCount].RightTableInfo);
@@ -223,7 +222,7 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildWhereClause(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo)
+        private string BuildWhereClause(BoldReports.Data.QueryBuilderDesignInfo queryInfo)
         {
             string sql = string.Empty;
             string where = " WHERE  (";
@@ -231,7 +230,7 @@ namespace BoldReports.RDL.Data
             {
                 for (int count = 0; count < queryInfo.Filters.Count; count++)
                 {
-                    BoldReports.Windows.Data.QueryFilter item = queryInfo.Filters[count];
+                    BoldReports.Data.QueryFilter item = queryInfo.Filters[count];
                     string condition = !string.IsNullOrEmpty(queryInfo.Filters[count].Condition) && queryInfo.Filters[count].Condition.ToLower() == "or" ? " OR " : " AND ";
                     if (item.DataType == "System.Int32" || item.DataType == "System.Int16" || item.DataType == "System.Int64" || item.DataType == "System.Double" || item.DataType == "System.Single" || item.DataType == "System.Decimal" || item.DataType == "System.Byte")
                     {
@@ -259,16 +258,16 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildGroupByClause(BoldReports.Windows.Data.QueryBuilderDesignInfo queryInfo)
+        private string BuildGroupByClause(BoldReports.Data.QueryBuilderDesignInfo queryInfo)
         {
             string sql = string.Empty;
             for (int count = 0; count < queryInfo.Tables.Count; count++)
             {
-                BoldReports.Windows.Data.Table item = queryInfo.Tables[count];
+                BoldReports.Data.Table item = queryInfo.Tables[count];
 
                 for (int index = 0; index < item.Columns.Count; index++)
                 {
-                    BoldReports.Windows.Data.Field field = item.Columns[index];
+                    BoldReports.Data.Field field = item.Columns[index];
                     string aggregation = field.AggregateType;
                     if (!string.IsNullOrEmpty(aggregation) && aggregation.ToLower() == "groupby")
                     {
@@ -279,7 +278,7 @@ namespace BoldReports.RDL.Data
             return sql;
         }
 
-        private string BuildBoolFilter(BoldReports.Windows.Data.QueryFilter filter)
+        private string BuildBoolFilter(BoldReports.Data.QueryFilter filter)
         {
             string value1 = filter.Value.Value1 != null ? filter.Value.Value1.ToString() : null;
             string value2 = filter.Value.Value2 != null ? filter.Value.Value2.ToString() : null;
@@ -311,7 +310,7 @@ namespace BoldReports.RDL.Data
             return string.Empty;
         }
 
-        private string BuildStringFilter(BoldReports.Windows.Data.QueryFilter filter)
+        private string BuildStringFilter(BoldReports.Data.QueryFilter filter)
         {
             string value1 = (string)filter.Value.Value1;
             string param1 = (!filter.IsQueryParameter) ? ("'" + this.EscapeSqlValue(value1) + "'") : (filter.ParameterName.Parameter1);
@@ -336,7 +335,7 @@ namespace BoldReports.RDL.Data
             return string.Empty;
         }
 
-        private string BuildGuidFilter(BoldReports.Windows.Data.QueryFilter filter)
+        private string BuildGuidFilter(BoldReports.Data.QueryFilter filter)
         {
             string value1 = (string)filter.Value.Value1;
             string param1 = (!filter.IsQueryParameter) ? ("N'" + this.EscapeSqlValue(value1) + "'") : (filter.ParameterName.Parameter1);
@@ -357,7 +356,7 @@ namespace BoldReports.RDL.Data
             return string.Empty;
         }
 
-        private string BuildDataFilter(string dataType, BoldReports.Windows.Data.QueryFilter filter)
+        private string BuildDataFilter(string dataType, BoldReports.Data.QueryFilter filter)
         {
             string value1 = filter.Value.Value1 != null ? filter.Value.Value1.ToString() : null;
             string value2 = filter.Value.Value2 != null ? filter.Value.Value2.ToString() : null;
@@ -471,7 +470,7 @@ namespace BoldReports.RDL.Data
             return aggregateField;
         }
 
-        private string GetHierarchyExp(string name, string expression, List<BoldReports.Windows.Data.Expression> expr)
+        private string GetHierarchyExp(string name, string expression, List<BoldReports.Data.Expression> expr)
         {
             if (expr != null && expr.Any())
             {
@@ -493,11 +492,11 @@ namespace BoldReports.RDL.Data
             return expression;
         }
 
-        private string GetSchemaName(List<BoldReports.Windows.Data.TableInfo> tableInfo)
+        private string GetSchemaName(List<BoldReports.Data.TableInfo> tableInfo)
         {
             for (int index = 0; index < tableInfo.Count; index++)
             {
-                if (tableInfo[index].SchemaTypes == BoldReports.Windows.Data.SchemaTypes.DataBase)
+                if (tableInfo[index].SchemaTypes == BoldReports.Data.SchemaTypes.DataBase)
                 {
                     return tableInfo[index].Name;
                 }
@@ -505,11 +504,11 @@ namespace BoldReports.RDL.Data
             return string.Empty;
         }
 
-        private string GetTableName(List<BoldReports.Windows.Data.TableInfo> tableInfo)
+        private string GetTableName(List<BoldReports.Data.TableInfo> tableInfo)
         {
             for (int index = 0; index < tableInfo.Count; index++)
             {
-                if (tableInfo[index].SchemaTypes == BoldReports.Windows.Data.SchemaTypes.Table || tableInfo[index].SchemaTypes == BoldReports.Windows.Data.SchemaTypes.View || tableInfo[index].SchemaTypes == BoldReports.Windows.Data.SchemaTypes.Procedure)
+                if (tableInfo[index].SchemaTypes == BoldReports.Data.SchemaTypes.Table || tableInfo[index].SchemaTypes == BoldReports.Data.SchemaTypes.View || tableInfo[index].SchemaTypes == BoldReports.Data.SchemaTypes.Procedure)
                 {
                     return tableInfo[index].Name;
                 }
@@ -517,17 +516,17 @@ namespace BoldReports.RDL.Data
             return string.Empty;
         }
 
-        private string GetJoinType(BoldReports.Windows.Data.JoinType joinType)
+        private string GetJoinType(BoldReports.Data.JoinType joinType)
         {
-            if (joinType == BoldReports.Windows.Data.JoinType.FullOuter)
+            if (joinType == BoldReports.Data.JoinType.FullOuter)
             {
                 return "Full Outer";
             }
-            else if (joinType == BoldReports.Windows.Data.JoinType.LeftOuter)
+            else if (joinType == BoldReports.Data.JoinType.LeftOuter)
             {
                 return "Left Outer";
             }
-            else if (joinType == BoldReports.Windows.Data.JoinType.RightOuter)
+            else if (joinType == BoldReports.Data.JoinType.RightOuter)
             {
                 return "Right Outer";
             }
@@ -547,5 +546,4 @@ namespace BoldReports.RDL.Data
             throw new Exception(string.Format("Invalid Operator Type: {0}", operatorType));
         }
     }
-#endif
 }

@@ -11,7 +11,7 @@ namespace BoldReports.RDL.ItemModel
         #region RadialGauge
 
 
-        private ScalePinExp GetRadialMinPinExp(RadialScale gaugescale)
+        private ScalePinExp GetRadialMinPinExp(GaugeScale gaugescale)
         {
             ScalePinExp scalePin = new ScalePinExp();
             if (gaugescale.MinimumPin != null)
@@ -19,7 +19,7 @@ namespace BoldReports.RDL.ItemModel
                 scalePin.Location = GetExpressionKey(gaugescale.MinimumPin.Location.ToString());
                 scalePin.Enable = gaugescale.MinimumPin.Enable;
                 scalePin.PinLabel = new GaugeLabelExp();
-                if (gaugescale.MinimumPin != null)
+                if (gaugescale.MinimumPin.PinLabel != null)
                 {
                     scalePin.PinLabel.AllowUpsideDown = gaugescale.MinimumPin.PinLabel.AllowUpsideDown;
                     scalePin.PinLabel.ScaleDistance = GetExpressionKey(gaugescale.MinimumPin.PinLabel.DistanceFromScale);
@@ -49,7 +49,7 @@ namespace BoldReports.RDL.ItemModel
             return scalePin;
         }
 
-        private ScalePinExp GetRadialMaxPinExp(RadialScale gaugescale)
+        private ScalePinExp GetRadialMaxPinExp(GaugeScale gaugescale)
         {
             ScalePinExp scalePin = new ScalePinExp();
             if (gaugescale.MaximumPin != null)
@@ -84,7 +84,7 @@ namespace BoldReports.RDL.ItemModel
             return scalePin;
         }
 
-        private TickMarksExp GetRadialScaleMinorTickMarkExp(RadialScale gaugescale)
+        private TickMarksExp GetRadialScaleMinorTickMarkExp(GaugeScale gaugescale)
         {
             TickMarksExp gaugeMinorTickMark = new TickMarksExp();
             if (gaugescale.GaugeMinorTickMarks != null)
@@ -127,7 +127,7 @@ namespace BoldReports.RDL.ItemModel
             return gaugeMinorTickMark;
         }
 
-        private TickMarksExp GetRadialScaleMajorTickMarkExp(RadialScale gaugescale)
+        private TickMarksExp GetRadialScaleMajorTickMarkExp(GaugeScale gaugescale)
         {
             TickMarksExp gaugeMajorTickMark = new TickMarksExp();
             if (gaugescale.GaugeMajorTickMarks != null)
@@ -243,7 +243,7 @@ namespace BoldReports.RDL.ItemModel
             return scaleProperties;
         }
 
-        private FramePropertiesExp GetRadialGaugeFrameExp(RadialGauge radialgauge)
+        private FramePropertiesExp GetRadialGaugeFrameExp(Gauge radialgauge)
         {
             FramePropertiesExp gaugefraame = new FramePropertiesExp();
             if (radialgauge.BackFrame != null)
@@ -415,7 +415,7 @@ namespace BoldReports.RDL.ItemModel
             return gaugeLinearPointer;
         }
 
-        private PointerImageExp GetPointerImageExp(LinearPointer gaugepointer)
+        private PointerImageExp GetPointerImageExp(GaugePointer gaugepointer)
         {
             PointerImageExp pointerImage = new PointerImageExp();
             if (gaugepointer.PointerImage != null)
@@ -436,7 +436,7 @@ namespace BoldReports.RDL.ItemModel
             return pointerImage;
         }
 
-        private PointerExp GetPointerExp(LinearPointer gaugepointer)
+        private PointerExp GetPointerExp(GaugePointer gaugepointer)
         {
             PointerExp linearGaugePointer = new PointerExp();
             linearGaugePointer.Hidden = gaugepointer.Hidden;

@@ -44,36 +44,33 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
             return js.Deserialize<T>(jsonstr);
         }
 
+        /// <summary>
+        /// Reads the "__type" JSON of the report object model. Newtonsoft.Json reads it, as "$type" through
+        /// <see cref="ReportUtil.GetJSONWithAssembly"/>: Mono's JavaScriptSerializer finds no constructor of
+        /// a list class such as DataSources and cannot fill one.
+        /// </summary>
         internal static T RDLTypeDeSerializeObject<T>(string jsonData)
         {
-            var js = new JavaScriptSerializer(new RDLTypeResolver());
-            js.MaxJsonLength = int.MaxValue;
-            js.RecursionLimit = int.MaxValue;
-            return js.Deserialize<T>(jsonData);
+            var setting = new JsonSerializerSettings();
+            setting.TypeNameHandling = TypeNameHandling.Objects;
+            setting.MetadataPropertyHandling = MetadataPropertyHandling.ReadAhead;
+            setting.SerializationBinder = new RDLTypeBinder();
+            return JsonConvert.DeserializeObject<T>(ReportUtil.GetJSONWithAssembly(jsonData), setting);
         }
 
         public static CustomReportItem DeSerializeCustomReportItem(this string jsonData)
         {
-            var js = new JavaScriptSerializer(new RDLTypeResolver());
-            js.MaxJsonLength = int.MaxValue;
-            js.RecursionLimit = int.MaxValue;
-            return js.Deserialize<CustomReportItem>(jsonData);
+            return RDLTypeDeSerializeObject<CustomReportItem>(jsonData);
         }
 
         public static DataSource DeSerializeDataSourceDOM(string jsonData)
         {
-            var js = new JavaScriptSerializer(new RDLTypeResolver());
-            js.MaxJsonLength = int.MaxValue;
-            js.RecursionLimit = int.MaxValue;
-            return js.Deserialize<DataSource>(jsonData);
+            return RDLTypeDeSerializeObject<DataSource>(jsonData);
         }
 
         public static MapPolygonLayer DeSerializePolygonLayerDOM(string jsonData)
         {
-            var js = new JavaScriptSerializer(new RDLTypeResolver());
-            js.MaxJsonLength = int.MaxValue;
-            js.RecursionLimit = int.MaxValue;
-            return js.Deserialize<MapPolygonLayer>(jsonData);
+            return RDLTypeDeSerializeObject<MapPolygonLayer>(jsonData);
         }
 
         public static Dictionary<string, object> DeSerializeGeoJson(string jsonData)
@@ -224,6 +221,17 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                 return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// Binds the "$type" names of the report object model to its types, as <see cref="RDLTypeResolver"/> does.
+        /// </summary>
+        private class RDLTypeBinder : DefaultSerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                return new RDLTypeResolver().ResolveType(typeName);
+            }
         }
     }
 }

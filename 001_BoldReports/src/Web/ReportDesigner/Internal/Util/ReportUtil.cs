@@ -90,8 +90,13 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                     reader.MoveToContent();
                     string namespaceURI = reader.NamespaceURI;
                     string version = Regex.IsMatch(namespaceURI, @"\d{4}") ? Regex.Match(namespaceURI, @"\d{4}").Value : string.Empty;
-                    XmlSerializer deserializer = new XmlSerializer(typeof(ReportDefinition), namespaceURI);
-                    jsonData = (ReportDefinition)deserializer.Deserialize(reader);
+                    ReportSerializer deserializer = new ReportSerializer();
+                    jsonData = deserializer.GetReportDefinition(reader);
+                    if (jsonData == null || !string.IsNullOrEmpty(deserializer.ErrorMessage))
+                    {
+                        throw new XmlException(jsonData == null ? "The root element '" + reader.Name + "' is not a Report element." : deserializer.ErrorMessage);
+                    }
+
                     if (version == "RDL2008" || version == "2008")
                     {
                         jsonData.RDLType = RDLType.RDL2008;
@@ -173,8 +178,13 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                     reader.MoveToContent();
                     string namespaceURI = reader.NamespaceURI;
                     string version = Regex.IsMatch(namespaceURI, @"\d{4}") ? Regex.Match(namespaceURI, @"\d{4}").Value : string.Empty;
-                    XmlSerializer deserializer = new XmlSerializer(typeof(ReportDefinition), namespaceURI);
-                    jsonData = (ReportDefinition)deserializer.Deserialize(reader);
+                    ReportSerializer deserializer = new ReportSerializer();
+                    jsonData = deserializer.GetReportDefinition(reader);
+                    if (jsonData == null || !string.IsNullOrEmpty(deserializer.ErrorMessage))
+                    {
+                        throw new XmlException(jsonData == null ? "The root element '" + reader.Name + "' is not a Report element." : deserializer.ErrorMessage);
+                    }
+
                     if (version == "RDL2008" || version == "2008")
                     {
                         jsonData.RDLType = RDLType.RDL2008;
@@ -356,35 +366,21 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
             try
             {
                 errorMsg = string.Empty;
-                var xmlns = "http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition";
                 var reportDefinition = JsonConverter.RDLTypeDeSerializeObject<ReportDefinition>(jsonData);
                 ReadEmbeddedImg(designConfig, reportDefinition.EmbeddedImages);
                 ResetCodeModuleData(designConfig, reportDefinition);
                 ReadEmbeddedData(designConfig, reportDefinition.DataSources);
                 UpdateDatasourceCredential(reportDefinition.DataSources, saveAction);
                 DecryptDataModel(reportDefinition, designConfig.Designer as ICryptoHelper);
-                if (reportDefinition.RDLType == RDLType.RDL2010)
-                {
-                    xmlns = "http://schemas.microsoft.com/sqlserver/reporting/2010/01/reportdefinition";
-                }
-                else if (reportDefinition.RDLType == RDLType.RDL2016)
+                if (reportDefinition.RDLType == RDLType.RDL2016)
                 {
                     BoldReports.Base.Utils.ReportUtil.RDLType = RDLType.RDL2016;
                     if (!string.IsNullOrEmpty(reportDefinition.DefaultFontFamily))
                         BoldReports.Base.Utils.ReportUtil.DefaultFontFamily = reportDefinition.DefaultFontFamily;
-                    xmlns = "http://schemas.microsoft.com/sqlserver/reporting/2016/01/reportdefinition";
                 }
 
                 MemoryStream memoryStream = new MemoryStream();
-                XmlSerializer x = new XmlSerializer(typeof(ReportDefinition), xmlns);
-                XmlSerializerNamespaces ns = new XmlSerializerNamespaces();
-                ns.Add("rd", "http://schemas.microsoft.com/SQLServer/reporting/reportdesigner");
-                if (reportDefinition.RDLType == RDLType.RDL2016)
-                {
-                    ns.Add("df", "http://schemas.microsoft.com/sqlserver/reporting/2016/01/reportdefinition/defaultfontfamily");
-                }
-
-                x.Serialize(memoryStream, reportDefinition, ns);
+                new ReportSerializer().SaveReportDefinition(memoryStream, reportDefinition);
                 memoryStream.Position = 0;
                 return memoryStream;
             }
