@@ -1,6 +1,7 @@
 // Stand-in for the maker's PDF library (Syncfusion.Pdf): the types that 001's Writer/ExportOptions.cs
 // (PDFOptions) and Writer/ItemBookmarkInfo.cs and 005's WPF/PDFSignInfo.cs and Writer/ReportWriter.cs name.
-// Own code, written from those callers; they call no member but PdfSecurity.UserPassword.
+// Own code, written from those callers; they call no member but PdfSecurity.UserPassword and, from 001's
+// Writer/PdfWriter.cs (which draws with PDFsharp), PdfPage.Index.
 namespace Syncfusion.Pdf
 {
     /// <summary>
@@ -23,6 +24,10 @@ namespace Syncfusion.Pdf
     /// </summary>
     public class PdfPage
     {
+        /// <summary>
+        /// Gets or sets the zero-based number of the page in its document.
+        /// </summary>
+        public int Index { get; set; }
     }
 }
 

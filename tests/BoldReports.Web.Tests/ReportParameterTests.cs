@@ -18,6 +18,13 @@ namespace BoldReports.Web.Tests
     /// </summary>
     public class ReportParameterTests
     {
+        static ReportParameterTests()
+        {
+            // The Code block of a report compiles through VBCodeProvider, which runs vbnc from the PATH; under Mono
+            // the stand-in of stubs/vbnc, copied beside the tests, serves.
+            Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
+        }
+
         internal static ReportDataSourceCollection CityData()
         {
             var regions = new[] { new { Name = "Asia", IsDefault = false }, new { Name = "Europe", IsDefault = true } };

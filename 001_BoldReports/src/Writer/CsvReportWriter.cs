@@ -259,7 +259,7 @@ namespace BoldReports.Writer
                 }
                 else if (useObsoleteExcelRendering)
                 {
-                    ExcelWriter excelWriter = new ExcelWriter();
+                    ExcelWriterAdv excelWriter = new ExcelWriterAdv();
 
                     if (this.CsvOptions != null)
                     {
@@ -767,7 +767,7 @@ namespace BoldReports.Writer
                 this.dataItemObjectValues.Add(item.Key, null);
             }
 
-            if (!this.CsvOptions.EliminateHeader)
+            if (this.CsvOptions == null || !this.CsvOptions.EliminateHeader)
             {
                 this.AddLine(columnName);
                 this.AddNewLine();
@@ -786,9 +786,9 @@ namespace BoldReports.Writer
             IEnumerable<TablixGroupInfo> groups = rowGroups.Where(group => !group.IsToggle);
             foreach (TablixGroupInfo group in groups)
             {
-                if (group.Info == null || (!rowGroupNames.Contains(group.Info.Name) || group.Info.Type == ParentGroupType.NonParentGroup))
+                if (group.Info == null || (!rowGroupNames.Contains(group.Info.Name) || group.Info.Type == GroupType.None))
                 {
-                    if (group.Info != null && group.Info.Type != ParentGroupType.NonParentGroup)
+                    if (group.Info != null && group.Info.Type != GroupType.None)
                     {
                         if (!this.groupItems.ContainsKey(group.Info.Name))
                         {
@@ -823,7 +823,7 @@ namespace BoldReports.Writer
                         this.ProcessTablixColumnGroups(tablixModel, group, columnGroupNames, tablixModel.ColumnCollection);
                     }
 
-                    if (group.Info != null && group.Info.Type != ParentGroupType.NonParentGroup)
+                    if (group.Info != null && group.Info.Type != GroupType.None)
                     {
                         rowGroupNames.Add(group.Info.Name);
                         this.groupItemsStack.RemoveAt(this.groupItemsStack.Count - 1);
@@ -845,9 +845,9 @@ namespace BoldReports.Writer
             IEnumerable<TablixGroupInfo> groups = columnGroups.Where(group => !group.IsToggle);
             foreach (TablixGroupInfo group in groups)
             {
-                if (rowInfo.Info == null || group.Info == null || !columnGroupNames.Contains(group.Info.Name) || group.Info.Type == ParentGroupType.NonParentGroup)
+                if (rowInfo.Info == null || group.Info == null || !columnGroupNames.Contains(group.Info.Name) || group.Info.Type == GroupType.None)
                 {
-                    if (rowInfo.Info != null && group.Info != null && group.Info.Type != ParentGroupType.NonParentGroup)
+                    if (rowInfo.Info != null && group.Info != null && group.Info.Type != GroupType.None)
                     {
                         if (!this.groupItems.ContainsKey(group.Info.Name))
                         {
@@ -894,7 +894,7 @@ namespace BoldReports.Writer
                         }
                     }
 
-                    if (rowInfo.Info != null && group.Info != null && group.Info.Type != ParentGroupType.NonParentGroup)
+                    if (rowInfo.Info != null && group.Info != null && group.Info.Type != GroupType.None)
                     {
                         columnGroupNames.Add(group.Info.Name);
                         this.groupItemsStack.RemoveAt(this.groupItemsStack.Count - 1);
@@ -911,7 +911,7 @@ namespace BoldReports.Writer
         private bool HasChildGroup(TablixGroupInfo tablixGroup)
         {
             bool hasChildGroup = false;
-            if (tablixGroup.Type != ParentGroupType.NonParentGroup)
+            if (tablixGroup.Type != GroupType.None)
             {
                 return true;
             }
@@ -978,7 +978,7 @@ namespace BoldReports.Writer
                     }
 
                     this.WriteTablixRowGroups(tablixModel, group.Groups, true);
-                    if (group.Type != ParentGroupType.NonParentGroup)
+                    if (group.Type != GroupType.None)
                     {
                         this.ResetValues(group.Info.Name);
                     }
@@ -1074,7 +1074,7 @@ namespace BoldReports.Writer
                     }
 
                     this.WriteTablixColumnGroups(tablixModel, rowInfo, group.Groups, true);
-                    if (group.Type != ParentGroupType.NonParentGroup)
+                    if (group.Type != GroupType.None)
                     {
                         this.ResetValues(group.Info.Name);
                     }

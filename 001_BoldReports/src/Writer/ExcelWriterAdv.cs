@@ -59,6 +59,11 @@ namespace BoldReports.Writer
 
         internal bool isCsvExportCall;
 
+        /// <summary>
+        /// Whether an Excel export is being made.
+        /// </summary>
+        internal static bool IsExcelExport;
+
         private Dictionary<string, System.IO.Stream> excelImages;
 
         private Dictionary<string, Color> colorValues = new Dictionary<string, Color>();
@@ -511,7 +516,7 @@ namespace BoldReports.Writer
         {
             if (isUpdate)
             {
-                ExcelWriter.IsExcelExport = true;
+                ExcelWriterAdv.IsExcelExport = true;
                 if (this.ExcelOptions != null && this.ExcelOptions.DisableCellFormat != DisableCellFormat.None)
                 {
                     switch (this.ExcelOptions.DisableCellFormat)
@@ -531,7 +536,7 @@ namespace BoldReports.Writer
             }
             else
             {
-                ExcelWriter.IsExcelExport = false;
+                ExcelWriterAdv.IsExcelExport = false;
                 ReportModel.DisableStyleEval = false;
                 ReportModel.DisableBorderEval = false;
             }

@@ -160,6 +160,26 @@ namespace BoldReports.Writer
         /// </summary>
         public bool IsFitToPage { get; set; }
 
+        /// <summary>
+        /// Specifies how the rows and columns that toggle are laid out.
+        /// </summary>
+        public ExcelToggleLayout ExcelToggleLayout { get; set; }
+
+        /// <summary>
+        /// Specifies whether the cells the report does not use are hidden.
+        /// </summary>
+        public bool HideUnUsedCells { get; set; }
+
+        /// <summary>
+        /// Specifies whether only the raw data of the data sources is exported.
+        /// </summary>
+        public bool ExportRawDataOnly { get; set; }
+
+        /// <summary>
+        /// Specifies whether the page header of the report is left out.
+        /// </summary>
+        public bool HideExcelHeader { get; set; }
+
         #region "IDisposable Support"
 
         /// <summary>
@@ -322,6 +342,16 @@ namespace BoldReports.Writer
             set { _enableUniqueResourceNaming = value; }
         }
 
+        /// <summary>
+        /// Specifies whether a table of contents is added from the document map.
+        /// </summary>
+        public bool EnableTableOfContents { get; set; }
+
+        /// <summary>
+        /// Specifies whether blank pages are left out.
+        /// </summary>
+        public bool ExcludePDFBlankPage { get; set; }
+
         #region "IDisposable Support"
         /// <summary>
         /// Disposes resource of the object.
@@ -364,6 +394,11 @@ namespace BoldReports.Writer
         /// Specifies the password used to encrypt the presentation
         /// </summary>
         public string EncryptionPassword { get; set; }
+
+        /// <summary>
+        /// Specifies whether blank pages are left out.
+        /// </summary>
+        public bool ExcludePPTBlankPage { get; set; }
 
         #region IDisposable Members
 

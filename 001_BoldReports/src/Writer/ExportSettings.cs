@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BoldReports.Writer.Rendering;
 
 namespace BoldReports.Writer
 {

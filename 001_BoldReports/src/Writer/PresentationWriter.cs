@@ -17,6 +17,7 @@ namespace BoldReports.Writer
     using System.Globalization;
     using BoldReports.RDL.ItemModel;
     using System.Threading;
+    using Image = System.Drawing.Image;
 
     /// <summary>
     /// Class for converting RDL layout to PowerPoint presentation document.
@@ -1737,7 +1738,7 @@ namespace BoldReports.Writer
         private void ProcessMapModel(IReportItemModeler reportItemModel)
         {
             MapModel mapModel = reportItemModel as MapModel;
-            MemoryStream mapImage = null;
+            Stream mapImage = null;
 
             // We have already get map image stream and kept the image streams value in ExportImage collection. (In case of exportImage we are getting map image stream only in the case of exportimage
             // if we are getting image stream in normal case we will get different image instance value which leads to different image keys.)

@@ -1,5 +1,4 @@
 using System.Web;
-using BoldReports.Model.ReportItems;
 using BoldReports.Processing;
 namespace BoldReports.Writer
 {

@@ -511,12 +511,12 @@ namespace BoldReports.Writer
                 if (rowGroup.Info != null && rowGroup.Info.DataElementOutput != DataElementOutputs.NoOutput)
                 {
                     bool isCollection = false;
-                    if (rowGroup.Info.Type != DataRegionInfoType.TablixGroup && !isElementWriteCall)
+                    if (rowGroup.Info.Type != GroupType.None && !isElementWriteCall)
                     {
                         return;
                     }
 
-                    if (rowGroup.Info.Type != DataRegionInfoType.TablixGroup)
+                    if (rowGroup.Info.Type != GroupType.None)
                     {
                         string groupElementName = rowGroup.Info.DataElementName;
                         isCollection = true;
@@ -592,11 +592,11 @@ namespace BoldReports.Writer
                 if (columnGroup.Info != null && columnGroup.Info.DataElementOutput != DataElementOutputs.NoOutput)
                 {
                     bool isCollection = false;
-                    if (columnGroup.Info.Type != DataRegionInfoType.TablixGroup && !isElementWriteCall)
+                    if (columnGroup.Info.Type != GroupType.None && !isElementWriteCall)
                     {
                         return;
                     }
-                    if (columnGroup.Info.Type != DataRegionInfoType.TablixGroup)
+                    if (columnGroup.Info.Type != GroupType.None)
                     {
                         string groupElementName = columnGroup.Info.DataElementName;
                         isCollection = true;

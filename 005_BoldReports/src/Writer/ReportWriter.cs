@@ -1,13 +1,10 @@
 using BoldReports.Base.Utils;
-using BoldReports.Cubes;
 using BoldReports.RDL;
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.Data;
-using BoldReports.RDL.Design;
-using BoldReports.RDL.ExpressionProcessor;
 using BoldReports.RDL.Internal;
 using BoldReports.RDL.ItemModel;
-using BoldReports.RDL.Presentation;
+using BoldReports.Web;
 using BoldReports.Windows;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
@@ -20,12 +17,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
-using System.Printing;
 using System.Reflection;
 using System.Windows;
-using System.Windows.Xps.Packaging;
 using ChartLegend = BoldReports.RDL.DOM.ChartLegend;
-using ChartLegendItem = BoldReports.RDL.DOM.ChartLegendItem;
 
 namespace BoldReports.Writer
 {
@@ -39,10 +33,10 @@ namespace BoldReports.Writer
         PdfWriter pdfWriter;
         CsvReportWriter csvWriter;
         XmlReportWriter xmlWriter;
-        WordWriter wordWriter;
+        WordWriterAdv wordWriter;
         WordWriterAdv wordWriterAdv;
         ExcelWriterAdv excelWriterAdv;
-        ExcelWriter excelWriter;
+        ExcelWriterAdv excelWriter;
         HtmlWriter htmlWriter;
         PresentationWriter pptWriter;
 
@@ -245,7 +239,7 @@ namespace BoldReports.Writer
                         }
                         else
                         {
-                            wordWriter = new WordWriter();
+                            wordWriter = new WordWriterAdv();
                             this.WireEvents(wordWriter);
                             wordWriter.ExportLayout = ExportLayout;
                             wordWriter.PageSettings = this.PageSettings;
@@ -333,7 +327,7 @@ namespace BoldReports.Writer
                         }
                         else
                         {
-                            excelWriter = new ExcelWriter();
+                            excelWriter = new ExcelWriterAdv();
                             this.WireEvents(excelWriter);
                             excelWriter.ExportLayout = ExportLayout;
                             excelWriter.PageSettings = this.PageSettings;
@@ -462,7 +456,7 @@ namespace BoldReports.Writer
                     ErrorInformation errorInformation = null;
 
                     ReportModel.IsExport = false;
-                    ExcelWriter.IsExcelExport = false;
+                    ExcelWriterAdv.IsExcelExport = false;
                     if (ex is ReportException)
                     {
                         errorInformation = (ex as ReportException).ErrorInformation;

@@ -29,7 +29,7 @@ namespace BoldReports.RDL.Data
     [JsonObject]
     internal class ProcessedData : IDisposable
     {
-        [JsonIgnore]
+        [JsonProperty]
         private ReportModel model;
 
         /// <summary>
@@ -48,8 +48,14 @@ namespace BoldReports.RDL.Data
         /// Initializes a new instance of the ProcessedData class for the report.
         /// </summary>
         public ProcessedData(ReportModel reportModel)
+            : this()
         {
             this.model = reportModel;
+        }
+
+        [JsonConstructor]
+        private ProcessedData()
+        {
             this.DataSourceObjects = new Dictionary<string, IEnumerable>(StringComparer.OrdinalIgnoreCase);
             this.expressionKeys = new Dictionary<string, Dictionary<string, string>>();
             this.dataSetFilters = new Dictionary<string, List<ExpFilter>>();

@@ -994,6 +994,7 @@ namespace BoldReports.RDL.Internal
             Comma,
             Dot,
             Bang,
+            RawArguments,
             End
         }
 
@@ -1146,6 +1147,7 @@ namespace BoldReports.RDL.Internal
                             continue;
                         }
                         list.Add(new Token() { Kind = TokenKind.Identifier, Text = name, Start = start, End = i });
+                        i = this.ReadLookupArguments(name, i, list);
                     }
                     else
                     {
@@ -1196,6 +1198,52 @@ namespace BoldReports.RDL.Internal
 
                 list.Add(new Token() { Kind = TokenKind.End, Text = string.Empty, Start = this.text.Length, End = this.text.Length });
                 return list;
+            }
+
+            /// <summary>
+            /// Keeps the arguments of Lookup, LookupSet and MultiLookup as text: the expression
+            /// engine has written them as the keys of their expressions.
+            /// </summary>
+            private int ReadLookupArguments(string name, int i, List<Token> list)
+            {
+                string lowerName = name.ToLower();
+                if (lowerName != "lookup" && lowerName != "lookupset" && lowerName != "multilookup")
+                {
+                    return i;
+                }
+
+                int open = i;
+                while (open < this.text.Length && char.IsWhiteSpace(this.text[open]))
+                {
+                    open++;
+                }
+
+                if (open >= this.text.Length || this.text[open] != '(')
+                {
+                    return i;
+                }
+
+                int depth = 0;
+                bool inString = false;
+                for (int end = open; end < this.text.Length; end++)
+                {
+                    char c = this.text[end];
+                    if (c == '"')
+                    {
+                        inString = !inString;
+                    }
+                    else if (!inString && c == '(')
+                    {
+                        depth++;
+                    }
+                    else if (!inString && c == ')' && --depth == 0)
+                    {
+                        list.Add(new Token() { Kind = TokenKind.RawArguments, Text = this.text.Substring(open + 1, end - open - 1), Start = open, End = end + 1 });
+                        return end + 1;
+                    }
+                }
+
+                throw this.Error("A parenthesis is not closed");
             }
 
             private int ReadNumber(int i, List<Token> list)
@@ -1517,7 +1565,7 @@ namespace BoldReports.RDL.Internal
                     case "lookup":
                     case "lookupset":
                     case "multilookup":
-                        if (this.Current.Kind == TokenKind.LeftParenthesis)
+                        if (this.Current.Kind == TokenKind.RawArguments)
                         {
                             return this.ParseLookup(lowerName);
                         }
@@ -1583,28 +1631,8 @@ namespace BoldReports.RDL.Internal
 
             private object ParseLookup(string functionName)
             {
-                Token open = this.Current;
-                int depth = 0;
-                int index = this.position;
-                for (; index < this.tokens.Count; index++)
-                {
-                    if (this.tokens[index].Kind == TokenKind.LeftParenthesis)
-                    {
-                        depth++;
-                    }
-                    else if (this.tokens[index].Kind == TokenKind.RightParenthesis && --depth == 0)
-                    {
-                        break;
-                    }
-                }
-
-                if (index >= this.tokens.Count)
-                {
-                    throw this.Error("A parenthesis is not closed");
-                }
-
-                string arguments = this.text.Substring(open.End, this.tokens[index].Start - open.End);
-                this.position = index + 1;
+                string arguments = this.Current.Text;
+                this.position++;
                 List<string> parts = SplitArguments(arguments);
                 if (parts.Count != 4)
                 {

@@ -132,6 +132,7 @@ namespace BoldReports.RDL.ItemModel
             exp.DocumentMapLable = GetExpressionKey(chart.DocumentMapLabel);
             Model.UpdateOnDemandProcessLimitation(!string.IsNullOrEmpty(chart.DocumentMapLabel));
             exp.PageName = GetExpressionKey(chart.PageName);
+            this.ExpFilters = this.Model.GetExpFilters(chart.Filters);
             exp.Border = GetBorderExp(chart.Style);
             exp.ChartStyle = GetItemStyleExp(chart.Style);
             exp.Language = chart.Style != null ? GetExpressionKey(chart.Style.Language) : null;
@@ -266,6 +267,7 @@ namespace BoldReports.RDL.ItemModel
                 node.IsRow = true;
                 node.ParentGroup = dynamicParent;
                 node.OrgName = null;
+                node.Filters = definition.Filters;
                 parent.Groups.Add(node);
                 if (node.Type != GroupType.None)
                 {
@@ -333,6 +335,7 @@ namespace BoldReports.RDL.ItemModel
                     node.GroupExpressions = group.GroupExpressions.Select(expression => GetExpressionKey(expression.Value)).ToList();
                 }
                 node.DocumentMapKey = GetExpressionKey(group.DocumentMapLabel);
+                node.Filters = this.Model.GetExpFilters(group.Filters);
                 if (dynamicParent != null)
                 {
                     this.GroupCollection.Add(node);

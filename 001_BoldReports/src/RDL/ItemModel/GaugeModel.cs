@@ -113,6 +113,7 @@ namespace BoldReports.RDL.ItemModel
             exp.DocumentMapLabel = GetExpressionKey(gaugePanel.DocumentMapLabel);
             Model.UpdateOnDemandProcessLimitation(!string.IsNullOrEmpty(gaugePanel.DocumentMapLabel));
             exp.PageName = GetExpressionKey(gaugePanel.PageName);
+            this.ExpFilters = this.Model.GetExpFilters(gaugePanel.Filters);
             exp.ActionInfo = GetActionInfo(gaugePanel.ActionInfo);
             exp.Border = GetBorderExp(gaugePanel.Style);
             exp.BackgroundColor = gaugePanel.Style != null ? GetExpressionKey(gaugePanel.Style.BackgroundColor) : null;

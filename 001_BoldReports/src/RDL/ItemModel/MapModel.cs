@@ -251,6 +251,7 @@ namespace BoldReports.RDL.ItemModel
                     {
                         this.Model.ExpressionEngine.DataSetName = region.DataSetName;
                     }
+                    layerExp.ExpFilters = this.Model.GetExpFilters(region.Filters);
                     layerExp.GroupInfo = new MapGroupInfo() { Name = this.Name + "_" + layer.Name, Type = GroupType.Group, GroupExpressions = new List<string>(), IsRow = true, IsRoot = true, Groups = new MapGroupInfoCollection() };
                     this.Model.ExpressionEngine.PushScope(layerExp.GroupInfo);
                     scopeCount++;
@@ -264,6 +265,7 @@ namespace BoldReports.RDL.ItemModel
                         MapGroupInfo group = new MapGroupInfo() { Name = member.Group.Name, IsRow = true, ParentGroup = parent, Groups = new MapGroupInfoCollection() };
                         group.Type = member.Group.GroupExpressions != null && member.Group.GroupExpressions.Count > 0 ? GroupType.Group : GroupType.Detail;
                         group.GroupExpressions = member.Group.GroupExpressions != null ? member.Group.GroupExpressions.Select(expression => GetExpressionKey(expression.Value)).ToList() : null;
+                        group.Filters = this.Model.GetExpFilters(member.Group.Filters);
                         parent.Groups.Add(group);
                         this.Model.ExpressionEngine.PushScope(group);
                         scopeCount++;
@@ -793,6 +795,10 @@ namespace BoldReports.RDL.ItemModel
             string previousDataSetName = engine.DataSetName;
             IEnumerable records = this.Model.ProcessedData != null && this.Model.ProcessedData.DataSourceObjects != null && layerExp.DataSetName != null
                 && this.Model.ProcessedData.DataSourceObjects.ContainsKey(layerExp.DataSetName) ? this.Model.ProcessedData.DataSourceObjects[layerExp.DataSetName] : this.DataSource as IEnumerable;
+            if (records != null && layerExp.ExpFilters != null && layerExp.ExpFilters.Count > 0)
+            {
+                records = this.Model.ProcessedData.FilterItemSoruce(records, layerExp.ExpFilters);
+            }
             this.Model.PushData();
             this.Model.PushReportDataSetEngine(layerExp.DataSetName);
             if (!string.IsNullOrEmpty(layerExp.DataSetName))

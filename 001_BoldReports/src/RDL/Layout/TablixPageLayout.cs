@@ -1,9 +1,11 @@
 namespace BoldReports.RDL.Layout
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
     using BoldReports.RDL.DOM;
     using BoldReports.RDL.Internal;
+    using BoldReports.RDL.ItemModel;
 
     /// <summary>
     /// Splits the rows and columns of an evaluated tablix into pages. The columns are split by the page width,
@@ -16,6 +18,113 @@ namespace BoldReports.RDL.Layout
     /// </summary>
     internal static class TablixPageLayout
     {
+        #region Tablix Model Methods
+
+        /// <summary>
+        /// Lays out the columns of a tablix for its UpdateWidth: sets its width and, in print, the number of pages its
+        /// columns take. The pages of columns wait in the tablix's page list of the mode for UpdateHeight.
+        /// </summary>
+        /// <param name="tablix">The evaluated tablix.</param>
+        /// <param name="firstPageWidth">The width left on the page the tablix starts on.</param>
+        /// <param name="locationInfo">The layout info of the tablix for the mode.</param>
+        /// <param name="preferredWidth">The width of a page.</param>
+        /// <param name="viewMode">The layout.</param>
+        internal static void UpdateWidth(TablixModel tablix, double firstPageWidth, LayoutReportItemModel locationInfo, double preferredWidth, ReportItemViewMode viewMode)
+        {
+            Tablix definition = tablix.ReportItem as Tablix;
+            List<ColumnInfo> columns = GetPageColumns(tablix.ColumnWidths, tablix.RowHeaderCount, definition != null && definition.RepeatRowHeaders, firstPageWidth, preferredWidth);
+            locationInfo.ActualWidth = ReportUtil.GetRoundValue(tablix.Model.RoundLayoutMeasures, tablix.ColumnWidths != null ? tablix.ColumnWidths.Sum() : tablix.Width, 0);
+            if (viewMode == ReportItemViewMode.Print)
+                tablix.PrintPageColumnCount = Math.Max(1, columns.Count);
+            SetPages(tablix, viewMode, columns.Select(column => new TablixPageInfo() { Width = column.Width, ColumnIndices = column.ColumnIndices }).ToList());
+        }
+
+        /// <summary>
+        /// Lays out the rows of a tablix for its UpdateHeight: splits the evaluated rows into pages with the pages of
+        /// columns UpdateWidth made, and sets the tablix's pages of the mode, its height and its page count.
+        /// </summary>
+        /// <param name="tablix">The evaluated tablix.</param>
+        /// <param name="firstPageHeight">The height left on the page the tablix starts on.</param>
+        /// <param name="locationInfo">The layout info of the tablix for the mode.</param>
+        /// <param name="preferredHeight">The height of a page.</param>
+        /// <param name="viewMode">The layout.</param>
+        internal static void UpdateHeight(TablixModel tablix, double firstPageHeight, LayoutReportItemModel locationInfo, double preferredHeight, ReportItemViewMode viewMode)
+        {
+            if (tablix.Data == null || tablix.Data.Count == 0)
+            {
+                SetPages(tablix, viewMode, null);
+                return;
+            }
+
+            Tablix definition = tablix.ReportItem as Tablix;
+            List<TablixPageInfo> columnPages = GetPages(tablix, viewMode);
+            List<ColumnInfo> columns = columnPages != null && columnPages.Count > 0 && columnPages.All(page => page != null && page.RowIndices == null)
+                ? columnPages.Select(page => new ColumnInfo() { Width = page.Width, ColumnIndices = page.ColumnIndices }).ToList()
+                : GetPageColumns(tablix.ColumnWidths, tablix.RowHeaderCount, definition != null && definition.RepeatRowHeaders, double.MaxValue, double.MaxValue);
+
+            List<TablixPageInfo> pages = GetPages(GetRowHeights(tablix), tablix.RowCollection, tablix.DetailRowStartIndex, definition != null && definition.RepeatColumnHeaders, columns, firstPageHeight, preferredHeight);
+            SetPages(tablix, viewMode, pages);
+            locationInfo.TotalPages = pages.Count;
+            int columnCount = Math.Max(1, columns.Count);
+            locationInfo.ActualHeight = ReportUtil.GetRoundValue(tablix.Model.RoundLayoutMeasures, pages.Where((page, index) => page != null && index % columnCount == 0).Sum(page => page.Height), 0);
+        }
+
+        /// <summary>
+        /// Gets the pages a tablix's layout made for a mode, for its GetPageInfo.
+        /// </summary>
+        /// <param name="tablix">The tablix.</param>
+        /// <param name="viewMode">The layout.</param>
+        /// <returns>The pages, or null before the layout.</returns>
+        internal static List<ReportPageInfo> GetPageInfo(TablixModel tablix, ReportItemViewMode viewMode)
+        {
+            List<TablixPageInfo> pages = GetPages(tablix, viewMode);
+            return pages != null ? pages.Cast<ReportPageInfo>().ToList() : null;
+        }
+
+        private static List<TablixPageInfo> GetPages(TablixModel tablix, ReportItemViewMode viewMode)
+        {
+            if (viewMode == ReportItemViewMode.Print)
+                return tablix.PrintPageSizes;
+            if (viewMode == ReportItemViewMode.Flow)
+                return tablix.FlowPageSizes;
+            return tablix.PageSizes;
+        }
+
+        private static void SetPages(TablixModel tablix, ReportItemViewMode viewMode, List<TablixPageInfo> pages)
+        {
+            if (viewMode == ReportItemViewMode.Print)
+                tablix.PrintPageSizes = pages;
+            else if (viewMode == ReportItemViewMode.Flow)
+                tablix.FlowPageSizes = pages;
+            else
+                tablix.PageSizes = pages;
+        }
+
+        /// <summary>
+        /// Gets the height of each evaluated row: the tallest of its cells that span one row, each as tall as its item
+        /// grew or shrank to, or its row when the item has no size yet; a column header row is at least its defined height.
+        /// </summary>
+        private static List<double> GetRowHeights(TablixModel tablix)
+        {
+            List<double> heights = new List<double>(tablix.Data.Count);
+            for (int row = 0; row < tablix.Data.Count; row++)
+            {
+                double height = row < tablix.DetailRowStartIndex && tablix.HeaderRowHeights != null && row < tablix.HeaderRowHeights.Count ? tablix.HeaderRowHeights[row] : 0;
+                foreach (TablixCellInfo cell in tablix.Data[row].CellInfo)
+                {
+                    if (cell == null || cell.RowSpan > 1)
+                        continue;
+                    double cellHeight = cell.ItemModel != null && cell.ItemModel.ActualHeight > 0 ? cell.ItemModel.ActualHeight : cell.Height;
+                    if (cellHeight > height)
+                        height = cellHeight;
+                }
+                heights.Add(ReportUtil.GetRoundValue(tablix.Model.RoundLayoutMeasures, height, 0));
+            }
+            return heights;
+        }
+
+        #endregion
+
         #region Methods
 
         /// <summary>
