@@ -7,6 +7,9 @@ using BoldReports.Data;
 using BoldReports.RDL.DOM;
 using BoldReports.Base.Logger;
 using System.Reflection;
+using ConnectionProperties = BoldReports.Data.ConnectionProperties;
+using DataSet = BoldReports.RDL.DOM.DataSet;
+using Parameter = BoldReports.Data.Parameter;
 
 namespace BoldReports.DataExtensions.SSAS
 {
@@ -14,6 +17,8 @@ namespace BoldReports.DataExtensions.SSAS
     {
         private Dictionary<string, object> _customProperties;
         public ConnectionProperties ConnectionProperties { get; set; }
+
+        public bool IsDesignerMode { get; set; }
 
         public Command Command { get; set; }
 
@@ -34,6 +39,10 @@ namespace BoldReports.DataExtensions.SSAS
                 _customProperties = value;
             }
         }
+
+        public event ParseExpressionEventHandler ParseExpression;
+
+        public event EvaluateExpressionEventHandler EvaluateExpression;
 
         public SSASDataExtension()
         {
@@ -125,6 +134,35 @@ namespace BoldReports.DataExtensions.SSAS
             {
                 connection.Close();
                 connection.Dispose();
+            }
+        }
+
+        public DataTable GetDatabases(out string error)
+        {
+            using (AdomdConnection connection = new AdomdConnection(GetConnectionString()))
+            {
+                try
+                {
+                    error = string.Empty;
+                    connection.Open();
+                    DataTable databases = new DataTable();
+                    databases.Columns.Add("DataBase", typeof(string));
+                    foreach (DataRow catalog in connection.GetSchemaDataSet("DBSCHEMA_CATALOGS", null).Tables[0].Rows)
+                    {
+                        databases.Rows.Add(catalog["CATALOG_NAME"]);
+                    }
+                    return databases;
+                }
+                catch (Exception ex)
+                {
+                    error = ex.Message;
+                    error.LogError(ex, MethodBase.GetCurrentMethod());
+                    return null;
+                }
+                finally
+                {
+                    connection.Close();
+                }
             }
         }
 

@@ -11,6 +11,15 @@ namespace BoldReports.Web
     public class ReportParameterInfo
     {
         /// <summary>
+        /// Initializes a new instance of the <see cref="ReportParameterInfo"/> class with no values.
+        /// </summary>
+        public ReportParameterInfo()
+        {
+            this.Values = new List<string>();
+            this.Labels = new List<string>();
+        }
+
+        /// <summary>
         /// Gets or sets the parameter name.
         /// </summary>
         [JsonProperty]
@@ -62,7 +71,7 @@ namespace BoldReports.Web
         /// Gets or sets a value indicating whether the parameter is hidden.
         /// </summary>
         [JsonProperty]
-        public bool Hidden { get; set; }
+        public bool? Hidden { get; set; }
 
         /// <summary>
         /// Gets or sets a value indicating whether a date parameter shows its time.

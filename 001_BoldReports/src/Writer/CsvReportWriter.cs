@@ -977,7 +977,14 @@ namespace BoldReports.Writer
                         group.HeaderInfo.DisposeEvalObjects();
                     }
 
-                    this.WriteTablixRowGroups(tablixModel, group.Groups, true);
+                    if (group.Groups.Count > 0)
+                    {
+                        this.WriteTablixRowGroups(tablixModel, group.Groups, true);
+                    }
+                    else
+                    {
+                        this.WriterTablixRowGroupChild(tablixModel, new List<TablixGroupInfo> { group }, true);
+                    }
                     if (group.Type != GroupType.None)
                     {
                         this.ResetValues(group.Info.Name);
@@ -1073,7 +1080,14 @@ namespace BoldReports.Writer
                         group.HeaderInfo.DisposeEvalObjects();
                     }
 
-                    this.WriteTablixColumnGroups(tablixModel, rowInfo, group.Groups, true);
+                    if (group.Groups.Count > 0)
+                    {
+                        this.WriteTablixColumnGroups(tablixModel, rowInfo, group.Groups, true);
+                    }
+                    else
+                    {
+                        this.WriterTablixColumnGroupChild(tablixModel, rowInfo, new List<TablixGroupInfo> { group }, true);
+                    }
                     if (group.Type != GroupType.None)
                     {
                         this.ResetValues(group.Info.Name);

@@ -488,6 +488,7 @@ namespace BoldReports.Writer
             Default = 0,
             PhantomJS = 1,
             External = 2,
+            WebBrowser = 3,
         }
 
         /// <summary>

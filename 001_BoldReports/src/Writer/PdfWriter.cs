@@ -384,7 +384,7 @@ namespace BoldReports.Writer
                             {
                                 double room = width - current.LeftIndent - current.RightIndent - current.Width;
                                 string trimmed = text.TrimEnd(' ');
-                                double wordWidth = this.graphics.MeasureString(trimmed, font).Width;
+                                double wordWidth = this.Measure(trimmed, font);
                                 if (wordWidth > room && current.Fragments.Count > 0)
                                 {
                                     current = newLine(false);
@@ -393,7 +393,7 @@ namespace BoldReports.Writer
                                 }
 
                                 int length = text.Length;
-                                while (length > 1 && this.graphics.MeasureString(text.Substring(0, length).TrimEnd(' '), font).Width > room)
+                                while (length > 1 && this.Measure(text.Substring(0, length).TrimEnd(' '), font) > room)
                                 {
                                     length--;
                                 }
@@ -405,8 +405,8 @@ namespace BoldReports.Writer
                                     Font = font,
                                     Brush = brush,
                                     Action = run.ActionInfoExpVal,
-                                    Width = this.graphics.MeasureString(fitted, font).Width,
-                                    TrailingSpace = fitted.Length > fitted.TrimEnd(' ').Length ? this.graphics.MeasureString(" ", font).Width * (fitted.Length - fitted.TrimEnd(' ').Length) : 0
+                                    Width = this.Measure(fitted, font),
+                                    TrailingSpace = this.Measure(fitted, font) - this.Measure(fitted.TrimEnd(' '), font)
                                 });
                                 text = text.Substring(length);
                             }
@@ -420,6 +420,11 @@ namespace BoldReports.Writer
                 }
 
                 current.SpaceAfter = paragraph.SpaceAfter;
+            }
+
+            private double Measure(string text, XFont font)
+            {
+                return text.Length == 0 ? 0 : this.graphics.MeasureString(text, font).Width;
             }
 
             /// <summary>

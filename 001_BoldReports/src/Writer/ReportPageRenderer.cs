@@ -334,7 +334,13 @@ namespace BoldReports.Writer
             }
 
             ReportItemLocationInfo location = item.GetMargin(Math.Max(itemPage, 0), ReportItemViewMode.Print);
-            return new RectangleF(origin.X + (float)location.Left, origin.Y + (float)location.Top, (float)location.Width, (float)location.Height);
+
+            // As the layout places them, the pages of an item below its first row of pages start at the top of the
+            // body, and those right of its first column of pages at the left.
+            int columnCount = item.PrintPageColumnCount > 1 ? item.PrintPageColumnCount : 1;
+            double left = itemPage > 0 && itemPage % columnCount != 0 ? 0 : location.Left;
+            double top = itemPage >= columnCount ? 0 : location.Top;
+            return new RectangleF(origin.X + (float)left, origin.Y + (float)top, (float)location.Width, (float)location.Height);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using BoldReports.RDL.Internal;
+using BoldReports.Web;
 namespace BoldReports.Windows
 {
     using System;
@@ -78,7 +79,7 @@ namespace BoldReports.Windows
             string toolTip = "Click here for more details.";
             this.InitializeComponent();
             this.Tag = reportItem.ErrorInformation;
-            if (!ReportUtil.IsDataRegionModel(reportItem) && (reportItem.ParentModel == null || reportItem.ParentModel.ModelType != DOM.ModelTypes.TablixCellModel))
+            if (!ReportUtil.IsDataRegionModel(reportItem) && (reportItem.ParentModel == null || reportItem.ParentModel.ModelType != ModelType.TablixModel))
             {
                 this.Height = 30;
                 this.Width = 80;
@@ -95,7 +96,7 @@ namespace BoldReports.Windows
                 this.txtBox_ErrorText.Text = "#Error";
                 toolTip = "An error occurred while rendering '" + reportItem.ModelType.ToString().Replace("Model", "") + "' report item, Click here for more detail";
             }
-            if (reportItem != null && reportItem.ParentModel != null && reportItem.ParentModel.ModelType == DOM.ModelTypes.TablixCellModel)
+            if (reportItem != null && reportItem.ParentModel != null && reportItem.ParentModel.ModelType == ModelType.TablixModel)
             {
                 this.BorderThickness = new Thickness(1.3);
                 this.BorderBrush = ReportingBrushConverter.ConvertFromInvariantString("#D5D8DC");

@@ -361,7 +361,7 @@ namespace BoldReports.Intenal.Server
                     status = Service2010.IsExecuted;
                 }
             }
-            items = reportItem;
+            items = reportItem != null ? reportItem.Where(item => item.Type == type).ToList() : null;
             return status;
         }
 

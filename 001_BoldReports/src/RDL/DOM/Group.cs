@@ -28,6 +28,9 @@ namespace BoldReports.RDL.DOM
         /// <param name="serializer">The report serializer.</param>
         public Group(ReportSerializer serializer)
         {
+            // A detail group is often written <Group Name="Details" />: the loop ends on it at once.
+            if (serializer.HasAttribute("Name"))
+                this.Name = serializer.GetAttribute("Name");
             while (!serializer.IsEndElement("Group"))
             {
                 if (!serializer.CanIgnore())

@@ -922,6 +922,18 @@ namespace BoldReports.RDL.Data
             {
                 model = new CustomReportItemModel(reportItem, this, isTablixChild, keepTogether);
             }
+            else if (reportItem is Chart)
+            {
+                model = new ChartModel(reportItem, this, isTablixChild, keepTogether);
+            }
+            else if (reportItem is GaugePanel)
+            {
+                model = new GaugeModel(reportItem, this, isTablixChild, keepTogether);
+            }
+            else if (reportItem is Map)
+            {
+                model = new MapModel(reportItem, this, isTablixChild, keepTogether);
+            }
 
             this.ExpressionEngine.ReportItemName = previousItemName;
             this.ExpressionEngine.ReportItemModel = previousItemModel;

@@ -298,8 +298,7 @@ namespace BoldReports.RDL.ItemModel
         }
 
         /// <summary>
-        /// Parses the definition of a series hierarchy, or makes a category member's group node; a dynamic node becomes
-        /// the scope of what is parsed under it until the caller pops it.
+        /// Parses the series hierarchy as the chart defines it; the copies under the category leaves are made from it.
         /// </summary>
         private void ParseMembers(ChartMembers members, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartGroupType groupType, string suffix)
         {
@@ -317,6 +316,10 @@ namespace BoldReports.RDL.ItemModel
             }
         }
 
+        /// <summary>
+        /// Makes the group node of a member; a dynamic node becomes the scope of what is parsed under it until the caller
+        /// pops it.
+        /// </summary>
         private ChartGroupInfo CreateNode(ChartMember member, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartGroupType groupType, string suffix)
         {
             ChartGroupInfo node = new ChartGroupInfo();

@@ -8,6 +8,7 @@ using BoldReports.ItemModels;
 using BoldReports.RDL.Data;
 using BoldReports.RDL.DOM;
 using BoldReports.RDL.Internal;
+using BoldReports.Util.Shape;
 using Newtonsoft.Json;
 
 namespace BoldReports.RDL.ItemModel
@@ -755,29 +756,51 @@ namespace BoldReports.RDL.ItemModel
                 polygon.UseCustomCenterPointTemplate = TryParse<bool>(polygonExp.UseCustomCenterPointTemplate);
                 polygon.MapCenterPointTemplate = this.GetPointTemplateExpVal(polygonExp.MapCenterPointTemplate);
                 polygon.MapFields["VectorData"] = polygonExp.SpatialElement.VectorData;
-                polygonLayer.MapPolygons.Add(polygon);
-                object key = null;
-                if (bindingPair != null && polygon.MapFields.ContainsKey(bindingPair.FieldName))
+                this.AddPolygon(polygonLayer, polygon, bindingPair, boundData);
+            }
+            if (polygonLayerExp.MapPolygons.Count == 0 && polygonLayer.MapSpatialData != null && polygonLayer.MapSpatialData.MapShapefile != null
+                && !string.IsNullOrEmpty(polygonLayer.MapSpatialData.MapShapefile.Source))
+            {
+                // The shapes of a shape file are bound by the fields of their rows in the file's .dbf.
+                Uri source = new Uri(polygonLayer.MapSpatialData.MapShapefile.Source, UriKind.RelativeOrAbsolute);
+                ShapeFileDBFReader reader = new ShapeFileDBFReader();
+                reader.ReadDBFData((source.IsAbsoluteUri ? source.LocalPath : polygonLayer.MapSpatialData.MapShapefile.Source).Replace(".shp", ".dbf"));
+                foreach (DBFValues row in reader.DBFData.DBFFields)
                 {
-                    key = polygon.MapFields[bindingPair.FieldName];
+                    MapPolygonExpVal polygon = new MapPolygonExpVal();
+                    polygon.MapFields = row.GroupBy(field => field.Key).ToDictionary(group => group.Key, group => (object)group.First().Value);
+                    this.AddPolygon(polygonLayer, polygon, bindingPair, boundData);
                 }
-                ReportingMapData data;
-                string keyText = Convert.ToString(key, CultureInfo.InvariantCulture);
-                if (keyText != null && boundData.TryGetValue(keyText, out data))
-                {
-                    data.Value = key;
-                }
-                else
-                {
-                    data = new ReportingMapData() { Value = key };
-                }
-                polygonLayer.MapModelData.Add(data);
             }
             if (ruleExp != null)
             {
                 polygonLayer.MapPolygonRules = new MapPolygonRulesExpVal() { MapColorRule = this.GetColorRuleExpVal(ruleExp, polygonLayer.MapModelData) };
             }
             return polygonLayer;
+        }
+
+        /// <summary>
+        /// Adds a polygon and its data entry: its binding field value, with the data bound to that value if any.
+        /// </summary>
+        private void AddPolygon(MapPolygonLayerExpVal polygonLayer, MapPolygonExpVal polygon, MapBindingFieldPairExp bindingPair, Dictionary<string, ReportingMapData> boundData)
+        {
+            polygonLayer.MapPolygons.Add(polygon);
+            object key = null;
+            if (bindingPair != null && polygon.MapFields.ContainsKey(bindingPair.FieldName))
+            {
+                key = polygon.MapFields[bindingPair.FieldName];
+            }
+            ReportingMapData data;
+            string keyText = Convert.ToString(key, CultureInfo.InvariantCulture);
+            if (keyText != null && boundData.TryGetValue(keyText, out data))
+            {
+                data.Value = key;
+            }
+            else
+            {
+                data = new ReportingMapData() { Value = key };
+            }
+            polygonLayer.MapModelData.Add(data);
         }
 
         /// <summary>

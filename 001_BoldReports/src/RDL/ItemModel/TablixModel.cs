@@ -1183,6 +1183,47 @@ namespace BoldReports.RDL.ItemModel
 
         #endregion
 
+        #region Layout
+
+        public override bool UpdateSize()
+        {
+            if (this.Data != null)
+            {
+                foreach (TablixCellInfo cell in this.Data.SelectMany(row => row.CellInfo).Where(cell => cell != null && cell.ItemModel != null))
+                {
+                    cell.ItemModel.UpdateSize();
+                }
+            }
+            return base.UpdateSize();
+        }
+
+        public override bool UpdateWidth(double firstPageWidth, LayoutReportItemModel locationInfo, double preferredWidth, ReportItemViewMode itemViewMode)
+        {
+            if (base.UpdateWidth(firstPageWidth, locationInfo, preferredWidth, itemViewMode))
+            {
+                return true;
+            }
+            TablixPageLayout.UpdateWidth(this, firstPageWidth, locationInfo, preferredWidth, itemViewMode);
+            return true;
+        }
+
+        public override bool UpdateHeight(double firstPageHeight, LayoutReportItemModel locationInfo, double preferredHeight, ReportItemViewMode itemViewMode)
+        {
+            if (base.UpdateHeight(firstPageHeight, locationInfo, preferredHeight, itemViewMode))
+            {
+                return true;
+            }
+            TablixPageLayout.UpdateHeight(this, firstPageHeight, locationInfo, preferredHeight, itemViewMode);
+            return true;
+        }
+
+        public override List<ReportPageInfo> GetPageInfo(ReportItemViewMode updateMode)
+        {
+            return TablixPageLayout.GetPageInfo(this, updateMode);
+        }
+
+        #endregion
+
         #region Model
 
         public override IReportItemModeler GetModel()

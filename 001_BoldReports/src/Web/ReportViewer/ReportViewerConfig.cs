@@ -189,8 +189,8 @@ namespace BoldReports.Web.ReportViewer
             var internalHelper = new ReportViewerInternalHelper();
             internalHelper.ApiController = reportController;
             SetHelperProperties(internalHelper, reportController);
-            var data = internalHelper.GetReportingServer();
             internalHelper.JsonArray = jsonArray;
+            var data = internalHelper.GetReportingServer();
             internalHelper.Dispose();
             return data;
         }

@@ -16,8 +16,6 @@ using System.Globalization;
 using System.Net;
 using Syncfusion.Reports.EJ.Server;
 using BoldReports.Writer;
-using BoldReports.Web.ReportViewer.DrillThrough;
-using BoldReports.Web.ReportViewer.SubReport;
 using BoldReports.RDL.DOM;
 using BoldReports.ServerProcessor;
 

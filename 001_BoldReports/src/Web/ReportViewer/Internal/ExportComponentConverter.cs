@@ -58,7 +58,7 @@ namespace BoldReports.Web.ReportViewer.Internal
                     _browser = new WebBrowser {
                         ScriptErrorsSuppressed = true,
                         WebBrowserShortcutsEnabled = false,
-                        Size = new Size(1200, 900)
+                        Size = new System.Drawing.Size(1200, 900)
                     };
                 }
                 return _browser;
@@ -379,7 +379,7 @@ namespace BoldReports.Web.ReportViewer.Internal
                         Environment.CurrentDirectory = currentdirectory;
                     }
                     if (errorMessage != null) //errorCommentFrom WebBrowser
-                        BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, sMessageId: "RE0575", sSource: this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", sProcedureName: "DataVisualization", sDBProduct: null, sDBSXState: null, sDetails: errorMessage, sHelpFile: null, ex: null, sType: null, eSeverity: null);
+                        BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, "RE0575", this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", "DataVisualization", null, null, errorMessage);
                     try
                     {
                         if (System.IO.File.Exists(jsonFilePath))
@@ -394,14 +394,14 @@ namespace BoldReports.Web.ReportViewer.Internal
                     }
                     catch (Exception ex)
                     {
-                        BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, sMessageId: "RE0575", sSource: this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", sProcedureName: "DataVisualization", sDBProduct: null, sDBSXState: null, sDetails: ex.Message, sHelpFile: ex.StackTrace, ex: ex, sType: null, eSeverity: null);
+                        BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, "RE0575", this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", "DataVisualization", null, null, ex.Message, ex.StackTrace, ex);
                     }
                     return exportImages;
                 }
             }
             catch (Exception ex)
             {
-                BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, sMessageId: "RE0575", sSource: this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", sProcedureName: "DataVisualization", sDBProduct: null, sDBSXState: null, sDetails: ex.Message, sHelpFile: ex.StackTrace, ex: ex, sType: null, eSeverity: null);
+                BoldReports.RDL.Internal.ReportUtil.UpdateException(ReportModel.CommonProperties, "RE0575", this.IsWebBrowser ? "WebBrowser Control" : "PhantomJS", "DataVisualization", null, null, ex.Message, ex.StackTrace, ex);
             }
             return null;
         }

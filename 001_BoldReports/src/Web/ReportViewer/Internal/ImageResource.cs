@@ -51,6 +51,10 @@ namespace BoldReports.Web.ReportViewer.Internal
 
         private string GetMimeType(ImageFormats imagesFormat)
         {
+            if (imagesFormat == ImageFormats.Svg)
+            {
+                return "image/svg+xml";
+            }
             ImageCodecInfo[] encoders = ImageCodecInfo.GetImageEncoders();
             ImageFormat imageFormat = GetImageFormat(format);
             foreach (ImageCodecInfo encoder in encoders)

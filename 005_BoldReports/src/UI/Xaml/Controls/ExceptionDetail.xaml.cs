@@ -5,7 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using BoldReports.RDL.Internal;
-using BoldReports.Windows;
+using BoldReports.Web;
 using BoldReports.WPF.Resources;
 
 namespace BoldReports.UI.Xaml.Controls
