@@ -1,7 +1,6 @@
 // Part of the SSAS stand-in (see Program.cs): the server's own data, read from a JSON file. A catalog holds cubes;
 // a cube has attribute hierarchies (one level each, named like the hierarchy, members taken from a field of the
 // facts), measures (Sum or Count over the facts) and its fact rows.
-using System.Globalization;
 using System.Text.Json;
 
 namespace SsasServer;

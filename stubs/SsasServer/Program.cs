@@ -9,7 +9,6 @@
 // Run: dotnet SsasServer.dll --urls http://127.0.0.1:5200 [--data <file.json>]   (default: Data/Sales.json beside it)
 using System.Collections.Concurrent;
 using System.Text;
-using System.Xml;
 using System.Xml.Linq;
 using SsasServer;
 
@@ -29,7 +28,6 @@ app.MapPost("/{**path}", async (HttpContext context) =>
     }
 
     XDocument request = await XDocument.LoadAsync(context.Request.Body, LoadOptions.None, context.RequestAborted);
-    if (Environment.GetEnvironmentVariable("SSAS_TRACE") != null) Console.Error.WriteLine(">>> " + request);//TRACE
     XElement header = request.Root.Element(Xmla.Soap + "Header");
     XElement body = request.Root.Element(Xmla.Soap + "Body")?.Elements().FirstOrDefault();
     XElement answer;
@@ -52,7 +50,6 @@ app.MapPost("/{**path}", async (HttpContext context) =>
     var envelope = new XElement(Xmla.Soap + "Envelope",
         sessionId == null ? null : new XElement(Xmla.Soap + "Header", new XElement(Xmla.Namespace + "Session", new XAttribute("SessionId", sessionId))),
         new XElement(Xmla.Soap + "Body", answer));
-    if (Environment.GetEnvironmentVariable("SSAS_TRACE") != null) Console.Error.WriteLine("<<< " + envelope);//TRACE
     context.Response.ContentType = "text/xml";
     await context.Response.WriteAsync(envelope.ToString(SaveOptions.DisableFormatting), Encoding.UTF8);
 });

@@ -1241,7 +1241,7 @@ namespace BoldReports.RDL.Data
                 {
                     //Added for avoid the rectangle rendering in all pages in print layout
                     if ((ModelType == ModelType.None || ModelType == RDL.Internal.ModelType.RectangleModel || ModelType == ModelType.SubReportModel
-                        || ModelType == ModelType.TextBoxModel || ModelType == ModelType.ImageModel) && PrintPageColumnCount != 0)
+                        || ModelType == ModelType.TextBoxModel || ModelType == ModelType.ImageModel || ModelType == ModelType.TablixModel) && PrintPageColumnCount != 0)
                     {
                         margin.Left = page % PrintPageColumnCount == 0 ? locationInfo.ActualLeft : 0;
                         margin.Top = page < PrintPageColumnCount ? locationInfo.ActualTop : 0;
