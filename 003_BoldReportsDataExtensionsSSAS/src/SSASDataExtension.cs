@@ -147,7 +147,7 @@ namespace BoldReports.DataExtensions.SSAS
                     connection.Open();
                     DataTable databases = new DataTable();
                     databases.Columns.Add("DataBase", typeof(string));
-                    foreach (DataRow catalog in connection.GetSchemaDataSet("DBSCHEMA_CATALOGS", null).Tables[0].Rows)
+                    foreach (System.Data.DataRow catalog in connection.GetSchemaDataSet("DBSCHEMA_CATALOGS", null).Tables[0].Rows)
                     {
                         databases.Rows.Add(catalog["CATALOG_NAME"]);
                     }

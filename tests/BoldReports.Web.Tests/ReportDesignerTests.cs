@@ -149,9 +149,10 @@ namespace BoldReports.Web.Tests
         {
             var designer = new DesignerController();
             string model = OpenUploadedReport(designer);
-            JToken answer = Act(designer, "PreviewReport", new { reportJSON = model, reportAction = "ReportLoad", reportViewerToken = designer.Token });
-            Assert.DoesNotContain("Sf_Exception", answer.ToString());
-            Assert.Contains("Sales report", Act(designer, "PreviewReport", new { reportJSON = model, reportAction = "GetPageModel", reportViewerToken = designer.Token, pageindex = 1 }).ToString());
+            JToken load = Act(designer, "PreviewReport", new { reportJSON = model, reportAction = "ReportLoad" });
+            Assert.Empty(load["ExceptionDetails"]);
+            JToken page = Act(designer, "PreviewReport", new { reportJSON = model, reportAction = "GetPageModel", reportViewerToken = (string)load["reportViewerToken"], pageIndex = 1 });
+            Assert.Contains("Sales report", page["PageModel"].ToString());
         }
 
         [Fact]

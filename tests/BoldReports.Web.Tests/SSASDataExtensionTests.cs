@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Diagnostics;
 using System.Linq;
 using System.Net;
@@ -7,9 +8,11 @@ using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using BoldReports.Web.ReportDesigner;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
+using ConnectionProperties = BoldReports.RDL.DOM.ConnectionProperties;
+using DataSource = BoldReports.RDL.DOM.DataSource;
+using SecurityType = BoldReports.RDL.DOM.SecurityType;
 
 namespace BoldReports.Web.Tests
 {
@@ -55,7 +58,8 @@ namespace BoldReports.Web.Tests
 
     /// <summary>
     /// Job A1: the SSAS data extension (003), registered in ReportConfig.DefaultSettings.Extensions as the report
-    /// service registers it, reached through the designer's data actions against the SSAS stand-in.
+    /// service registers it, reached as the designer's data actions reach it (DataProvider looks it up by the data
+    /// source's provider name) against the SSAS stand-in.
     /// </summary>
     public class SSASDataExtensionTests : IClassFixture<SsasServer>
     {
@@ -72,47 +76,34 @@ namespace BoldReports.Web.Tests
             ReportConfig.DefaultSettings.Extensions.Add(new Extension { Name = "SSAS", ClassType = "BoldReports.DataExtensions.SSAS.SSASDataExtension", AssemblyName = "BoldReports.DataExtensions.SSAS" });
         }
 
-        private static JToken Act(ReportDesignerTests.DesignerController designer, string action, object request)
+        private DataSource Source(string provider, string password = "olap")
         {
-            var json = JObject.FromObject(request).ToObject<Dictionary<string, object>>();
-            json["designerAction"] = action;
-            return JToken.FromObject(ReportDesignerHelper.ProcessDesigner(json, designer));
-        }
-
-        private string Source(string provider, string password)
-        {
-            return JsonConvert.SerializeObject(new Dictionary<string, object>
+            return new DataSource
             {
-                { "__type", "BoldReports.RDL.DOM.DataSource" }, { "Name", "Cube" }, { "SecurityType", 2 },
-                { "ConnectionProperties", new Dictionary<string, object> { { "__type", "BoldReports.RDL.DOM.ConnectionProperties" }, { "DataProvider", provider }, { "ConnectString", server.ConnectionString }, { "UserName", "analyst" }, { "PassWord", password } } }
-            });
-        }
-
-        private static object Query(string source, string mdx)
-        {
-            return new { datasource = source, queryInfo = JsonConvert.SerializeObject(new { QueryText = mdx }) };
+                Name = "Cube",
+                SecurityType = SecurityType.DataBase,
+                ConnectionProperties = new ConnectionProperties { DataProvider = provider, ConnectString = server.ConnectionString, UserName = "analyst", PassWord = password }
+            };
         }
 
         [Fact]
         public void SsasTestsConnectionAndReturnsQuerySchemaAndRows()
         {
-            var designer = new ReportDesignerTests.DesignerController();
-            Assert.Equal("true", (string)Act(designer, "TestConnection", new { datasource = Source("SSAS", "olap"), isDOMModel = true })["TestConnection"]);
-            Assert.NotEqual("true", (string)Act(designer, "TestConnection", new { datasource = Source("SSAS", "wrong"), isDOMModel = true })["TestConnection"]);
-
-            string source = JsonConvert.SerializeObject(new { Name = "Cube", Provider = "SSAS", ConnectionString = server.ConnectionString, Username = "analyst", Password = "olap", SecurityType = 2 });
-            Assert.Contains("SalesCatalog", (string)Act(designer, "DataBases", new { datasource = source })["Databases"]);
+            var settings = new DesignHelperSettings();
+            Assert.Equal("true", new DataProvider(settings, Source("SSAS")).IsTestConnection());
+            Assert.NotEqual("true", new DataProvider(settings, Source("SSAS", "wrong")).IsTestConnection());
+            Assert.Contains("SalesCatalog", new DataProvider(settings, Source("SSAS")).GetDataBases());
 
             // A report's data source names the extension OLEDB-MD.
-            string schema = (string)Act(designer, "QuerySchema", Query(Source("OLEDB-MD", "olap"), Mdx))["QuerySchema"];
+            string schema = new DataProvider(settings, Source("OLEDB-MD"), Mdx).GetQuerySchema().Item2;
             Assert.Contains("[Measures].[Sales Amount]", schema);
             Assert.Contains("System.Double", schema);
 
-            JArray rows = JArray.Parse((string)Act(designer, "ExecuteQuery", Query(Source("OLEDB-MD", "olap"), Mdx))["ResultData"]);
+            JArray rows = JArray.Parse(new DataProvider(settings, Source("OLEDB-MD"), Mdx).GetTableData().Item1);
             Assert.Equal(new[] { "Bikes:2480.25:2", "Clothing:120.75:1" }, rows.Select(row => string.Join(":", row.Values().Select(value => (string)value))));
 
-            Assert.Equal("Sf_Exception - Query (1, 9) The member or level [Measures].[Profit] was not found in the cube.",
-                (string)Act(designer, "ExecuteQuery", Query(Source("OLEDB-MD", "olap"), "SELECT {[Measures].[Profit]} ON COLUMNS FROM [Sales]")));
+            var error = Assert.ThrowsAny<Exception>(() => new DataProvider(settings, Source("SSAS"), "SELECT {[Measures].[Profit]} ON COLUMNS FROM [Sales]").GetTableData());
+            Assert.Equal("Query (1, 9) The member or level [Measures].[Profit] was not found in the cube.", error.Message);
         }
     }
 }

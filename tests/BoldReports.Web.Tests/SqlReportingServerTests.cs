@@ -27,22 +27,6 @@ namespace BoldReports.Web.Tests
 
         private readonly SoapReportServer server2010;
 
-        private class ViewerController : IReportController
-        {
-            internal string ServerUrl;
-
-            public void OnInitReportOptions(ReportViewerOptions reportOption)
-            {
-                reportOption.ReportModel.ReportServerUrl = this.ServerUrl;
-                reportOption.ReportModel.ReportPath = "/Sales/ServerSales";
-                reportOption.ReportModel.ProcessingMode = ProcessingMode.Remote;
-            }
-
-            public void OnReportLoaded(ReportViewerOptions reportOption)
-            {
-            }
-        }
-
         public SqlReportingServerTests()
         {
             ReportConfig.DefaultSettings = ReportConfig.DefaultSettings ?? new ReportSettings();
@@ -74,11 +58,11 @@ namespace BoldReports.Web.Tests
             return port;
         }
 
-        private static JToken Act(object controller, string key, string action, object request)
+        private static JToken Act(ReportDesignerTests.DesignerController controller, string key, string action, object request)
         {
             var json = JObject.FromObject(request).ToObject<Dictionary<string, object>>();
             json[key] = action;
-            return JToken.FromObject(key == "reportAction" ? ReportHelper.ProcessReport(json, (IReportController)controller) : ReportDesignerHelper.ProcessDesigner(json, (IReportDesignerController)controller));
+            return JToken.FromObject(key == "reportAction" ? ReportHelper.ProcessReport(json, controller) : ReportDesignerHelper.ProcessDesigner(json, controller));
         }
 
         [Fact]
@@ -86,10 +70,10 @@ namespace BoldReports.Web.Tests
         {
             foreach (string url in new[] { this.server.Url + "ReportServer/ReportService2005.asmx", this.server2010.Url + "ReportServer/ReportService2010.asmx" })
             {
-                var viewer = new ViewerController { ServerUrl = url };
+                var viewer = new ReportDesignerTests.DesignerController();
                 string token = Guid.NewGuid().ToString("N");
-                Assert.DoesNotContain("Sf_Exception", Act(viewer, "reportAction", "ReportLoad", new { reportViewerToken = token, reportPath = "/Sales/ServerSales" }).ToString());
-                Assert.Contains("Total East: 219.75", Act(viewer, "reportAction", "GetPageModel", new { reportViewerToken = token, pageindex = 1 }).ToString());
+                Assert.DoesNotContain("Sf_Exception", Act(viewer, "reportAction", "ReportLoad", new { reportViewerToken = token, reportServerUrl = url, reportPath = "/Sales/ServerSales", processingMode = "Remote" }).ToString());
+                Assert.Contains("Total East: 219.75", Act(viewer, "reportAction", "GetPageModel", new { reportViewerToken = token, pageIndex = 1 }).ToString());
             }
         }
 

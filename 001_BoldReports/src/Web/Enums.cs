@@ -57,6 +57,11 @@ namespace BoldReports.Web
         Bookmark,
 
         /// <summary>
+        /// Gives the document map of the report.
+        /// </summary>
+        DocumentMapNodes,
+
+        /// <summary>
         /// Goes to a document map node.
         /// </summary>
         DocumentMap,

@@ -407,7 +407,7 @@ namespace BoldReports.RDL.DOM
                             break;
                         case "2010":
                             report.RDLType = RDLType.RDL2010;
-                            if (report.ReportSections.FirstOrDefault() == null || report.ReportSections.FirstOrDefault().Body == null)
+                            if (report.ReportSections == null || report.ReportSections.FirstOrDefault() == null || report.ReportSections.FirstOrDefault().Body == null)
                             {
                                 ErrorMessage = "The element 'Report' in namespace 'http://schemas.microsoft.com/sqlserver/reporting/2010/01/reportdefinition' has invalid child element";
                             }
@@ -421,7 +421,7 @@ namespace BoldReports.RDL.DOM
                             {
                                 ReportUtil.DefaultFontFamily = report.DefaultFontFamily;
                             }
-                            if (report.ReportSections.FirstOrDefault() == null || report.ReportSections.FirstOrDefault().Body == null)
+                            if (report.ReportSections == null || report.ReportSections.FirstOrDefault() == null || report.ReportSections.FirstOrDefault().Body == null)
                             {
                                 ErrorMessage = "The element 'Report' in namespace 'http://schemas.microsoft.com/sqlserver/reporting/2016/01/reportdefinition' has invalid child element";
                             }

@@ -621,7 +621,7 @@ namespace BoldReports.Web.ReportViewer.Internal
                 int pageNo = 0;
                 if (ExportJsonModels == null)
                     ExportJsonModels = new List<object>();
-                foreach (KeyValuePair<int, ReportPageInfo> page in pageModelFactory.PageDictionary)
+                foreach (KeyValuePair<int, ReportPageInfo> page in pageModelFactory.IsPrintMode ? pageModelFactory.PrintLayoutPageDictionary : pageModelFactory.FlowLayoutDictionary != null && pageModelFactory.FlowLayoutDictionary.Count > 0 ? pageModelFactory.FlowLayoutDictionary : pageModelFactory.PageDictionary)
                 {
                     if (page.Value.HasVisualizationItem)
                     {

@@ -224,13 +224,14 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
         }
 
         /// <summary>
-        /// Binds the "$type" names of the report object model to its types, as <see cref="RDLTypeResolver"/> does.
+        /// Binds the "$type" names of the report object model to its types through <see cref="RDLTypeResolver"/>,
+        /// with the assembly name (Mono's Type.GetType fails on a bare name when an assembly resolver is given).
         /// </summary>
         private class RDLTypeBinder : DefaultSerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
-                return new RDLTypeResolver().ResolveType(typeName);
+                return new RDLTypeResolver().ResolveType(typeName + ", " + assemblyName);
             }
         }
     }

@@ -1,0 +1,141 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
+using BoldReports.Processing;
+using BoldReports.Stubs.ExportImageRenderer;
+using BoldReports.Web.ReportViewer;
+using BoldReports.Writer;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace BoldReports.Web.Tests
+{
+    /// <summary>
+    /// Issue 14: ReportHelper answers the viewer's requests as a client sends them (no web server: the reports are kept
+    /// in MemoryCache). ViewerSales.rdlc shows a logo and a page of sales per region whose products a click on the region
+    /// hides, sorts by Amount, leaves out amounts under its parameter, and ends with a summary that has a bookmark
+    /// and a document map label. ViewerChart.rdlc holds a chart, drawn for exports by the "External" browser stand-in.
+    /// </summary>
+    public class ViewerTests : IReportController, IExecutionLogger
+    {
+        public class Sale
+        {
+            public string Year { get; set; }
+
+            public string Region { get; set; }
+
+            public string Product { get; set; }
+
+            public int Amount { get; set; }
+        }
+
+        private static readonly List<Sale> Sales = new List<Sale>
+        {
+            new Sale { Year = "2021", Region = "East", Product = "E1", Amount = 30 },
+            new Sale { Year = "2021", Region = "East", Product = "E2", Amount = 10 },
+            new Sale { Year = "2022", Region = "East", Product = "E3", Amount = 20 },
+            new Sale { Year = "2021", Region = "North", Product = "N1", Amount = 5 },
+            new Sale { Year = "2022", Region = "North", Product = "N2", Amount = 40 },
+            new Sale { Year = "2022", Region = "North", Product = "N3", Amount = 25 },
+            new Sale { Year = "2022", Region = "West", Product = "W1", Amount = 50 }
+        };
+
+        private readonly List<ExecutionInfo> executions = new List<ExecutionInfo>();
+
+        private ExternalImageExportSettings browser;
+
+        public void OnInitReportOptions(ReportViewerOptions reportOption)
+        {
+            reportOption.ReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
+            if (this.browser != null)
+            {
+                reportOption.ReportModel.ExportSettings = this.browser;
+                reportOption.ReportModel.ExportResources = new ExportResources { BrowserType = ExportResources.BrowserTypes.External, ResourcePath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString()) };
+            }
+        }
+
+        public void OnReportLoaded(ReportViewerOptions reportOption)
+        {
+        }
+
+        public void UpdateExecutionLog(ExecutionInfo executionInfo)
+        {
+            this.executions.Add(executionInfo);
+        }
+
+        private object Post(object request)
+        {
+            return ReportHelper.ProcessReport(JObject.FromObject(request).ToObject<Dictionary<string, object>>(), this);
+        }
+
+        private JObject PostJson(object request)
+        {
+            return JObject.FromObject(this.Post(request));
+        }
+
+        private static string[] Texts(JObject answer)
+        {
+            return answer["PageModel"]["BodyItems"].SelectTokens("$..RunText").Select(text => (string)text).Where(text => !string.IsNullOrEmpty(text)).ToArray();
+        }
+
+        private byte[] Export(string token, string format)
+        {
+            return ((HttpResponseMessage)this.Post(new { reportAction = "Export", reportViewerToken = token, exportType = format })).Content.ReadAsByteArrayAsync().Result;
+        }
+
+        [Fact]
+        public void TheViewerShowsPagesThatTheUserTogglesSortsNavigatesExportsAndClears()
+        {
+            JObject load = this.PostJson(new { reportAction = "ReportLoad", reportPath = "Data/ViewerSales.rdlc", parameters = new[] { new { Name = "MinAmount", Values = new[] { "10" } } } });
+            string token = (string)load["reportViewerToken"];
+            Assert.Equal(new[] { "10" }, load["Parameters"].Single()["Values"].ToObject<string[]>());
+
+            JObject page1 = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
+            Assert.Equal(3, (int)page1["TotalPages"]);
+            Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60", "E1", "30", "E2", "10", "E3", "20" }, Texts(page1));
+            Assert.Equal(new[] { "Region", "Product", "Amount", "North", "2", "65", "N2", "40", "N3", "25" }, Texts(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 2 })));
+
+            Assert.Equal(3, (int)this.PostJson(new { reportAction = "Bookmark", reportViewerToken = token, bookmarkId = "Summary" })["NavigateInfo"]["PageNo"]);
+            JToken node = this.PostJson(new { reportAction = "DocumentMapNodes", reportViewerToken = token })["DocumentMapNodes"].Single();
+            Assert.Equal("Summary", (string)node["NodeLabel"]);
+            Assert.Equal(3, (int)this.PostJson(new { reportAction = "DocumentMap", reportViewerToken = token, documentMapNodeId = (string)node["NodeId"] })["NavigateInfo"]["PageNo"]);
+
+            JObject sorted = this.PostJson(new { reportAction = "Sorting", reportViewerToken = token, pageIndex = 1, sortModel = new { ItemName = "AmountLabel", Sorting = "Up" } });
+            Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60", "E2", "10", "E3", "20", "E1", "30" }, Texts(sorted));
+            string toggle = (string)sorted.SelectTokens("$..ItemModel").Single(item => !string.IsNullOrEmpty((string)item["ToggleInfo"]))["Name"];
+            JObject toggled = this.PostJson(new { reportAction = "DrillDown", reportViewerToken = token, pageIndex = 1, drillDownModel = new { ToggleName = toggle } });
+            Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60" }, Texts(toggled).Take(6));
+            Assert.DoesNotContain("E1", Texts(toggled));
+
+            Assert.Equal("%PDF", Encoding.ASCII.GetString(this.Export(token, "PDF"), 0, 4));
+            Assert.Equal("PK", Encoding.ASCII.GetString(this.Export(token, "Excel"), 0, 2));
+            Assert.Contains(this.executions, execution => execution.Format == "PDF");
+
+            HttpResponseMessage image = (HttpResponseMessage)ReportHelper.GetResource((string)page1["PageModel"]["HeaderItems"].Single()["ImageSrc"], "image", false);
+            Assert.Equal("PNG", Encoding.ASCII.GetString(image.Content.ReadAsByteArrayAsync().Result, 1, 3));
+
+            Assert.True((bool)this.PostJson(new { reportAction = "ClearObjects", reportViewerToken = token })["Status"]);
+            Assert.NotNull(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })["Exception"]);
+        }
+
+        [Fact]
+        public void AReportPathThatDoesNotExistAnswersTheFileNotFoundError()
+        {
+            JObject answer = this.PostJson(new { reportAction = "ReportLoad", reportPath = "Data/Missing.rdlc" });
+            Assert.Contains("Data/Missing.rdlc", (string)answer["Exception"]["Message"]);
+        }
+
+        [Fact]
+        public void AnExportDrawsTheChartThroughTheExternalBrowser()
+        {
+            this.browser = new ExternalImageExportSettings();
+            string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "Data/ViewerChart.rdlc" })["reportViewerToken"];
+            string pdf = Encoding.ASCII.GetString(this.Export(token, "PDF"));
+            Assert.Equal(new[] { "SalesChart" }, this.browser.DrawnItems);
+            Assert.Contains("/Image", pdf);
+        }
+    }
+}
