@@ -155,7 +155,7 @@ namespace BoldReports.RDL.Internal
         /// <returns>Whether platform is Linux or not.</returns>
         internal static bool IsOSLinux()
         {
-            return false;
+            return System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Linux);
         }
 
         /// <summary>
@@ -164,7 +164,7 @@ namespace BoldReports.RDL.Internal
         /// <returns>Whether operating system is Mac or not.</returns>
         internal static bool IsOSMac()
         {
-            return false;
+            return System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.OSX);
         }
 
         /// <summary>
@@ -173,7 +173,7 @@ namespace BoldReports.RDL.Internal
         /// <returns>Whether operating system is Windows or not.</returns>
         internal static bool IsOSWindows()
         {
-            return true;
+            return System.Runtime.InteropServices.RuntimeInformation.IsOSPlatform(System.Runtime.InteropServices.OSPlatform.Windows);
         }
 
         //This method gets the XElement

@@ -298,10 +298,10 @@ namespace BoldReports.Web.ReportViewer.Internal
         }
 
         /// <summary>
-        /// Loads the report the request names: a report kept under the request's reportCacheID, or else the report
-        /// of the options the request and the host's OnInitReportOptions give (a stream, a report definition, a path
-        /// under the application's folder or a server report); then the host's OnReportLoaded runs and the request's
-        /// parameters and data source credentials are set.
+        /// Loads the report the request names, in place of one the viewer's token held: a report kept under the
+        /// request's reportCacheID, or else the report of the options the request and the host's OnInitReportOptions
+        /// give (a stream, a report definition, a path under the application's folder or a server report); then the
+        /// host's OnReportLoaded runs and the request's parameters and data source credentials are set.
         /// </summary>
         private object LoadReport()
         {
@@ -312,6 +312,11 @@ namespace BoldReports.Web.ReportViewer.Internal
                 this.ReportViewerControlToken = cacheId;
                 this.LayoutModel = cached;
                 return this.GetLoadAnswer(cached);
+            }
+
+            if (this.cacheHelper.GetCacheValue(this.ReportViewerControlToken, StorageContentType.ProcessedData) != null)
+            {
+                this.cacheHelper.RemoveCacheValue(this.ReportViewerControlToken);
             }
 
             ReportViewerModel viewerModel = new ReportViewerModel();
