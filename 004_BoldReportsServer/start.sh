@@ -37,6 +37,7 @@ cd "$root"
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
 dotnet build 004_BoldReportsServer/BoldReportsServer.csproj -nologo -v q > "$run/build.log" 2>&1 || { grep -E "error" "$run/build.log" | sort -u | head -20; exit 1; }
 dotnet build stubs/ReportServer/ReportServer.csproj -nologo -v q >> "$run/build.log" 2>&1 || { grep -E "error" "$run/build.log" | sort -u | head -20; exit 1; }
+dotnet build stubs/vbnc/vbnc.csproj -nologo -v q >> "$run/build.log" 2>&1 || { grep -E "error" "$run/build.log" | sort -u | head -20; exit 1; }
 
 # The site folder: what the project folder holds for the web server, and its bin/.
 site=$run/site
@@ -44,14 +45,17 @@ rm -rf "$site/bin"
 mkdir -p "$site/bin" "$site/App_Data"
 cp -r 004_BoldReportsServer/Global.asax 004_BoldReportsServer/Web.config 004_BoldReportsServer/log4net.config \
   004_BoldReportsServer/BoldLicense.txt 004_BoldReportsServer/ShapeData "$site/"
-cp 004_BoldReportsServer/bin/*.dll 004_BoldReportsServer/bin/*.pdb "$site/bin/"
+cp 004_BoldReportsServer/bin/*.dll 004_BoldReportsServer/bin/*.pdb 004_BoldReportsServer/bin/*.dll.config 004_BoldReportsServer/bin/*.so "$site/bin/"
 
 # The report-server stand-in writes the service's PrivateKeys.dat from its store's token key.
 nohup dotnet stubs/ReportServer/bin/Debug/net10.0/ReportServer.dll --urls "http://127.0.0.1:$rs_port" --store "$run/store" \
   --site-config "$site/Web.config" --keys-file "$site/App_Data/PrivateKeys.dat" > "$run/reportserver.log" 2>&1 &
 echo $! > "$run/reportserver.pid"
 
-MONO_IOMAP=all nohup fastcgi-mono-server4 "/applications=/reportservice:$site/" "/socket=tcp:127.0.0.1:$fcgi_port" \
+# Mono's VBCodeProvider runs vbnc from the PATH for a report's Code block: the stand-in (stubs/vbnc). ASP.NET runs
+# shadow copies of bin/ (Mono ignores the site's hostingEnvironment shadowCopyBinAssemblies), so ADOMD.NET's dll.config finds
+# libGetConsoleWindow.so through LD_LIBRARY_PATH.
+PATH="$root/stubs/vbnc/bin/Debug/net48:$PATH" LD_LIBRARY_PATH="$site/bin" MONO_IOMAP=all nohup fastcgi-mono-server4 "/applications=/reportservice:$site/" "/socket=tcp:127.0.0.1:$fcgi_port" \
   > "$run/fastcgi.log" 2>&1 &
 echo $! > "$run/fastcgi.pid"
 

@@ -22,7 +22,7 @@ namespace BoldReports.Server.Services
             Bold.Licensing.BoldLicenseProvider.RegisterLicense(text);
             System.Web.Http.CorsHttpConfigurationExtensions.EnableCors(GlobalConfiguration.Configuration);
             System.Web.Http.HttpRouteCollectionExtensions.MapHttpRoute(GlobalConfiguration.Configuration.Routes, "DefaultApi", "api/{controller}/{action}/{id}", new { id = RouteParameter.Optional });
-            ReportConfig.DefaultSettings = new ReportSettings() { MapSetting = GetMapSettings() };
+            ReportConfig.DefaultSettings = new ReportSettings() { MapSetting = GetMapSettings(), Extensions = new List<BoldReports.Web.Extension>() { new BoldReports.Web.Extension() { Name = "SSAS", ClassType = "BoldReports.DataExtensions.SSAS.SSASDataExtension", AssemblyName = "BoldReports.DataExtensions.SSAS" } } };
         }
 
         private MapSetting GetMapSettings()

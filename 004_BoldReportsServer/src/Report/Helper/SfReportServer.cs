@@ -19,6 +19,7 @@ using Newtonsoft.Json;
 using System.Web.Hosting;
 using BoldReports.RDL.DOM.Server;
 using BoldReports.Base.Logger;
+using DataSourceDefinition = BoldReports.RDL.DOM.Server.DataSourceDefinition;
 
 namespace BoldReports.Server.Report.Helper
 {
