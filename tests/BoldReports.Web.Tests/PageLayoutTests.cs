@@ -13,7 +13,8 @@ namespace BoldReports.Web.Tests
     /// <summary>
     /// Issue 10: PageModelFactory lays a report out on pages. PagedSales.rdlc holds a table grouped by region with a
     /// page break between the groups, a header row repeated on each new page and a footer "Page N of M"; each
-    /// region goes on a page of its own, under the header, in the print and in the flow layout.
+    /// region goes on a page of its own, under the header, in the print and in the flow layout; the footer is left off
+    /// the first page.
     /// </summary>
     public class PageLayoutTests
     {
@@ -83,6 +84,7 @@ namespace BoldReports.Web.Tests
 
                 factory.UpdateHeaderFooterLayout(page.Key, false, mode);
                 Assert.Equal("Page " + (page.Key + 1) + " of 3", Text(model.FooterReportItemModels[0]));
+                Assert.Equal(page.Key > 0, model.HasHeaderFooter(page.Key + 1, 3, false));
             }
         }
     }

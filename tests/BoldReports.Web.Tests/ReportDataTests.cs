@@ -16,7 +16,7 @@ namespace BoldReports.Web.Tests
     /// Issue 8 (job L8): a report evaluates into item models and ReportHelper.GetReportData returns their data as JSON.
     /// SalesByCity.rdlc holds a title text box (a parameter), a total text box (a dataset aggregate) and a table grouped
     /// by country and city, with a subtotal per city and per country, a grand total, detail rows toggled by the city
-    /// and an interactive sort on the amount.
+    /// and an interactive sort on the amount; the table leaves out amounts under 5.
     /// </summary>
     public class ReportDataTests
     {
@@ -70,10 +70,10 @@ namespace BoldReports.Web.Tests
             Assert.Equal("45", (string)items["SalesTotal"]["value"]);
             Assert.Equal(new[]
             {
-                "France|Paris|Wine|20|||", "France|Paris|Bread|3|||", "France|Paris|||23||", "France||||||23" ,
+                "France|Paris|Wine|20|||", "France|Paris|||20||", "France|||||20|",
                 "UK|London|Tea|10|||", "UK|London|Cake|5|||", "UK|London|||15||",
-                "UK|Leeds|Tea|7|||", "UK|Leeds|||7||", "UK||||||22",
-                "||||||45"
+                "UK|Leeds|Tea|7|||", "UK|Leeds|||7||", "UK|||||22|",
+                "||||||42"
             }, Rows(items["SalesTable"]));
             Assert.Equal("Title", (string)data["parameter"]["Title"]["prompt"]);
         }
@@ -102,11 +102,11 @@ namespace BoldReports.Web.Tests
             TablixModel tablix = model.BodyReportItemModels.OfType<TablixModel>().Single();
             List<string> products = tablix.GetItemData().DataRows.Cast<Dictionary<string, object>>()
                 .Where(row => row.ContainsKey("ProductBox")).Select(row => (string)row["ProductBox"]).ToList();
-            Assert.Equal(new[] { "Bread", "Wine", "Cake", "Tea", "Tea" }, products);
+            Assert.Equal(new[] { "Wine", "Cake", "Tea", "Tea" }, products);
 
             List<TablixGroupInfo> details = tablix.RowCollection.SelectMany(country => country.Groups).SelectMany(city => city.Groups)
                 .Where(group => group.Type == GroupType.Detail).ToList();
-            Assert.Equal(5, details.Count);
+            Assert.Equal(4, details.Count);
             Assert.All(details, detail => Assert.True(detail.Hidden && detail.IsToggle));
             Assert.True(((TextboxModel)tablix.Data[details[0].StartIndex].CellInfo[1].ItemModel).IsToggle);
         }

@@ -13,7 +13,8 @@ namespace BoldReports.Web.Tests
     /// Issue 11 (job L5, CSV and XML): ReportWriter loads ExportSales.rdlc, a table grouped by region, with the
     /// caller's data and saves it as CSV and as XML, to a stream and to a file. The CSV takes its delimiters, header
     /// and formatted or raw values from CsvOptions; the XML takes its element names, attributes and left-out items
-    /// from the DataElementName, DataElementStyle and DataElementOutput settings of the report.
+    /// from the DataElementName (a group's name where it has none), DataElementStyle and DataElementOutput settings
+    /// of the report.
     /// </summary>
     public class ReportWriterTests
     {

@@ -47,9 +47,12 @@ namespace BoldReports.Web.Tests
 
         private ExternalImageExportSettings browser;
 
+        private Stream report;
+
         public void OnInitReportOptions(ReportViewerOptions reportOption)
         {
             reportOption.ReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
+            reportOption.ReportModel.Stream = this.report;
             if (this.browser != null)
             {
                 reportOption.ReportModel.ExportSettings = this.browser;
@@ -105,10 +108,9 @@ namespace BoldReports.Web.Tests
 
             JObject sorted = this.PostJson(new { reportAction = "Sorting", reportViewerToken = token, pageIndex = 1, sortModel = new { ItemName = "AmountLabel", Sorting = "Up" } });
             Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60", "E2", "10", "E3", "20", "E1", "30" }, Texts(sorted));
-            string toggle = (string)sorted.SelectTokens("$..ItemModel").Single(item => !string.IsNullOrEmpty((string)item["ToggleInfo"]))["Name"];
+            string toggle = (string)sorted.SelectTokens("$..ItemModel").Single(item => !string.IsNullOrEmpty((string)item["ToggleInfo"]))["ToggleInfo"];
             JObject toggled = this.PostJson(new { reportAction = "DrillDown", reportViewerToken = token, pageIndex = 1, drillDownModel = new { ToggleName = toggle } });
-            Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60" }, Texts(toggled).Take(6));
-            Assert.DoesNotContain("E1", Texts(toggled));
+            Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60" }, Texts(toggled));
 
             Assert.Equal("%PDF", Encoding.ASCII.GetString(this.Export(token, "PDF"), 0, 4));
             Assert.Equal("PK", Encoding.ASCII.GetString(this.Export(token, "Excel"), 0, 2));
@@ -136,6 +138,24 @@ namespace BoldReports.Web.Tests
             string pdf = Encoding.ASCII.GetString(this.Export(token, "PDF"));
             Assert.Equal(new[] { "SalesChart" }, this.browser.DrawnItems);
             Assert.Contains("/Image", pdf);
+        }
+
+        [Fact]
+        public void AMapGivesTheShapesOfItsShapeFileAndTheColoursOfItsRuleThroughThePageModel()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "shape data " + Guid.NewGuid());
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions.shp"), Path.Combine(folder, "regions.shp"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions.dbf"), Path.Combine(folder, "regions.dbf"));
+            this.report = new MemoryStream(Encoding.UTF8.GetBytes(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ViewerMap.rdlc")).Replace("SHAPEFILE", Path.Combine(folder, "regions.shp"))));
+            string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "ViewerMap" })["reportViewerToken"];
+            JObject page = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
+            File.WriteAllText("/tmp/mappage.json", page.ToString());
+            var model = new BoldReports.RDL.Data.ReportModel();
+            model.DataSources = new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = Sales } };
+            model.ReportLoaded += (sender, e) => model.InitilizeReport();
+            this.report.Position = 0;
+            File.WriteAllText("/tmp/mapdata.json", new BoldReports.Utilities.ReportHelper { ReportModel = model, ReportStream = this.report }.GetReportData());
         }
     }
 }

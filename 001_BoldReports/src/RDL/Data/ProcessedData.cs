@@ -228,6 +228,43 @@ namespace BoldReports.RDL.Data
         }
 
         /// <summary>
+        /// Gives each data set that refers to a shared dataset the query of that shared dataset (a .rsd
+        /// beside the report, or the report server's), run on the report's data source that refers to
+        /// the shared dataset's data source, with the values the report passes to its parameters.
+        /// </summary>
+        public void UpdateSharedDataSets()
+        {
+            if (this.Report.DataSets == null)
+            {
+                return;
+            }
+
+            foreach (DataSet dataSet in this.Report.DataSets.Where(item => item.Query == null && item.SharedDataSet != null && !string.IsNullOrEmpty(item.SharedDataSet.SharedDataSetReference)))
+            {
+                string reference = dataSet.SharedDataSet.SharedDataSetReference;
+                string path = ReportUtil.GetAbsolutePath(reference, this.model.ReportPath, ".rsd");
+                List<BoldReports.RDL.DOM.Server.SharedDataSet> definitions = new ServerReportProcessor(this.model).GetSharedDataSetDefinitions(new List<string>() { System.IO.File.Exists(path) ? path : reference });
+                BoldReports.RDL.DOM.Server.SharedDataSet shared = definitions != null ? definitions.FirstOrDefault() : null;
+                if (shared == null || shared.DataSet == null || shared.DataSet.Query == null)
+                {
+                    throw ReportUtil.UpdateException(this.model.CommonProperties, "RE0008", reference, null, null, null,
+                        "The shared dataset '" + reference + "' is not found.", "", null, "UpdateSharedDataSets", "ProcessedData");
+                }
+
+                BoldReports.RDL.DOM.Server.SharedQuery query = shared.DataSet.Query;
+                DataSource dataSource = this.Report.DataSources == null ? null : this.Report.DataSources.FirstOrDefault(item => string.Equals(item.DataSourceReference, query.DataSourceReference, StringComparison.OrdinalIgnoreCase));
+                if (dataSource == null)
+                {
+                    dataSource = new DataSource() { Name = query.DataSourceReference, DataSourceReference = query.DataSourceReference };
+                    this.Report.DataSources = this.Report.DataSources ?? new DataSources();
+                    this.Report.DataSources.Add(dataSource);
+                }
+
+                dataSet.Query = new Query() { DataSourceName = dataSource.Name, CommandText = query.CommandText, CommandType = query.CommandType, Timeout = query.Timeout, QueryParameters = dataSet.SharedDataSet.QueryParameters };
+            }
+        }
+
+        /// <summary>
         /// Returns the items the filters keep.
         /// </summary>
         public IEnumerable FilterItemSoruce(IEnumerable dataSource, List<ExpFilter> filters)

@@ -574,6 +574,7 @@ namespace BoldReports.RDL.Data
             this.ExpressionEngine = new ExpressionEngine(this);
             this.ReportObject = new ReportClass(this);
             this.ProcessedData = new ProcessedData(this);
+            this.ProcessedData.UpdateSharedDataSets();
             this.UpdateReportCulture();
 
             this.ParameterModel = new ParameterModel(this);
@@ -1962,7 +1963,7 @@ namespace BoldReports.RDL.Data
         }
 
         /// <summary>
-        /// Returns whether the page header (or footer) is printed on the page.
+        /// Returns whether the page header (or footer) is printed on the page of the given number, counted from 1.
         /// </summary>
         public bool HasHeaderFooter(int pageNumber, int totalPages, bool isHeader)
         {
@@ -1972,12 +1973,12 @@ namespace BoldReports.RDL.Data
                 return false;
             }
 
-            if (pageNumber == 0 && !section.PrintOnFirstPage)
+            if (pageNumber == 1 && !section.PrintOnFirstPage)
             {
                 return false;
             }
 
-            if (pageNumber == totalPages - 1 && totalPages > 1 && !section.PrintOnLastPage)
+            if (pageNumber == totalPages && totalPages > 1 && !section.PrintOnLastPage)
             {
                 return false;
             }

@@ -315,7 +315,7 @@ namespace BoldReports.RDL.ItemModel
                 node.Hidden = member.Visibility != null ? GetExpressionKey(member.Visibility.Hidden) : null;
                 node.ToggleItem = member.Visibility != null ? member.Visibility.ToggleItem : null;
                 node.FixedData = member.FixedData;
-                node.DataElementName = member.DataElementName;
+                node.DataElementName = member.DataElementName ?? (member.Group != null ? member.Group.DataElementName ?? member.Group.Name : null);
                 node.DataElementOutput = member.DataElementOutput;
                 int startColumn = columnIndex;
                 int childLevel = level;
@@ -373,7 +373,7 @@ namespace BoldReports.RDL.ItemModel
                 node.RepeatOnNewPage = member.RepeatOnNewPage;
                 node.KeepTogether = member.KeepTogether;
                 node.FixedData = member.FixedData;
-                node.DataElementName = member.DataElementName;
+                node.DataElementName = member.DataElementName ?? (member.Group != null ? member.Group.DataElementName ?? member.Group.Name : null);
                 node.DataElementOutput = member.DataElementOutput;
                 GroupInfo scope = dynamicParent;
                 if (member.Group != null)
@@ -692,7 +692,6 @@ namespace BoldReports.RDL.ItemModel
         {
             ExpressionEngine engine = this.Model.ExpressionEngine;
             string previousDataSetName = engine.DataSetName;
-            IEnumerable records = this.GetRecords(previousDataSetName);
             this.Model.PushData();
             this.Model.PushReportDataSetEngine(this.DataSetName);
             if (!string.IsNullOrEmpty(this.DataSetName))
@@ -701,6 +700,7 @@ namespace BoldReports.RDL.ItemModel
             }
             try
             {
+                IEnumerable records = this.GetRecords(previousDataSetName);
                 foreach (GroupInfo group in this.GroupCollection.OfType<GroupInfo>())
                 {
                     group.GroupHelper = null;
@@ -1019,6 +1019,8 @@ namespace BoldReports.RDL.ItemModel
             cell.TablixModel = this;
             cell.Height = height > 0 ? height : template.Height;
             cell.Width = column < this.ColumnWidths.Count ? this.ColumnWidths.Skip(column).Take(cell.ColumnSpan).Sum() : template.Width;
+            cell.ItemModel.Width = cell.Width;
+            cell.ItemModel.Height = cell.Height;
             cell.ItemModel.ParentModel = this;
             cell.ItemModel.IsTablixChild = true;
             this.Data[row].CellInfo[column] = cell;

@@ -488,7 +488,13 @@ namespace BoldReports.RDL.ItemModel
             }
             if (this.ToggleInfo == null)
             {
-                this.ToggleInfo = this.Model.ToggleItemsModel.Keys.Contains(this.Name) ? this.Model.ToggleItemsModel[this.Name] : new ReportToggleInfo();
+                string toggleItem = this.Model.IsSubReport ? this.Model.SubReportName + "_" + this.Name : this.Name;
+                if (!this.Model.ToggleItemsModel.Keys.Contains(toggleItem))
+                {
+                    this.Model.ToggleItemsModel.Add(toggleItem, new ReportToggleInfo());
+                    this.Model.AddToggleInfo(this.Model.ToggleItemsModel[toggleItem]);
+                }
+                this.ToggleInfo = this.Model.ToggleItemsModel[toggleItem];
                 this.ToggleInfo.State = this.TextBoxExp.InitialToggleState != null && TryParse<bool>(GetEvalExpressionString(this.TextBoxExp.InitialToggleState));
             }
         }

@@ -272,6 +272,8 @@ namespace BoldReports.RDL.Layout
 
             private int dataRowCount;
 
+            private int instanceDepth;
+
             internal RowPaging(List<double> rowHeights, int columnHeaderCount, bool repeatColumnHeaders, double firstPageHeight, double pageHeight)
             {
                 this.rowHeights = rowHeights ?? new List<double>();
@@ -328,7 +330,7 @@ namespace BoldReports.RDL.Layout
                     else if (node.KeepTogether || (node.Type == GroupType.None && node.KeepWithGroup == KeepWithGroup.Before))
                         this.KeepSpace(this.GetHeight(node));
 
-                    this.EmitNode(node, isHeader || isStaticHeader);
+                    this.EmitNode(node, isHeader || (isStaticHeader && this.instanceDepth == 0));
 
                     if (isStaticHeader && node.RepeatOnNewPage)
                         this.repeatedRows.Add(this.GetRows(node));
@@ -443,7 +445,9 @@ namespace BoldReports.RDL.Layout
             {
                 if (node.Groups != null && node.Groups.Count > 0)
                 {
+                    this.instanceDepth += node.Type != GroupType.None ? 1 : 0;
                     this.Walk(node.Groups, isHeader);
+                    this.instanceDepth -= node.Type != GroupType.None ? 1 : 0;
                     return;
                 }
                 foreach (int row in this.GetLeafRows(node))

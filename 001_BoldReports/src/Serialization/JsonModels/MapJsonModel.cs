@@ -649,7 +649,7 @@ namespace BoldReports.Serialization.JsonModels
             BoldReports.RDL.ItemModel.MapPolygonLayerExp polygonLayerExp = this._mapmodel.mapPropertiesExp.MapVectorLayersExp.Where(expLayer => expLayer.Name == polygonLayer.Name).First() as BoldReports.RDL.ItemModel.MapPolygonLayerExp;
             MapPolygonLayerVal polygonLayerValue = new MapPolygonLayerVal();
             List<MapPolygonLayerValData> polygonLayerValData = new List<MapPolygonLayerValData>();
-            System.Windows.Media.Color polygonBackgroundColor;
+            System.Drawing.Color polygonBackgroundColor;
             foreach (BoldReports.ItemModels.ReportingMapData data in modelData)
             {
                 MapPolygonLayerValData val = new MapPolygonLayerValData(data);
@@ -661,14 +661,14 @@ namespace BoldReports.Serialization.JsonModels
             {
                 using (ShapeDataConverter converter = new ShapeDataConverter() { CommonProperties = this._mapmodel != null ? this._mapmodel.Model.CommonProperties : null })
                 {
-                    converter.ShapeFileLocation = new System.Uri(polygonLayer.MapSpatialData.MapShapefile.Source, System.UriKind.RelativeOrAbsolute).AbsolutePath;
+                    converter.ShapeFileLocation = new System.Uri(polygonLayer.MapSpatialData.MapShapefile.Source, System.UriKind.RelativeOrAbsolute).LocalPath;
                     Dictionary<string, object> polygons = converter.GetShapeJsonData();
                     this._polygonCenterPoints = converter.GetCenterPoints();
                     polygonLayerValue.MapFields = new Dictionary<string, object>(polygons);
                 }
             }
 
-            if (polygonLayer.MapPolygons != null && polygonLayer.MapPolygons.Count > 0)
+            else if (polygonLayer.MapPolygons != null && polygonLayer.MapPolygons.Count > 0)
             {
                 IEnumerable<Dictionary<string, object>> shapeValues = polygonLayer.MapPolygons.Select(t => t.MapFields);
                 using (ShapeDataConverter converter = new ShapeDataConverter() { CommonProperties = this._mapmodel != null ? this._mapmodel.Model.CommonProperties : null })
@@ -681,7 +681,7 @@ namespace BoldReports.Serialization.JsonModels
                 }
             }
 
-            polygonBackgroundColor = System.Windows.Media.Colors.White;
+            polygonBackgroundColor = System.Drawing.Color.White;
             if (polygonLayer.MapPolygonTemplate != null)
             {
                 polygonLayerValue.MapPolygonTemplate = this.GetMapPolygonTemplateExpVal(polygonLayer.MapPolygonTemplate);
@@ -722,7 +722,7 @@ namespace BoldReports.Serialization.JsonModels
             }
 
             polygonLayerValue.ShapeColorMappings = this.GetColorMapping(colorRule, polygonLayerValData, dataProperty: "RangeColorValue", mappingItemType: "ShapeColorMappings");
-            polygonLayerValue.ShapeSettings.Fill = polygonBackgroundColor;
+            polygonLayerValue.ShapeSettings.Fill = this.GetColorString(polygonBackgroundColor);
             if (colorRule != null && colorRule.DataValue != null)
             {
                 shapeColorValuePath = "ColorValue";
@@ -1154,12 +1154,12 @@ namespace BoldReports.Serialization.JsonModels
             }
 
             List<BoldReports.ItemModels.DistributionResult> distributionResults = colorRule.DistributionResult;
-            System.Windows.Media.Color[] colors = null;
+            System.Drawing.Color[] colors = null;
             if (colorRule.MapColorRangeRule != null)
             {
-                System.Windows.Media.Color startColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.StartColor) ? "Green" : colorRule.MapColorRangeRule.StartColor);
-                System.Windows.Media.Color endColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.EndColor) ? "Red" : colorRule.MapColorRangeRule.EndColor);
-                System.Windows.Media.Color middleColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.MiddleColor) ? "Yellow" : colorRule.MapColorRangeRule.MiddleColor);
+                System.Drawing.Color startColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.StartColor) ? "Green" : colorRule.MapColorRangeRule.StartColor);
+                System.Drawing.Color endColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.EndColor) ? "Red" : colorRule.MapColorRangeRule.EndColor);
+                System.Drawing.Color middleColor = this.ConvertFromInvariantString(string.IsNullOrEmpty(colorRule.MapColorRangeRule.MiddleColor) ? "Yellow" : colorRule.MapColorRangeRule.MiddleColor);
                 colors = this.GetColors(startColor, middleColor, endColor, colorRule.BucketCount);
             }
 
@@ -1181,11 +1181,11 @@ namespace BoldReports.Serialization.JsonModels
                 ColorMapping mapping = new ColorMapping();
                 if (colors == null)
                 {
-                    mapping.color = this.ConvertFromInvariantString(distributionResult.MatchValue as string);
+                    mapping.color = this.GetColorString(this.ConvertFromInvariantString(distributionResult.MatchValue as string));
                 }
                 else
                 {
-                    mapping.color = colors[before_colorIndex++];
+                    mapping.color = this.GetColorString(colors[before_colorIndex++]);
                 }
 
                 mapping.value = distributionResult.Value;
@@ -1245,7 +1245,7 @@ namespace BoldReports.Serialization.JsonModels
                     
                     if (cIndex < colors.Length)
                     { 
-                        colorMappings[i].color = colors[cIndex];
+                        colorMappings[i].color = this.GetColorString(colors[cIndex]);
                         if(mappingItemType == "BubbleColorMappings")
                         {
                             distributionResults[i].MatchValue = colorMappings[i].color;
@@ -1281,9 +1281,9 @@ namespace BoldReports.Serialization.JsonModels
             return markerRule;
         }
 
-        private System.Windows.Media.Color[] GetColors(System.Windows.Media.Color startColor, System.Windows.Media.Color middleColor, System.Windows.Media.Color endColor, int colorCount)
+        private System.Drawing.Color[] GetColors(System.Drawing.Color startColor, System.Drawing.Color middleColor, System.Drawing.Color endColor, int colorCount)
         {
-            System.Windows.Media.Color[] colors = new System.Windows.Media.Color[colorCount];
+            System.Drawing.Color[] colors = new System.Drawing.Color[colorCount];
             colors[0] = startColor;
             if (colorCount <= 3)
             {
@@ -1310,7 +1310,7 @@ namespace BoldReports.Serialization.JsonModels
             return colors;
         }
 
-        private void GetColorValues(System.Windows.Media.Color startColor, System.Windows.Media.Color endColor, System.Windows.Media.Color[] colors, int colorCount, int startIndex)
+        private void GetColorValues(System.Drawing.Color startColor, System.Drawing.Color endColor, System.Drawing.Color[] colors, int colorCount, int startIndex)
         {
             colorCount = colorCount == 0 ? 1 : colorCount;
             for (int i = 1; i <= colorCount; i++)
@@ -1325,9 +1325,9 @@ namespace BoldReports.Serialization.JsonModels
             return (byte)(start + (percentage * (end - start)));
         }
 
-        private System.Windows.Media.Color GetColorInterpolation(System.Windows.Media.Color start, System.Windows.Media.Color end, double percentage)
+        private System.Drawing.Color GetColorInterpolation(System.Drawing.Color start, System.Drawing.Color end, double percentage)
         {
-            return System.Windows.Media.Color.FromArgb(
+            return System.Drawing.Color.FromArgb(
                 this.GetLinearInterpolation(start.A, end.A, percentage),
                 this.GetLinearInterpolation(start.R, end.R, percentage),
                 this.GetLinearInterpolation(start.G, end.G, percentage),
@@ -1337,13 +1337,45 @@ namespace BoldReports.Serialization.JsonModels
 
         #region Common Method
         /// <summary>
-        /// Used to convert named color to ``System.Windows.Color``.
+        /// Used to convert named color, #RGB, #ARGB, #RRGGBB or #AARRGGBB to ``System.Drawing.Color``; LightGrey reads as LightGray,
+        /// "no color", an unknown name or a malformed value as Transparent.
         /// </summary>
         /// <param name="colorName">Represents color name in ``string``.</param>
-        /// <returns>``System.Windows.Media.Color``.</returns>
-        internal System.Windows.Media.Color ConvertFromInvariantString(string colorName)
+        /// <returns>``System.Drawing.Color``.</returns>
+        internal System.Drawing.Color ConvertFromInvariantString(string colorName)
         {
-            return (BoldReports.RDL.Internal.ReportingBrushConverter.ConvertFromInvariantString(colorName) as System.Windows.Media.SolidColorBrush).Color;
+            try
+            {
+                if (string.IsNullOrEmpty(colorName) || colorName.ToLower() == "no color" || (colorName.StartsWith("#") && colorName.Length > 9))
+                {
+                    return System.Drawing.Color.Transparent;
+                }
+
+                if (!colorName.StartsWith("#"))
+                {
+                    System.Drawing.Color namedColor = System.Drawing.Color.FromName(colorName.Equals("LightGrey") ? "LightGray" : colorName);
+                    return namedColor.IsKnownColor && !namedColor.IsSystemColor ? namedColor : System.Drawing.Color.Transparent;
+                }
+
+                string hex = colorName.Length == 4 || colorName.Length == 5 ? string.Concat(colorName.Substring(1).Select(digit => new string(digit, 2))) : colorName.Substring(1);
+                hex = hex.Length == 6 ? "FF" + hex : hex;
+                return hex.Length == 8 ? System.Drawing.Color.FromArgb((int)uint.Parse(hex, System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture)) : System.Drawing.Color.Transparent;
+            }
+            catch (Exception ae)
+            {
+                BoldReports.RDL.Internal.ReportUtil.LogUnknownException(null, "RE0582", "color string", ae, "ConvertFromInvariantString", "MapJsonModel");
+                return System.Drawing.Color.Transparent;
+            }
+        }
+
+        /// <summary>
+        /// Used to get the #AARRGGBB text of a color.
+        /// </summary>
+        /// <param name="color">Represents the ``System.Drawing.Color``.</param>
+        /// <returns>The color text.</returns>
+        private string GetColorString(System.Drawing.Color color)
+        {
+            return "#" + color.ToArgb().ToString("X8");
         }
 
         #endregion

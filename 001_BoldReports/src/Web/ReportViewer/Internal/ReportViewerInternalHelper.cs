@@ -661,7 +661,7 @@ namespace BoldReports.Web.ReportViewer.Internal
         {
             ReportModel model = layout.ReportModel;
             ReportModelContentCollection items = isHeader ? model.HeaderReportItemModels : model.FooterReportItemModels;
-            if (items == null || items.Count == 0 || !model.HasHeaderFooter(pageNumber - 1, totalPages, isHeader))
+            if (items == null || items.Count == 0 || !model.HasHeaderFooter(pageNumber, totalPages, isHeader))
             {
                 return null;
             }
