@@ -5,7 +5,12 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using BoldReports.Writer;
+using DocumentFormat.OpenXml.CustomProperties;
+using DocumentFormat.OpenXml.Packaging;
 using Xunit;
+using Drawing = DocumentFormat.OpenXml.Drawing;
+using Spreadsheet = DocumentFormat.OpenXml.Spreadsheet;
+using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace BoldReports.Web.Tests
 {
@@ -14,7 +19,8 @@ namespace BoldReports.Web.Tests
     /// caller's data and saves it as CSV and as XML, to a stream and to a file. The CSV takes its delimiters, header
     /// and formatted or raw values from CsvOptions; the XML takes its element names, attributes and left-out items
     /// from the DataElementName (a group's name where it has none), DataElementStyle and DataElementOutput settings
-    /// of the report.
+    /// of the report. Excel (and the CSV that ExcelWriterAdv serves), Word and PowerPoint files read back through
+    /// DocumentFormat.OpenXml.
     /// </summary>
     public class ReportWriterTests
     {
@@ -100,6 +106,50 @@ namespace BoldReports.Web.Tests
             Assert.ThrowsAny<Exception>(() => writer.LoadReport(new MemoryStream(Encoding.UTF8.GetBytes("<Report><Body>"))));
             Assert.NotEmpty(errors);
             Assert.False(string.IsNullOrEmpty(errors[0].ErrorCode));
+        }
+
+        [Fact]
+        public void SavesExcelWordAndPowerPointFilesThatHoldTheValuesAndTheLicenceMessage()
+        {
+            string[] texts = { "Region", "Product", "Amount", "Note", "East", "Apple", "1,234.50", "internal", "Pear", "20.00", "internal", "West", "Plum", "7.25", "internal" };
+            using (SpreadsheetDocument excel = SpreadsheetDocument.Open(Save(WriterFormat.Excel), false))
+            {
+                Spreadsheet.SharedStringTable strings = excel.WorkbookPart.SharedStringTablePart.SharedStringTable;
+                Spreadsheet.Worksheet sheet = excel.WorkbookPart.WorksheetParts.Single().Worksheet;
+                Assert.Equal(new[] { "A1 Region", "B1 Product", "C1 Amount", "D1 Note", "A2 East", "B2 Apple", "C2 1234.5", "D2 internal", "A3 ", "B3 Pear", "C3 20", "D3 internal", "A4 West", "B4 Plum", "C4 7.25", "D4 internal" },
+                    sheet.Descendants<Spreadsheet.Cell>().Select(cell => cell.CellReference + " " + (cell.DataType != null && cell.DataType.Value == Spreadsheet.CellValues.SharedString ? strings.ElementAt(int.Parse(cell.InnerText)).InnerText : cell.InnerText)));
+                Assert.Equal("A2:A3", sheet.Descendants<Spreadsheet.MergeCell>().Single().Reference.Value);
+                Assert.Contains("license key", excel.CustomFilePropertiesPart.Properties.Elements<CustomDocumentProperty>().Single(property => property.Name == "BoldLicense").InnerText);
+            }
+
+            using (WordprocessingDocument word = WordprocessingDocument.Open(Save(WriterFormat.Word), false))
+            {
+                Assert.Equal(texts, word.MainDocumentPart.Document.Body.Descendants<Wordprocessing.Text>().Select(text => text.Text));
+            }
+
+            using (PresentationDocument presentation = PresentationDocument.Open(Save(WriterFormat.PPT), false))
+            {
+                Assert.Equal(texts, presentation.PresentationPart.SlideParts.Single().Slide.Descendants<Drawing.Text>().Select(text => text.Text));
+                Assert.Contains("license key", presentation.CustomFilePropertiesPart.Properties.Elements<CustomDocumentProperty>().Single(property => property.Name == "BoldLicense").InnerText);
+            }
+
+            CsvReportWriter.useObsoleteExcelAdvRendering = true;
+            try
+            {
+                Assert.Equal("Region,Product,Amount,Note\r\nEast,Apple,\"1,234.50\",internal\r\n,Pear,20.00,internal\r\nWest,Plum,7.25,internal\r\n", new StreamReader(Save(WriterFormat.CSV)).ReadToEnd());
+            }
+            finally
+            {
+                CsvReportWriter.useObsoleteExcelAdvRendering = false;
+            }
+        }
+
+        private static MemoryStream Save(WriterFormat format)
+        {
+            MemoryStream stream = new MemoryStream();
+            CreateWriter().Save(stream, format);
+            stream.Position = 0;
+            return stream;
         }
     }
 }

@@ -145,17 +145,20 @@ namespace BoldReports.Web.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "shape data " + Guid.NewGuid());
             Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions.shp"), Path.Combine(folder, "regions.shp"));
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions.dbf"), Path.Combine(folder, "regions.dbf"));
+            foreach (string extension in new[] { ".shp", ".dbf" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions" + extension), Path.Combine(folder, "regions" + extension));
+            }
+
             this.report = new MemoryStream(Encoding.UTF8.GetBytes(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ViewerMap.rdlc")).Replace("SHAPEFILE", Path.Combine(folder, "regions.shp"))));
             string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "ViewerMap" })["reportViewerToken"];
-            JObject page = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
-            File.WriteAllText("/tmp/mappage.json", page.ToString());
-            var model = new BoldReports.RDL.Data.ReportModel();
-            model.DataSources = new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = Sales } };
-            model.ReportLoaded += (sender, e) => model.InitilizeReport();
-            this.report.Position = 0;
-            File.WriteAllText("/tmp/mapdata.json", new BoldReports.Utilities.ReportHelper { ReportModel = model, ReportStream = this.report }.GetReportData());
+            JToken map = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })["PageModel"]["BodyItems"].Single(item => item["MapProperties"] != null);
+            JToken layer = map["MapProperties"]["MapPolygonLayers"].Single();
+            Assert.Equal(new[] { "West", "East", "North" }, layer["MapFields"]["features"].Select(feature => (string)feature["properties"]["Name"]));
+            Assert.Equal("[[[10.0,0.0],[10.0,10.0],[20.0,10.0],[20.0,0.0],[10.0,0.0]]]", layer["MapFields"]["features"][1]["geometry"]["coordinates"].ToString(Newtonsoft.Json.Formatting.None));
+            Assert.Equal(new[] { "#008000", "#FFFF00", "#FF0000" }, layer["ShapeColorMappings"].Select(mapping => (string)mapping["color"]));
+            Assert.Equal(layer["ShapeColorMappings"].Select(mapping => mapping["value"]), map["MapModelData"].Select(data => data["RangeColorValue"]), JToken.EqualityComparer);
+            Assert.Equal("RangeColorValue", (string)layer["ShapeSettings"]["ShapeColorValuePath"]);
         }
     }
 }

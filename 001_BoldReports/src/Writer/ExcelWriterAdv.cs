@@ -939,7 +939,7 @@ namespace BoldReports.Writer
                     this.sheet.SetRowHeightInPixels(tablixStartRow + rowSpan, pageInfo.RowIndices[rowIndex].Size + 2);
                 }
 
-                currentColumnIndex = 0;
+                maxColumnIndex = 0;
                 int currentRowIndex = pageInfo.RowIndices[rowIndex].Index;
                 List<CoveredCellRange> tranparentCellList = new List<CoveredCellRange>();
                 if (tranparentCellRanges != null && tranparentCellRanges.Count > 0)
@@ -2092,10 +2092,10 @@ namespace BoldReports.Writer
             if (!model.Model.DisableStyleEval)
             {
                 string backGroundColor = null;
-                if (textbox.ReportItem.Style.BackgroundColor == null)
+                if (textbox.ReportItem.Style?.BackgroundColor == null)
                 {
-                    if (textbox.ContainerModel.ModelType == ModelType.RectangleModel
-                        && textbox.ReportItem.Style.BackgroundColor == "Transparent")
+                    if (textbox.ContainerModel?.ModelType == ModelType.RectangleModel
+                        && textbox.ReportItem.Style?.BackgroundColor == "Transparent")
                     {
                         backGroundColor = textbox.ContainerModel.ReportItem.Style.BackgroundColor;
                     }

@@ -645,10 +645,7 @@ namespace BoldReports.Writer
                     {
                         if (!_imageValues.ContainsKey(embeddedImage.Name))
                         {
-                            Base64ImageConverter converter = new Base64ImageConverter();
-                            BitmapImage source = new BitmapImage();
-                            source = converter.ConvertToImage(embeddedImage.Data);
-                            Bitmap bitmap = new Bitmap(source.StreamSource);
+                            Bitmap bitmap = new Bitmap(new MemoryStream(embeddedImage.Data));
                             MemoryStream memoryStream = new MemoryStream();
                             bitmap.Save(memoryStream, ImageFormat.Png);
                             _imageValues.Add(embeddedImage.Name, memoryStream);

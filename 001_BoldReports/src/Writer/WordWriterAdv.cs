@@ -202,6 +202,7 @@ namespace BoldReports.Writer
                 var bottom = this.ReportModel.Page.BottomMargin != null && this.ReportModel.Page.BottomMargin.size != null ? this.ReportModel.Page.BottomMargin.PixelValue : 0.0;
                 factory.Margin = new LayoutThicknessInfo(left, top, right, bottom);
             }
+            this._viewMode = (this.ExportLayout == ExportLayout.Print) ? ReportItemViewMode.Print : ReportItemViewMode.Flow;
             if (this._viewMode == ReportItemViewMode.Print)
                 factory.UpdatePrintPageLayout();
             else
@@ -631,6 +632,7 @@ namespace BoldReports.Writer
             _document = new Syncfusion.DocIO.DLS.WordDocument();
             _document.ViewSetup.DocumentViewType = DocumentViewType.PrintLayout;
             layoutHelper.PageModelFactoty = factory;
+            layoutHelper.ReportItemViewMode = this._viewMode;
             layoutHelper.MaxPageHeight = factory.PageHeight - (factory.Margin.Top + factory.Margin.Bottom + factory.HeaderHeight + factory.FooterHeight);
             _pageSection = _document.AddSection();
             _pageSection.PageSetup.FooterDistance = 0;
@@ -643,6 +645,7 @@ namespace BoldReports.Writer
             float width = (float)_pagewidth;
             if (width < factory.PageWidth)
                 width = this.PixelToPoint(factory.PageWidth);
+            this.WordOptions = this.WordOptions ?? new WordOptions();
             if (this.WordOptions.ParagraphSpacing == null)
                 this.WordOptions.ParagraphSpacing = new BoldReports.Writer.ParagraphSpacing() { Top = 8, Bottom = 8 };
             else

@@ -816,8 +816,7 @@ namespace BoldReports.RDL.ItemModel
             }
             ExpressionEngine engine = this.Model.ExpressionEngine;
             string previousDataSetName = engine.DataSetName;
-            IEnumerable records = this.Model.ProcessedData != null && this.Model.ProcessedData.DataSourceObjects != null && layerExp.DataSetName != null
-                && this.Model.ProcessedData.DataSourceObjects.ContainsKey(layerExp.DataSetName) ? this.Model.ProcessedData.DataSourceObjects[layerExp.DataSetName] : this.DataSource as IEnumerable;
+            IEnumerable records = (this.Model.ProcessedData != null ? this.Model.ProcessedData.GetDataSource(layerExp.DataSetName) : null) ?? this.DataSource as IEnumerable;
             if (records != null && layerExp.ExpFilters != null && layerExp.ExpFilters.Count > 0)
             {
                 records = this.Model.ProcessedData.FilterItemSoruce(records, layerExp.ExpFilters);
