@@ -45,8 +45,8 @@ namespace BoldReports.Server.Tests
 
             Assert.Contains("<SharedDataSetReference>Products</SharedDataSetReference>", result[0]);
             Assert.Equal("ODBC", result[1]);
-            Assert.Equal("report-password", result[2]);
-            Assert.StartsWith("SELECT product_name", result[3]);
+            Assert.Equal("boldreports", result[2]);
+            Assert.StartsWith("SELECT region", result[3]);
         }
 
         [Fact]

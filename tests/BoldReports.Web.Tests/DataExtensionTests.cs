@@ -75,6 +75,17 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void UnknownProviderGivesTheCodesError()
+        {
+            var report = new BoldReports.RDL.DOM.ReportSerializer().GetReportDefinition(File.OpenRead(ReportParameterTests.DataPath("Orders.rdl")));
+            report.DataSources[0].ConnectionProperties.DataProvider = "NoSuchProvider";
+            var helper = new BoldReports.Utilities.ParameterHelper { ReportDefinition = report };
+            helper.LoadReport();
+            Exception error = Record.Exception(() => helper.GetParameters());
+            Assert.Contains("invalid connection \"NoSuchProvider\"", error.Message);
+        }
+
+        [Fact]
         public void SqlCeReadsTheRowsOfItsDatabaseFile()
         {
             string file = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Sales.sdf");

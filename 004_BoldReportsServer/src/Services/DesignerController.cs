@@ -78,6 +78,7 @@ namespace BoldReports.Server.Services
                     server.ReportServerUrl = ServerURL;
                     ReportDesignerHelper.ReportingServer = server;
                 }
+                AuthorizationHeaderValue = Server != null ? Server.AuthorizationHeaderValue : null;
                 try
                 {
                     if(Server != null)

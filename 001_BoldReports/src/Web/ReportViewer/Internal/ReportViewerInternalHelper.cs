@@ -484,7 +484,7 @@ namespace BoldReports.Web.ReportViewer.Internal
         private static string GetReportPath(ReportViewerModel viewerModel)
         {
             string path = viewerModel.ReportPath;
-            if (string.IsNullOrEmpty(path) || viewerModel.ProcessingMode == ProcessingMode.Remote || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0 || Path.IsPathRooted(path))
+            if (string.IsNullOrEmpty(path) || path.IndexOfAny(Path.GetInvalidPathChars()) >= 0 || Path.IsPathRooted(path))
             {
                 return path;
             }
@@ -1173,12 +1173,12 @@ namespace BoldReports.Web.ReportViewer.Internal
                 {
                     clientParameter.DefaultValues.AddRange(parameter.Values);
                 }
-                if (parameter.ValidValues != null)
+                if (parameter.ReportParameterData != null)
                 {
-                    foreach (ValidValue validValue in parameter.ValidValues)
+                    foreach (ParameterReportData data in parameter.ReportParameterData)
                     {
-                        clientParameter.AvailableValues.Add(validValue.Value);
-                        clientParameter.AvailableLabels.Add(validValue.Label ?? validValue.Value);
+                        clientParameter.AvailableValues.Add(data.ValueField);
+                        clientParameter.AvailableLabels.Add(data.DisplayField ?? data.ValueField);
                     }
                 }
                 clientParameters.Add(clientParameter);
