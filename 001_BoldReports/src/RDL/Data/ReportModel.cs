@@ -2045,7 +2045,7 @@ namespace BoldReports.RDL.Data
             {
                 Name = image.Name,
                 Data = string.IsNullOrEmpty(image.ImageData) ? null : Convert.FromBase64String(image.ImageData),
-                ImageFormat = ReportUtil.GetImageFormat(mimeType.Contains("/") ? mimeType.Substring(mimeType.IndexOf('/') + 1) : mimeType)
+                ImageFormat = ReportUtil.GetImageFormat(mimeType)
             };
         }
 
@@ -2099,7 +2099,7 @@ namespace BoldReports.RDL.Data
                 return null;
             }
 
-            string extension = !string.IsNullOrEmpty(mimeType) && mimeType.Contains("/") ? mimeType.Substring(mimeType.IndexOf('/') + 1) : Path.GetExtension(path).TrimStart('.');
+            string extension = !string.IsNullOrEmpty(mimeType) && mimeType.Contains("/") ? mimeType : "image/" + Path.GetExtension(path).TrimStart('.');
             info = new EmbeddedImageInfo() { Name = imageName, Data = data, ImageFormat = ReportUtil.GetImageFormat(extension) };
             this.externalImages[path] = info;
             return info;
