@@ -4,8 +4,7 @@
 // Requests come as DataContractJsonSerializer writes them (PascalCase, enums as numbers, byte[] as arrays of
 // numbers); answers go out as Newtonsoft writes them (byte[] as Base64); failures carry {Message, StatusCode}.
 // Run: dotnet ReportServer.dll --urls http://127.0.0.1:5100 --store <dir> --site-config <service Web.config>
-//      [--keys-file <site>/App_Data/PrivateKeys.dat] [--seed <dir>] [--culture en-US]
-//      [--blob-connection <Azure storage connection string> --blob-container <name>]
+//      [--keys-file <site>/App_Data/PrivateKeys.dat] [--blob-connection <Azure storage connection string>]
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -17,7 +16,7 @@ IConfiguration config = builder.Configuration;
 string storePath = Path.GetFullPath(config["store"] ?? "store");
 Directory.CreateDirectory(storePath);
 var security = new Security(storePath, config["site-config"] ?? throw new InvalidOperationException("--site-config <Web.config> is required"));
-var store = new Store(storePath, config["seed"] ?? Path.Combine(AppContext.BaseDirectory, "Seed"), security);
+var store = new Store(storePath, Path.Combine(AppContext.BaseDirectory, "Seed"), security);
 if (!string.IsNullOrEmpty(config["keys-file"]))
     security.WritePrivateKeys(config["keys-file"]);
 
@@ -42,8 +41,8 @@ app.MapPost("/Token", async (HttpRequest request) =>
     User user = store.FindUser(form["username"]);
     if (form["grant_type"] != "password" || user == null || user.Password != form["password"])
         return Fail(401, "The user name or password is incorrect.");
-    string token = security.IssueToken(user.UserId, TimeSpan.FromDays(1), out _);
-    return Json(new { access_token = token, token_type = "bearer", expires_in = 86400, userName = user.UserName, email = user.Email });
+    string token = security.IssueToken(user.UserId, TimeSpan.FromDays(1));
+    return Json(new { access_token = token, token_type = "bearer" });
 });
 
 app.MapPost("/get-user-key", async (HttpRequest request) =>
@@ -55,8 +54,8 @@ app.MapPost("/get-user-key", async (HttpRequest request) =>
     if (user == null)
         return Fail(404, "User not found.");
     int.TryParse((string)body["ExpiresIn"], out int seconds);
-    string token = security.IssueToken(user.UserId, TimeSpan.FromSeconds(seconds > 0 ? seconds : 300), out _);
-    return Json(new { Token = JsonConvert.SerializeObject(new { access_token = token, token_type = "bearer", expires_in = seconds }) });
+    string token = security.IssueToken(user.UserId, TimeSpan.FromSeconds(seconds > 0 ? seconds : 300));
+    return Json(new { Token = JsonConvert.SerializeObject(new { access_token = token, token_type = "bearer" }) });
 });
 
 app.MapPost("/decrypt-token", async (HttpRequest request) =>
@@ -125,7 +124,7 @@ app.MapPost("/favorites/get", (HttpRequest request) => Authorized(request, user 
 
 app.MapPost("/sso-settings/get", () => Json(new { Status = true, SSOSettingsResponse = new { IsEnabled = false } }));
 
-app.MapGet("/system-settings/culture/get", (HttpRequest request) => Authorized(request, user => Json(config["culture"] ?? "en-US")));
+app.MapGet("/system-settings/culture/get", (HttpRequest request) => Authorized(request, user => Json("en-US")));
 
 app.MapGet("/azureblob", (HttpRequest request) => Authorized(request, user => Json(new
 {
@@ -133,7 +132,7 @@ app.MapGet("/azureblob", (HttpRequest request) => Authorized(request, user => Js
     Status = true,
     Data = string.IsNullOrEmpty(config["blob-connection"]) ? null : new
     {
-        AzureBlobStorageContainerName = config["blob-container"] ?? "designer",
+        AzureBlobStorageContainerName = "designer",
         AzureBlobStorageUri = string.Empty,
         ConnectionString = config["blob-connection"],
         ConnectionType = "Azure"
@@ -302,10 +301,6 @@ void Update(Item item, JObject body, byte[] content, User user)
         item.Description = (string)body["Description"];
     if (body["IsPublic"] != null)
         item.IsPublic = (bool)body["IsPublic"];
-    if (body["DataSourceMappingInfo"] is JArray dataSources)
-        item.DataSourceMappingInfo = dataSources;
-    if (body["DataSetMappingInfo"] is JArray dataSets)
-        item.DataSetMappingInfo = dataSets;
     store.AddVersion(item, content, user.UserName);
     store.Save();
 }

@@ -101,9 +101,9 @@ public sealed class Security
         }
     }
 
-    public string IssueToken(string userId, TimeSpan lifetime, out DateTime expires)
+    public string IssueToken(string userId, TimeSpan lifetime)
     {
-        expires = DateTime.UtcNow.Add(lifetime);
+        DateTime expires = DateTime.UtcNow.Add(lifetime);
         byte[] payload = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { u = userId, e = new DateTimeOffset(expires).ToUnixTimeSeconds() }));
         return Base64Url(payload) + "." + Base64Url(HMACSHA256.HashData(tokenSecret, payload));
     }

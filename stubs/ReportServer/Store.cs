@@ -8,12 +8,11 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Xml.Linq;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 
 namespace ReportServer;
 
 /// <summary>Item types, numbered as the service numbers them.</summary>
-public enum ItemType { Category = 1, Dashboard = 2, Report = 3, Datasource = 4, Dataset = 5, File = 6, Schedule = 7 }
+public enum ItemType { Category = 1, Report = 3, Datasource = 4, Dataset = 5, File = 6 }
 
 public sealed class Item
 {
@@ -31,8 +30,6 @@ public sealed class Item
     public DateTime CreatedDate { get; set; }
     public string ModifiedBy { get; set; }
     public DateTime ModifiedDate { get; set; }
-    public JToken DataSourceMappingInfo { get; set; }
-    public JToken DataSetMappingInfo { get; set; }
 }
 
 public sealed class User
@@ -40,7 +37,6 @@ public sealed class User
     public string UserId { get; set; }
     public string UserName { get; set; }
     public string Email { get; set; }
-    public string DisplayName { get; set; }
     public string Password { get; set; }
 }
 

@@ -3,21 +3,19 @@
 // (sp_executesql, stored procedures) by running the statements on PostgreSQL through Npgsql. The login's user and
 // password log in to PostgreSQL; the login's database ("Initial Catalog") names the PostgreSQL database.
 // TSql.cs translates the T-SQL that the extension, its query builder and SqlConnection.GetSchema send.
-// Run: dotnet SqlServer.dll --port 14330 --postgres "Host=127.0.0.1;Port=5432;Database=boldreports_test" [--log]
+// Run: dotnet SqlServer.dll --port 14330 --postgres "Host=127.0.0.1;Port=5432;Database=boldreports_test"
 using System.Net;
 using System.Net.Sockets;
 using SqlServer;
 
 int port = 14330;
 string postgres = "Host=127.0.0.1;Port=5432;Database=postgres";
-bool log = false;
 for (int index = 0; index < args.Length; index++)
 {
     switch (args[index])
     {
         case "--port": port = int.Parse(args[++index]); break;
         case "--postgres": postgres = args[++index]; break;
-        case "--log": log = true; break;
         default: throw new ArgumentException("Unknown argument " + args[index]);
     }
 }
@@ -28,5 +26,5 @@ Console.WriteLine("SQL Server stand-in listening on 127.0.0.1:" + port);
 while (true)
 {
     TcpClient client = listener.AcceptTcpClient();
-    new Thread(() => new TdsSession(client, postgres, log).Run()) { IsBackground = true }.Start();
+    new Thread(() => new TdsSession(client, postgres).Run()) { IsBackground = true }.Start();
 }

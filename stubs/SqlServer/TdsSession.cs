@@ -28,8 +28,6 @@ namespace SqlServer
 
         private readonly string postgres;
 
-        private readonly bool log;
-
         private int packetSize = 4096;
 
         private NpgsqlConnection connection;
@@ -39,13 +37,11 @@ namespace SqlServer
         /// </summary>
         /// <param name="client">Accepted client connection</param>
         /// <param name="postgres">Npgsql connection string of the PostgreSQL server (its database is the default one)</param>
-        /// <param name="log">Whether to print each statement and its translation</param>
-        internal TdsSession(TcpClient client, string postgres, bool log)
+        internal TdsSession(TcpClient client, string postgres)
         {
             this.client = client;
             this.stream = client.GetStream();
             this.postgres = postgres;
-            this.log = log;
         }
 
         /// <summary>
@@ -189,11 +185,6 @@ namespace SqlServer
             }
             catch (Exception ex)
             {
-                if (this.log)
-                {
-                    Console.WriteLine("login of '" + user + "' failed: " + ex.Message);
-                }
-
                 this.connection.Dispose();
                 this.connection = null;
                 return ex is PostgresException && ((PostgresException)ex).SqlState == "3D000"
@@ -284,12 +275,6 @@ namespace SqlServer
         {
             byte done = procedure ? (byte)0xFF : (byte)0xFD;
             string translated = TSql.Translate(text);
-            if (this.log)
-            {
-                Console.WriteLine("T-SQL: " + text + Environment.NewLine + "   PG: " + translated + Environment.NewLine + " with: " +
-                    string.Join(", ", parameters.Select(parameter => parameter.ParameterName + "=" + parameter.Value)));
-            }
-
             long affected = 0;
             try
             {
@@ -313,11 +298,6 @@ namespace SqlServer
             }
             catch (Exception ex)
             {
-                if (this.log)
-                {
-                    Console.WriteLine("failed: " + ex.Message);
-                }
-
                 tokens.Error(50000, ex is PostgresException ? ((PostgresException)ex).MessageText : ex.Message, 16);
                 if (procedure)
                 {

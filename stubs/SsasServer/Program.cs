@@ -6,7 +6,7 @@
 // - Discover: DISCOVER_PROPERTIES, DISCOVER_DATASOURCES, DBSCHEMA_CATALOGS, answered as rowsets.
 // - Execute: an MDX statement (Mdx.cs) over the cube data of the file, answered as a tabular rowset (only its schema
 //   when Content is Schema); a failure is answered as a SOAP fault with the error's description.
-// Run: dotnet SsasServer.dll --urls http://127.0.0.1:5200 [--data <file.json>]   (default: Data/Sales.json beside it)
+// Run: dotnet SsasServer.dll --urls http://127.0.0.1:5200   (data: Data/Sales.json beside it)
 using System.Collections.Concurrent;
 using System.Text;
 using System.Xml.Linq;
@@ -14,7 +14,7 @@ using SsasServer;
 
 WebApplicationBuilder builder = WebApplication.CreateBuilder(args);
 builder.Logging.SetMinimumLevel(LogLevel.Warning);
-ServerData data = ServerData.Load(builder.Configuration["data"] ?? Path.Combine(AppContext.BaseDirectory, "Data", "Sales.json"));
+ServerData data = ServerData.Load(Path.Combine(AppContext.BaseDirectory, "Data", "Sales.json"));
 var sessions = new ConcurrentDictionary<string, string>();
 
 WebApplication app = builder.Build();

@@ -9,12 +9,8 @@ namespace Syncfusion.DocIO
     public enum FormatType
     {
         Docx,
-        Word2007,
-        Word2010,
-        Word2013,
         Doc,
-        Rtf,
-        Html
+        Rtf
     }
 
     /// <summary>
@@ -23,9 +19,7 @@ namespace Syncfusion.DocIO
     public enum HttpContentDisposition
     {
         /// <summary>Offered as a file to save.</summary>
-        Attachment,
-        /// <summary>Shown in the browser.</summary>
-        InBrowser
+        Attachment
     }
 
     /// <summary>

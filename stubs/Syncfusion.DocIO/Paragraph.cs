@@ -91,8 +91,8 @@ namespace Syncfusion.DocIO.DLS
         /// <summary>Gets or sets the width.</summary>
         float Width { get; set; }
 
-        /// <summary>Gets or sets the clockwise rotation in degrees.</summary>
-        int Rotation { get; set; }
+        /// <summary>Sets the clockwise rotation in degrees.</summary>
+        int Rotation { set; }
     }
 
     /// <summary>
@@ -235,15 +235,9 @@ namespace Syncfusion.DocIO.DLS
             this.properties = properties;
         }
 
-        /// <summary>Gets or sets the font family name.</summary>
+        /// <summary>Sets the font family name.</summary>
         public string FontName
         {
-            get
-            {
-                W.RunFonts fonts = this.properties.GetFirstChild<W.RunFonts>();
-                return fonts == null ? null : fonts.Ascii;
-            }
-
             set
             {
                 W.RunFonts fonts = Xml.Get<W.RunFonts>(this.properties);
@@ -251,16 +245,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the font size.</summary>
+        /// <summary>Sets the font size.</summary>
         public float FontSize
         {
-            get
-            {
-                W.FontSize size = this.properties.GetFirstChild<W.FontSize>();
-                int halfPoints;
-                return size != null && int.TryParse(size.Val, out halfPoints) ? halfPoints / 2f : 11f;
-            }
-
             set
             {
                 string halfPoints = ((int)Math.Round(value * 2)).ToString();
@@ -269,29 +256,21 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets bold.</summary>
+        /// <summary>Sets bold.</summary>
         public bool Bold
         {
-            get { return this.properties.GetFirstChild<W.Bold>() != null; }
             set { this.Toggle<W.Bold>(value); }
         }
 
-        /// <summary>Gets or sets italic.</summary>
+        /// <summary>Sets italic.</summary>
         public bool Italic
         {
-            get { return this.properties.GetFirstChild<W.Italic>() != null; }
             set { this.Toggle<W.Italic>(value); }
         }
 
-        /// <summary>Gets or sets the text colour.</summary>
+        /// <summary>Sets the text colour.</summary>
         public Color TextColor
         {
-            get
-            {
-                W.Color color = this.properties.GetFirstChild<W.Color>();
-                return color == null ? Color.Empty : Xml.Color(color.Val);
-            }
-
             set
             {
                 Xml.Get<W.Color>(this.properties).Val = Xml.Hex(value);
@@ -323,39 +302,18 @@ namespace Syncfusion.DocIO.DLS
             this.paragraph = paragraph;
         }
 
-        /// <summary>Gets or sets the space after the paragraph.</summary>
+        /// <summary>Sets the space after the paragraph.</summary>
         public float AfterSpacing
         {
-            get
-            {
-                W.SpacingBetweenLines spacing = this.Properties.GetFirstChild<W.SpacingBetweenLines>();
-                return spacing == null ? 0f : Xml.Points(spacing.After);
-            }
-
             set
             {
                 Xml.Get<W.SpacingBetweenLines>(this.Properties).After = Xml.Twips(value).ToString();
             }
         }
 
-        /// <summary>Gets or sets the horizontal alignment.</summary>
+        /// <summary>Sets the horizontal alignment.</summary>
         public HorizontalAlignment HorizontalAlignment
         {
-            get
-            {
-                W.Justification justification = this.Properties.GetFirstChild<W.Justification>();
-                if (justification == null || justification.Val == null)
-                {
-                    return HorizontalAlignment.Left;
-                }
-
-                W.JustificationValues value = justification.Val.Value;
-                return value == W.JustificationValues.Center ? HorizontalAlignment.Center
-                    : value == W.JustificationValues.Right ? HorizontalAlignment.Right
-                    : value == W.JustificationValues.Both ? HorizontalAlignment.Justify
-                    : HorizontalAlignment.Left;
-            }
-
             set
             {
                 W.JustificationValues[] values = { W.JustificationValues.Left, W.JustificationValues.Center, W.JustificationValues.Right, W.JustificationValues.Both };
@@ -363,14 +321,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets whether the paragraph starts a new page.</summary>
+        /// <summary>Sets whether the paragraph starts a new page.</summary>
         public bool PageBreakBefore
         {
-            get
-            {
-                return this.Properties.GetFirstChild<W.PageBreakBefore>() != null;
-            }
-
             set
             {
                 if (value)
@@ -553,7 +506,6 @@ namespace Syncfusion.DocIO.DLS
 
         public int Rotation
         {
-            get { return this.Transform.Rotation == null ? 0 : this.Transform.Rotation.Value / 60000; }
             set { this.Transform.Rotation = value * 60000; }
         }
 

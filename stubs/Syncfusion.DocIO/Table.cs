@@ -47,12 +47,6 @@ namespace Syncfusion.DocIO.DLS
             get { return this.rows[index]; }
         }
 
-        /// <summary>Gets the number of rows.</summary>
-        public int Count
-        {
-            get { return this.rows.Count; }
-        }
-
         /// <summary>Removes all rows.</summary>
         public void Clear()
         {
@@ -83,29 +77,18 @@ namespace Syncfusion.DocIO.DLS
         /// <summary>Gets the cells.</summary>
         public CellCollection Cells { get; private set; }
 
-        /// <summary>Gets or sets the height.</summary>
+        /// <summary>Sets the height.</summary>
         public float Height
         {
-            get
-            {
-                W.TableRowHeight height = this.row.TableRowProperties.GetFirstChild<W.TableRowHeight>();
-                return height == null || height.Val == null ? 0f : height.Val.Value / 20f;
-            }
-
             set
             {
                 this.RowHeight.Val = (uint)Math.Max(0, Xml.Twips(value));
             }
         }
 
-        /// <summary>Gets or sets whether the height is exact or a least height.</summary>
+        /// <summary>Sets whether the height is exact or a least height.</summary>
         public TableRowHeightType HeightType
         {
-            get
-            {
-                return this.heightType;
-            }
-
             set
             {
                 this.heightType = value;
@@ -172,15 +155,9 @@ namespace Syncfusion.DocIO.DLS
         /// <summary>Gets the cell format.</summary>
         public CellFormat CellFormat { get; private set; }
 
-        /// <summary>Gets or sets the width.</summary>
+        /// <summary>Sets the width.</summary>
         public float Width
         {
-            get
-            {
-                W.TableCellWidth width = this.CellFormat.Properties.TableCellWidth;
-                return width == null ? 0f : Xml.Points(width.Width);
-            }
-
             set
             {
                 W.TableCellWidth width = Xml.Get<W.TableCellWidth>(this.CellFormat.Properties);
@@ -214,22 +191,15 @@ namespace Syncfusion.DocIO.DLS
         /// <summary>Gets the position of a floating table.</summary>
         public TablePositioning Positioning { get; private set; }
 
-        /// <summary>Gets or sets the shading colour.</summary>
+        /// <summary>Sets the shading colour.</summary>
         public Color BackColor
         {
-            get { return Shades.Get(this.table.Properties); }
             set { Shades.Set(this.table.Properties, value); }
         }
 
-        /// <summary>Gets or sets the indent from the left margin.</summary>
+        /// <summary>Sets the indent from the left margin.</summary>
         public float LeftIndent
         {
-            get
-            {
-                W.TableIndentation indent = this.table.Properties.GetFirstChild<W.TableIndentation>();
-                return indent == null || indent.Width == null ? 0f : indent.Width.Value / 20f;
-            }
-
             set
             {
                 W.TableIndentation indent = Xml.Get<W.TableIndentation>(this.table.Properties);
@@ -238,25 +208,18 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets whether columns fit their content; otherwise the widths are fixed.</summary>
+        /// <summary>Sets whether columns fit their content; otherwise the widths are fixed.</summary>
         public bool IsAutoResized
         {
-            get
-            {
-                W.TableLayout layout = this.table.Properties.GetFirstChild<W.TableLayout>();
-                return layout == null || layout.Type == null || layout.Type.Value != W.TableLayoutValues.Fixed;
-            }
-
             set
             {
                 Xml.Get<W.TableLayout>(this.table.Properties).Type = value ? W.TableLayoutValues.Autofit : W.TableLayoutValues.Fixed;
             }
         }
 
-        /// <summary>Gets or sets whether a row may break across pages.</summary>
+        /// <summary>Sets whether a row may break across pages.</summary>
         public bool IsBreakAcrossPages
         {
-            get { return this.table.BreakAcrossPages; }
             set { this.table.BreakAcrossPages = value; }
         }
 
@@ -305,45 +268,39 @@ namespace Syncfusion.DocIO.DLS
             this.format = format;
         }
 
-        /// <summary>Gets or sets the horizontal position.</summary>
+        /// <summary>Sets the horizontal position.</summary>
         public float HorizPosition
         {
-            get { return this.horizPosition; }
             set { this.horizPosition = value; this.Update(); }
         }
 
-        /// <summary>Gets or sets the vertical position.</summary>
+        /// <summary>Sets the vertical position.</summary>
         public float VertPosition
         {
-            get { return this.vertPosition; }
             set { this.vertPosition = value; this.Update(); }
         }
 
-        /// <summary>Gets or sets the distance from the text above.</summary>
+        /// <summary>Sets the distance from the text above.</summary>
         public float DistanceFromTop
         {
-            get { return this.distanceFromTop; }
             set { this.distanceFromTop = value; this.Update(); }
         }
 
-        /// <summary>Gets or sets the distance from the text below.</summary>
+        /// <summary>Sets the distance from the text below.</summary>
         public float DistanceFromBottom
         {
-            get { return this.distanceFromBottom; }
             set { this.distanceFromBottom = value; this.Update(); }
         }
 
-        /// <summary>Gets or sets the distance from the text on the left.</summary>
+        /// <summary>Sets the distance from the text on the left.</summary>
         public float DistanceFromLeft
         {
-            get { return this.distanceFromLeft; }
             set { this.distanceFromLeft = value; this.Update(); }
         }
 
-        /// <summary>Gets or sets the distance from the text on the right.</summary>
+        /// <summary>Sets the distance from the text on the right.</summary>
         public float DistanceFromRight
         {
-            get { return this.distanceFromRight; }
             set { this.distanceFromRight = value; this.Update(); }
         }
 
@@ -387,21 +344,15 @@ namespace Syncfusion.DocIO.DLS
         /// <summary>Gets the paddings (used when <see cref="SamePaddingsAsTable"/> is false).</summary>
         public Paddings Paddings { get; private set; }
 
-        /// <summary>Gets or sets the shading colour.</summary>
+        /// <summary>Sets the shading colour.</summary>
         public Color BackColor
         {
-            get { return Shades.Get(this.Properties); }
             set { Shades.Set(this.Properties, value); }
         }
 
-        /// <summary>Gets or sets whether the cell takes the table's default paddings.</summary>
+        /// <summary>Sets whether the cell takes the table's default paddings.</summary>
         public bool SamePaddingsAsTable
         {
-            get
-            {
-                return this.Properties.TableCellMargin == null;
-            }
-
             set
             {
                 if (value)
@@ -415,15 +366,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the part the cell plays in a merge with the cells beside it.</summary>
+        /// <summary>Sets the part the cell plays in a merge with the cells beside it.</summary>
         public CellMerge HorizontalMerge
         {
-            get
-            {
-                W.HorizontalMerge merge = this.Properties.GetFirstChild<W.HorizontalMerge>();
-                return merge == null ? CellMerge.None : merge.Val != null && merge.Val.Value == W.MergedCellValues.Restart ? CellMerge.Start : CellMerge.Continue;
-            }
-
             set
             {
                 this.Properties.RemoveAllChildren<W.HorizontalMerge>();
@@ -434,15 +379,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the part the cell plays in a merge with the cells above and below it.</summary>
+        /// <summary>Sets the part the cell plays in a merge with the cells above and below it.</summary>
         public CellMerge VerticalMerge
         {
-            get
-            {
-                W.VerticalMerge merge = this.Properties.GetFirstChild<W.VerticalMerge>();
-                return merge == null ? CellMerge.None : merge.Val != null && merge.Val.Value == W.MergedCellValues.Restart ? CellMerge.Start : CellMerge.Continue;
-            }
-
             set
             {
                 this.Properties.RemoveAllChildren<W.VerticalMerge>();
@@ -453,16 +392,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the direction of the text.</summary>
+        /// <summary>Sets the direction of the text.</summary>
         public TextDirection TextDirection
         {
-            get
-            {
-                W.TextDirection direction = this.Properties.GetFirstChild<W.TextDirection>();
-                return direction == null || direction.Val == null ? TextDirection.Horizontal
-                    : direction.Val.Value == W.TextDirectionValues.BottomToTopLeftToRight ? TextDirection.VerticalBottomToTop : TextDirection.VerticalTopToBottom;
-            }
-
             set
             {
                 this.Properties.RemoveAllChildren<W.TextDirection>();
@@ -473,14 +405,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets whether text wraps in the cell.</summary>
+        /// <summary>Sets whether text wraps in the cell.</summary>
         public bool TextWrap
         {
-            get
-            {
-                return this.Properties.GetFirstChild<W.NoWrap>() == null;
-            }
-
             set
             {
                 if (value)
@@ -494,21 +421,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the vertical alignment of the content.</summary>
+        /// <summary>Sets the vertical alignment of the content.</summary>
         public VerticalAlignment VerticalAlignment
         {
-            get
-            {
-                W.TableCellVerticalAlignment alignment = this.Properties.GetFirstChild<W.TableCellVerticalAlignment>();
-                if (alignment == null || alignment.Val == null)
-                {
-                    return VerticalAlignment.Top;
-                }
-
-                return alignment.Val.Value == W.TableVerticalAlignmentValues.Center ? VerticalAlignment.Middle
-                    : alignment.Val.Value == W.TableVerticalAlignmentValues.Bottom ? VerticalAlignment.Bottom : VerticalAlignment.Top;
-            }
-
             set
             {
                 W.TableVerticalAlignmentValues[] values = { W.TableVerticalAlignmentValues.Top, W.TableVerticalAlignmentValues.Center, W.TableVerticalAlignmentValues.Bottom };
@@ -545,14 +460,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the left padding.</summary>
+        /// <summary>Sets the left padding.</summary>
         public float Left
         {
-            get
-            {
-                return this.table ? Get(this.Margins.GetFirstChild<W.TableCellLeftMargin>()) : Get(this.Margins.GetFirstChild<W.LeftMargin>());
-            }
-
             set
             {
                 if (this.table)
@@ -568,14 +478,9 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the right padding.</summary>
+        /// <summary>Sets the right padding.</summary>
         public float Right
         {
-            get
-            {
-                return this.table ? Get(this.Margins.GetFirstChild<W.TableCellRightMargin>()) : Get(this.Margins.GetFirstChild<W.RightMargin>());
-            }
-
             set
             {
                 if (this.table)
@@ -591,17 +496,15 @@ namespace Syncfusion.DocIO.DLS
             }
         }
 
-        /// <summary>Gets or sets the top padding.</summary>
+        /// <summary>Sets the top padding.</summary>
         public float Top
         {
-            get { return Get(this.Margins.GetFirstChild<W.TopMargin>()); }
             set { Set(Xml.Get<W.TopMargin>(this.Margins), value); }
         }
 
-        /// <summary>Gets or sets the bottom padding.</summary>
+        /// <summary>Sets the bottom padding.</summary>
         public float Bottom
         {
-            get { return Get(this.Margins.GetFirstChild<W.BottomMargin>()); }
             set { Set(Xml.Get<W.BottomMargin>(this.Margins), value); }
         }
 
@@ -611,16 +514,6 @@ namespace Syncfusion.DocIO.DLS
             {
                 return this.table ? (OpenXmlCompositeElement)Xml.Get<W.TableCellMarginDefault>(this.properties) : Xml.Get<W.TableCellMargin>(this.properties);
             }
-        }
-
-        private static float Get(W.TableWidthType margin)
-        {
-            return margin == null ? 0f : Xml.Points(margin.Width);
-        }
-
-        private static float Get(W.TableWidthDxaNilType margin)
-        {
-            return margin == null || margin.Width == null ? 0f : margin.Width.Value / 20f;
         }
 
         private static void Set(W.TableWidthType margin, float points)
@@ -709,24 +602,21 @@ namespace Syncfusion.DocIO.DLS
             this.element = element;
         }
 
-        /// <summary>Gets or sets the line style.</summary>
+        /// <summary>Sets the line style.</summary>
         public BorderStyle BorderType
         {
-            get { return (BorderStyle)Math.Max(0, Array.IndexOf(Styles, this.element().Val.Value)); }
             set { this.element().Val = Styles[(int)value]; }
         }
 
-        /// <summary>Gets or sets the line width.</summary>
+        /// <summary>Sets the line width.</summary>
         public float LineWidth
         {
-            get { return this.element().Size.Value / 8f; }
             set { this.element().Size = (uint)Math.Min(96, Math.Max(2, Math.Round(value * 8))); }
         }
 
-        /// <summary>Gets or sets the colour.</summary>
+        /// <summary>Sets the colour.</summary>
         public Color Color
         {
-            get { return Xml.Color(this.element().Color); }
             set { this.element().Color = Xml.Hex(value); }
         }
     }
@@ -759,11 +649,6 @@ namespace Syncfusion.DocIO.DLS
 
         internal bool BreakAcrossPages
         {
-            get
-            {
-                return this.breakAcrossPages;
-            }
-
             set
             {
                 this.breakAcrossPages = value;
@@ -806,12 +691,6 @@ namespace Syncfusion.DocIO.DLS
     /// </summary>
     internal static class Shades
     {
-        internal static Color Get(OpenXmlCompositeElement properties)
-        {
-            W.Shading shading = properties.GetFirstChild<W.Shading>();
-            return shading == null ? Color.Empty : Xml.Color(shading.Fill);
-        }
-
         internal static void Set(OpenXmlCompositeElement properties, Color color)
         {
             W.Shading shading = Xml.Get<W.Shading>(properties);

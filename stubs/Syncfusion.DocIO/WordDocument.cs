@@ -84,13 +84,13 @@ namespace Syncfusion.DocIO.DLS
         /// <param name="fileName">File name the browser offers.</param>
         /// <param name="formatType">Requested format (kept: the document is always written as .docx).</param>
         /// <param name="response">Response to write to.</param>
-        /// <param name="disposition">Whether the browser shows or saves the file.</param>
+        /// <param name="disposition">How the browser receives the file (the callers ask for an attachment).</param>
         public void Save(string fileName, FormatType formatType, HttpResponse response, HttpContentDisposition disposition)
         {
             byte[] data = this.ToDocx();
             response.Clear();
             response.ContentType = DocxContentType;
-            response.AddHeader("Content-Disposition", (disposition == HttpContentDisposition.InBrowser ? "inline" : "attachment") + "; filename=\"" + fileName + "\"");
+            response.AddHeader("Content-Disposition", "attachment; filename=\"" + fileName + "\"");
             response.BinaryWrite(data);
         }
 
@@ -359,13 +359,6 @@ namespace Syncfusion.DocIO.DLS
             return (int)Math.Round(points * 20);
         }
 
-        /// <summary>Twentieths of a point to points.</summary>
-        internal static float Points(string twips)
-        {
-            int value;
-            return int.TryParse(twips, out value) ? value / 20f : 0f;
-        }
-
         /// <summary>Points to English Metric Units.</summary>
         internal static long Emu(float points)
         {
@@ -376,15 +369,6 @@ namespace Syncfusion.DocIO.DLS
         internal static string Hex(System.Drawing.Color color)
         {
             return color.R.ToString("X2") + color.G.ToString("X2") + color.B.ToString("X2");
-        }
-
-        /// <summary>RRGGBB to a colour.</summary>
-        internal static System.Drawing.Color Color(string hex)
-        {
-            int value;
-            return hex != null && hex.Length == 6 && int.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out value)
-                ? System.Drawing.Color.FromArgb(value >> 16 & 0xFF, value >> 8 & 0xFF, value & 0xFF)
-                : System.Drawing.Color.Empty;
         }
     }
 }

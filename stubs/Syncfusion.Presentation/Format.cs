@@ -15,8 +15,8 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the colour.</summary>
         ColorObject Color { get; }
 
-        /// <summary>Gets or sets the transparency in percent (100: invisible).</summary>
-        int Transparency { get; set; }
+        /// <summary>Sets the transparency in percent (100: invisible).</summary>
+        int Transparency { set; }
     }
 
     /// <summary>
@@ -24,17 +24,17 @@ namespace Syncfusion.Presentation
     /// </summary>
     public interface ILineFormat
     {
-        /// <summary>Gets or sets the dash pattern.</summary>
-        LineDashStyle DashStyle { get; set; }
+        /// <summary>Sets the dash pattern.</summary>
+        LineDashStyle DashStyle { set; }
 
         /// <summary>Gets the fill of the line.</summary>
         FillFormat Fill { get; }
 
-        /// <summary>Gets or sets how segments join.</summary>
-        LineJoinType LineJoinType { get; set; }
+        /// <summary>Sets how segments join.</summary>
+        LineJoinType LineJoinType { set; }
 
-        /// <summary>Gets or sets the width in points.</summary>
-        double Weight { get; set; }
+        /// <summary>Sets the width in points.</summary>
+        double Weight { set; }
     }
 
     /// <summary>
@@ -42,23 +42,23 @@ namespace Syncfusion.Presentation
     /// </summary>
     public interface IFont
     {
-        /// <summary>Gets or sets the font family name.</summary>
-        string FontName { get; set; }
+        /// <summary>Sets the font family name.</summary>
+        string FontName { set; }
 
-        /// <summary>Gets or sets the size in points.</summary>
-        float FontSize { get; set; }
+        /// <summary>Sets the size in points.</summary>
+        float FontSize { set; }
 
-        /// <summary>Gets or sets bold.</summary>
-        bool Bold { get; set; }
+        /// <summary>Sets bold.</summary>
+        bool Bold { set; }
 
-        /// <summary>Gets or sets italic.</summary>
-        bool Italic { get; set; }
+        /// <summary>Sets italic.</summary>
+        bool Italic { set; }
 
-        /// <summary>Gets or sets the underline.</summary>
-        TextUnderlineType Underline { get; set; }
+        /// <summary>Sets the underline.</summary>
+        TextUnderlineType Underline { set; }
 
-        /// <summary>Gets or sets the strike-through.</summary>
-        TextStrikethroughType StrikeType { get; set; }
+        /// <summary>Sets the strike-through.</summary>
+        TextStrikethroughType StrikeType { set; }
 
         /// <summary>Gets the colour.</summary>
         ColorObject Color { get; }
@@ -142,7 +142,6 @@ namespace Syncfusion.Presentation
 
         public int Transparency
         {
-            get { return this.transparency; }
             set { this.transparency = Math.Max(0, Math.Min(100, value)); this.TransparencySet = true; }
         }
 
@@ -197,7 +196,6 @@ namespace Syncfusion.Presentation
 
         public LineJoinType LineJoinType
         {
-            get { return this.join ?? LineJoinType.Round; }
             set { this.join = value; }
         }
 
@@ -247,37 +245,31 @@ namespace Syncfusion.Presentation
 
         public string FontName
         {
-            get { return this.fontName; }
             set { this.fontName = value; }
         }
 
         public float FontSize
         {
-            get { return this.fontSize ?? 18f; }
             set { this.fontSize = value; }
         }
 
         public bool Bold
         {
-            get { return this.bold ?? false; }
             set { this.bold = value; }
         }
 
         public bool Italic
         {
-            get { return this.italic ?? false; }
             set { this.italic = value; }
         }
 
         public TextUnderlineType Underline
         {
-            get { return this.underline ?? TextUnderlineType.None; }
             set { this.underline = value; }
         }
 
         public TextStrikethroughType StrikeType
         {
-            get { return this.strikeType ?? TextStrikethroughType.None; }
             set { this.strikeType = value; }
         }
 

@@ -29,8 +29,8 @@ namespace Syncfusion.Presentation
     /// </summary>
     public interface IShape
     {
-        /// <summary>Gets or sets the name.</summary>
-        string ShapeName { get; set; }
+        /// <summary>Sets the name.</summary>
+        string ShapeName { set; }
 
         /// <summary>Gets the fill.</summary>
         FillFormat Fill { get; }
@@ -38,8 +38,8 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the outline.</summary>
         ILineFormat LineFormat { get; }
 
-        /// <summary>Gets or sets the clockwise rotation in degrees.</summary>
-        int Rotation { get; set; }
+        /// <summary>Sets the clockwise rotation in degrees.</summary>
+        int Rotation { set; }
 
         /// <summary>Gets the text.</summary>
         ITextBody TextBody { get; }
@@ -60,8 +60,8 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the rows.</summary>
         RowCollection Rows { get; }
 
-        /// <summary>Gets or sets whether the first row is styled as a header.</summary>
-        bool HasHeaderRow { get; set; }
+        /// <summary>Sets whether the first row is styled as a header.</summary>
+        bool HasHeaderRow { set; }
     }
 
     /// <summary>
@@ -72,8 +72,8 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the cells.</summary>
         CellCollection Cells { get; }
 
-        /// <summary>Gets or sets the height.</summary>
-        double Height { get; set; }
+        /// <summary>Sets the height.</summary>
+        double Height { set; }
     }
 
     /// <summary>
@@ -84,14 +84,14 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the borders.</summary>
         CellBorders CellBorders { get; }
 
-        /// <summary>Gets or sets how many columns the cell spans.</summary>
-        int ColumnSpan { get; set; }
+        /// <summary>Sets how many columns the cell spans.</summary>
+        int ColumnSpan { set; }
 
-        /// <summary>Gets or sets how many rows the cell spans.</summary>
-        int RowSpan { get; set; }
+        /// <summary>Sets how many rows the cell spans.</summary>
+        int RowSpan { set; }
 
-        /// <summary>Gets or sets the width of the cell's column.</summary>
-        double ColumnWidth { get; set; }
+        /// <summary>Sets the width of the cell's column.</summary>
+        double ColumnWidth { set; }
 
         /// <summary>Gets the fill.</summary>
         FillFormat Fill { get; }

@@ -17,20 +17,20 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the paragraphs.</summary>
         ParagraphCollection Paragraphs { get; }
 
-        /// <summary>Gets or sets the vertical alignment of the text.</summary>
-        VerticalAlignmentType VerticalAlignment { get; set; }
+        /// <summary>Sets the vertical alignment of the text.</summary>
+        VerticalAlignmentType VerticalAlignment { set; }
 
-        /// <summary>Gets or sets the top inset in points.</summary>
-        double MarginTop { get; set; }
+        /// <summary>Sets the top inset in points.</summary>
+        double MarginTop { set; }
 
-        /// <summary>Gets or sets the bottom inset in points.</summary>
-        double MarginBottom { get; set; }
+        /// <summary>Sets the bottom inset in points.</summary>
+        double MarginBottom { set; }
 
-        /// <summary>Gets or sets the left inset in points.</summary>
-        double MarginLeft { get; set; }
+        /// <summary>Sets the left inset in points.</summary>
+        double MarginLeft { set; }
 
-        /// <summary>Gets or sets the right inset in points.</summary>
-        double MarginRight { get; set; }
+        /// <summary>Sets the right inset in points.</summary>
+        double MarginRight { set; }
 
         /// <summary>Adds a paragraph holding the given text.</summary>
         /// <returns>The paragraph; its font formats the text.</returns>
@@ -45,8 +45,8 @@ namespace Syncfusion.Presentation
         /// <summary>Gets the font of the paragraph's text where its parts set none.</summary>
         IFont Font { get; }
 
-        /// <summary>Gets or sets the horizontal alignment.</summary>
-        HorizontalAlignmentType HorizontalAlignment { get; set; }
+        /// <summary>Sets the horizontal alignment.</summary>
+        HorizontalAlignmentType HorizontalAlignment { set; }
 
         /// <summary>Adds an empty text part.</summary>
         /// <returns>The text part.</returns>

@@ -39,11 +39,11 @@ namespace Syncfusion.XlsIO
         /// <summary>Sets a truth value.</summary>
         bool Boolean { set; }
 
-        /// <summary>Gets or sets the number format.</summary>
-        string NumberFormat { get; set; }
+        /// <summary>Sets the number format.</summary>
+        string NumberFormat { set; }
 
-        /// <summary>Gets or sets whether text wraps in the cells.</summary>
-        bool WrapText { get; set; }
+        /// <summary>Sets whether text wraps in the cells.</summary>
+        bool WrapText { set; }
 
         /// <summary>Gets the style of the cells.</summary>
         RangeStyle CellStyle { get; }
@@ -81,31 +81,27 @@ namespace Syncfusion.XlsIO
         /// <summary>Gets the borders of the cells.</summary>
         public IBorders Borders { get; private set; }
 
-        /// <summary>Gets or sets the solid fill colour.</summary>
+        /// <summary>Sets the solid fill colour.</summary>
         public Color Color
         {
-            get { return this.owner.Style.Fill.BackgroundColor.Color; }
             set { this.owner.Style.Fill.BackgroundColor = ClosedXML.Excel.XLColor.FromColor(value); }
         }
 
-        /// <summary>Gets or sets the horizontal alignment.</summary>
+        /// <summary>Sets the horizontal alignment.</summary>
         public ExcelHAlign HorizontalAlignment
         {
-            get { return (ExcelHAlign)Math.Max(0, Array.IndexOf(HAligns, this.owner.Style.Alignment.Horizontal)); }
             set { this.owner.Style.Alignment.Horizontal = HAligns[(int)value]; }
         }
 
-        /// <summary>Gets or sets the vertical alignment.</summary>
+        /// <summary>Sets the vertical alignment.</summary>
         public ExcelVAlign VerticalAlignment
         {
-            get { return (ExcelVAlign)Math.Max(0, Array.IndexOf(VAligns, this.owner.Style.Alignment.Vertical)); }
             set { this.owner.Style.Alignment.Vertical = VAligns[(int)value]; }
         }
 
-        /// <summary>Gets or sets the text rotation: 0 to 90 turns it counter-clockwise, 91 to 180 clockwise by the value less 90.</summary>
+        /// <summary>Sets the text rotation: 0 to 90 turns it counter-clockwise, 91 to 180 clockwise by the value less 90.</summary>
         public int Rotation
         {
-            get { return this.owner.Style.Alignment.TextRotation; }
             set { this.owner.Style.Alignment.TextRotation = value; }
         }
 
@@ -146,14 +142,9 @@ namespace Syncfusion.XlsIO
             this.index = index;
         }
 
-        /// <summary>Gets or sets the line style.</summary>
+        /// <summary>Sets the line style.</summary>
         public ExcelLineStyle LineStyle
         {
-            get
-            {
-                return (ExcelLineStyle)Math.Max(0, Array.IndexOf(LineStyles, this.GetStyle()));
-            }
-
             set
             {
                 ClosedXML.Excel.IXLBorder border = this.owner.Style.Border;
@@ -180,11 +171,9 @@ namespace Syncfusion.XlsIO
             }
         }
 
-        /// <summary>Gets or sets the line colour.</summary>
+        /// <summary>Sets the line colour.</summary>
         public Color ColorRGB
         {
-            get { return this.GetColor().Color; }
-
             set
             {
                 ClosedXML.Excel.IXLBorder border = this.owner.Style.Border;
@@ -209,32 +198,6 @@ namespace Syncfusion.XlsIO
             ClosedXML.Excel.XLBorderStyleValues.DashDot, ClosedXML.Excel.XLBorderStyleValues.MediumDashDot,
             ClosedXML.Excel.XLBorderStyleValues.DashDotDot, ClosedXML.Excel.XLBorderStyleValues.MediumDashDotDot
         };
-
-        private ClosedXML.Excel.XLBorderStyleValues GetStyle()
-        {
-            ClosedXML.Excel.IXLBorder border = this.owner.Style.Border;
-            switch (this.index)
-            {
-                case ExcelBordersIndex.EdgeLeft: return border.LeftBorder;
-                case ExcelBordersIndex.EdgeRight: return border.RightBorder;
-                case ExcelBordersIndex.EdgeTop: return border.TopBorder;
-                case ExcelBordersIndex.EdgeBottom: return border.BottomBorder;
-                default: return border.DiagonalBorder;
-            }
-        }
-
-        private ClosedXML.Excel.XLColor GetColor()
-        {
-            ClosedXML.Excel.IXLBorder border = this.owner.Style.Border;
-            switch (this.index)
-            {
-                case ExcelBordersIndex.EdgeLeft: return border.LeftBorderColor;
-                case ExcelBordersIndex.EdgeRight: return border.RightBorderColor;
-                case ExcelBordersIndex.EdgeTop: return border.TopBorderColor;
-                case ExcelBordersIndex.EdgeBottom: return border.BottomBorderColor;
-                default: return border.DiagonalBorderColor;
-            }
-        }
     }
 
     /// <summary>
@@ -287,26 +250,26 @@ namespace Syncfusion.XlsIO
     /// </summary>
     public interface IFont
     {
-        /// <summary>Gets or sets bold.</summary>
-        bool Bold { get; set; }
+        /// <summary>Sets bold.</summary>
+        bool Bold { set; }
 
-        /// <summary>Gets or sets italic.</summary>
-        bool Italic { get; set; }
+        /// <summary>Sets italic.</summary>
+        bool Italic { set; }
 
-        /// <summary>Gets or sets the underline.</summary>
-        ExcelUnderline Underline { get; set; }
+        /// <summary>Sets the underline.</summary>
+        ExcelUnderline Underline { set; }
 
-        /// <summary>Gets or sets strike-through.</summary>
-        bool Strikethrough { get; set; }
+        /// <summary>Sets strike-through.</summary>
+        bool Strikethrough { set; }
 
-        /// <summary>Gets or sets the size in points.</summary>
-        double Size { get; set; }
+        /// <summary>Sets the size in points.</summary>
+        double Size { set; }
 
-        /// <summary>Gets or sets the font family name.</summary>
-        string FontName { get; set; }
+        /// <summary>Sets the font family name.</summary>
+        string FontName { set; }
 
-        /// <summary>Gets or sets the colour.</summary>
-        Color RGBColor { get; set; }
+        /// <summary>Sets the colour.</summary>
+        Color RGBColor { set; }
     }
 
     /// <summary>
@@ -314,11 +277,11 @@ namespace Syncfusion.XlsIO
     /// </summary>
     public interface IComment
     {
-        /// <summary>Gets or sets the text.</summary>
-        string Text { get; set; }
+        /// <summary>Sets the text.</summary>
+        string Text { set; }
 
-        /// <summary>Gets or sets whether the comment box sizes itself to the text.</summary>
-        bool AutoSize { get; set; }
+        /// <summary>Sets whether the comment box sizes itself to the text.</summary>
+        bool AutoSize { set; }
     }
 }
 
@@ -420,13 +383,11 @@ namespace Syncfusion.XlsIO.Implementation
 
         public string NumberFormat
         {
-            get { return this.FirstCell.Style.NumberFormat.Format; }
             set { this.Range.Style.NumberFormat.Format = value; }
         }
 
         public bool WrapText
         {
-            get { return this.FirstCell.Style.Alignment.WrapText; }
             set { this.Range.Style.Alignment.WrapText = value; }
         }
 
@@ -533,43 +494,36 @@ namespace Syncfusion.XlsIO.Implementation
 
         public bool Bold
         {
-            get { return this.bold ?? false; }
             set { this.bold = value; }
         }
 
         public bool Italic
         {
-            get { return this.italic ?? false; }
             set { this.italic = value; }
         }
 
         public ExcelUnderline Underline
         {
-            get { return this.underline ?? ExcelUnderline.None; }
             set { this.underline = value; }
         }
 
         public bool Strikethrough
         {
-            get { return this.strikethrough ?? false; }
             set { this.strikethrough = value; }
         }
 
         public double Size
         {
-            get { return this.size ?? 11; }
             set { this.size = value; }
         }
 
         public string FontName
         {
-            get { return this.fontName; }
             set { this.fontName = value; }
         }
 
         public Color RGBColor
         {
-            get { return this.color ?? Color.Black; }
             set { this.color = value; }
         }
 
@@ -623,8 +577,6 @@ namespace Syncfusion.XlsIO.Implementation
 
         public string Text
         {
-            get { return this.comment.Text; }
-
             set
             {
                 this.comment.ClearText();
@@ -634,7 +586,6 @@ namespace Syncfusion.XlsIO.Implementation
 
         public bool AutoSize
         {
-            get { return this.comment.Style.Alignment.AutomaticSize; }
             set { this.comment.Style.Alignment.AutomaticSize = value; }
         }
     }

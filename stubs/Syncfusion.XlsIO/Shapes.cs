@@ -15,11 +15,11 @@ namespace Syncfusion.XlsIO
     /// </summary>
     public interface IPictureShape : IShape
     {
-        /// <summary>Gets or sets the height in pixels.</summary>
-        int Height { get; set; }
+        /// <summary>Sets the height in pixels.</summary>
+        int Height { set; }
 
-        /// <summary>Gets or sets the width in pixels.</summary>
-        int Width { get; set; }
+        /// <summary>Sets the width in pixels.</summary>
+        int Width { set; }
     }
 }
 
@@ -63,13 +63,11 @@ namespace Syncfusion.XlsIO.Implementation.Shapes
 
         public int Height
         {
-            get { return this.Picture.Height; }
             set { this.Picture.Height = value; }
         }
 
         public int Width
         {
-            get { return this.Picture.Width; }
             set { this.Picture.Width = value; }
         }
     }

@@ -27,9 +27,9 @@ namespace Syncfusion.XlsIO
         CustomDocumentProperties CustomDocumentProperties { get; }
 
         /// <summary>
-        /// Gets or sets the file format the workbook is meant for (kept; the stand-in always writes .xlsx).
+        /// Sets the file format the workbook is meant for (kept; the stand-in always writes .xlsx).
         /// </summary>
-        ExcelVersion Version { get; set; }
+        ExcelVersion Version { set; }
 
         /// <summary>
         /// Gets the worksheets.
@@ -108,11 +108,10 @@ namespace Syncfusion.XlsIO
         public string ApplicationName { get; set; }
 
         /// <summary>
-        /// Gets or sets the comments of the workbook.
+        /// Sets the comments of the workbook.
         /// </summary>
         public string Comments
         {
-            get { return this.book.Properties.Comments; }
             set { this.book.Properties.Comments = value; }
         }
     }
@@ -154,16 +153,10 @@ namespace Syncfusion.XlsIO
         }
 
         /// <summary>
-        /// Gets or sets the text value of the property.
+        /// Sets the text value of the property.
         /// </summary>
         public string Value
         {
-            get
-            {
-                IXLCustomProperty property = this.Find();
-                return property == null ? null : property.Value as string;
-            }
-
             set
             {
                 if (this.Find() != null)

@@ -17,9 +17,9 @@ namespace Syncfusion.XlsIO
     public interface IWorksheet
     {
         /// <summary>
-        /// Gets or sets the worksheet name.
+        /// Gets the worksheet name.
         /// </summary>
-        string Name { get; set; }
+        string Name { get; }
 
         /// <summary>
         /// Gets the cells of the worksheet; its indexers give ranges by row and column (from 1).
@@ -85,14 +85,14 @@ namespace Syncfusion.XlsIO
     public interface IHyperLink
     {
         /// <summary>
-        /// Gets or sets whether the address is a URL or a place in this workbook.
+        /// Sets whether the address is a URL or a place in this workbook.
         /// </summary>
-        ExcelHyperLinkType Type { get; set; }
+        ExcelHyperLinkType Type { set; }
 
         /// <summary>
-        /// Gets or sets the URL, or the sheet-qualified cell address for a link inside the workbook.
+        /// Sets the URL, or the sheet-qualified cell address for a link inside the workbook.
         /// </summary>
-        string Address { get; set; }
+        string Address { set; }
     }
 
     /// <summary>
@@ -202,11 +202,10 @@ namespace Syncfusion.XlsIO.Implementation
         public ListObjectCollection ListObjects { get; private set; }
 
         /// <summary>
-        /// Gets or sets whether the grid lines show.
+        /// Sets whether the grid lines show.
         /// </summary>
         public bool IsGridLinesVisible
         {
-            get { return this.sheet.ShowGridLines; }
             set { this.sheet.ShowGridLines = value; }
         }
 
@@ -304,29 +303,26 @@ namespace Syncfusion.XlsIO.Implementation
         }
 
         /// <summary>
-        /// Gets or sets how many pages tall the sheet prints on when <see cref="IsFitToPage"/> (0: as many as needed).
+        /// Sets how many pages tall the sheet prints on when <see cref="IsFitToPage"/> (0: as many as needed).
         /// </summary>
         public int FitToPagesTall
         {
-            get { return this.fitToPagesTall; }
             set { this.fitToPagesTall = value; this.Apply(); }
         }
 
         /// <summary>
-        /// Gets or sets how many pages wide the sheet prints on when <see cref="IsFitToPage"/> (0: as many as needed).
+        /// Sets how many pages wide the sheet prints on when <see cref="IsFitToPage"/> (0: as many as needed).
         /// </summary>
         public int FitToPagesWide
         {
-            get { return this.fitToPagesWide; }
             set { this.fitToPagesWide = value; this.Apply(); }
         }
 
         /// <summary>
-        /// Gets or sets whether the sheet is scaled to print on the given number of pages.
+        /// Sets whether the sheet is scaled to print on the given number of pages.
         /// </summary>
         public bool IsFitToPage
         {
-            get { return this.isFitToPage; }
             set { this.isFitToPage = value; this.Apply(); }
         }
 
@@ -382,13 +378,11 @@ namespace Syncfusion.XlsIO.Implementation
 
         public ExcelHyperLinkType Type
         {
-            get { return this.type; }
             set { this.type = value; this.Apply(); }
         }
 
         public string Address
         {
-            get { return this.address; }
             set { this.address = value; this.Apply(); }
         }
 

@@ -19,31 +19,24 @@ namespace Vbnc
             OutputKind kind = OutputKind.ConsoleApplication;
             List<string> references = new List<string>();
             List<string> sources = new List<string>();
-            foreach (string arg in ExpandResponseFiles(args))
+            foreach (string arg in args)
             {
-                string option = arg.StartsWith("-") ? "/" + arg.Substring(1) : arg;
                 if (File.Exists(arg))
                 {
                     sources.Add(arg);
                 }
-                else if (option.StartsWith("/out:", StringComparison.OrdinalIgnoreCase))
+                else if (arg.StartsWith("/out:", StringComparison.OrdinalIgnoreCase))
                 {
-                    output = option.Substring(5).Trim('"');
+                    output = arg.Substring(5).Trim('"');
                 }
-                else if (option.StartsWith("/target:", StringComparison.OrdinalIgnoreCase) || option.StartsWith("/t:", StringComparison.OrdinalIgnoreCase))
+                else if (arg.StartsWith("/target:", StringComparison.OrdinalIgnoreCase))
                 {
-                    string target = option.Substring(option.IndexOf(':') + 1).ToLowerInvariant();
-                    kind = target == "library" ? OutputKind.DynamicallyLinkedLibrary : target == "winexe" ? OutputKind.WindowsApplication : OutputKind.ConsoleApplication;
+                    kind = arg.Substring(8).ToLowerInvariant() == "library" ? OutputKind.DynamicallyLinkedLibrary : OutputKind.ConsoleApplication;
                 }
-                else if (option.StartsWith("/r:", StringComparison.OrdinalIgnoreCase) || option.StartsWith("/reference:", StringComparison.OrdinalIgnoreCase))
+                else if (arg.StartsWith("/r:", StringComparison.OrdinalIgnoreCase))
                 {
-                    references.AddRange(option.Substring(option.IndexOf(':') + 1).Split(',').Select(reference => reference.Trim('"')));
+                    references.AddRange(arg.Substring(3).Split(',').Select(reference => reference.Trim('"')));
                 }
-            }
-
-            if (output == null && sources.Count > 0)
-            {
-                output = Path.ChangeExtension(sources[0], kind == OutputKind.DynamicallyLinkedLibrary ? ".dll" : ".exe");
             }
 
             List<MetadataReference> metadata = new List<MetadataReference>();
@@ -82,24 +75,6 @@ namespace Vbnc
             }
 
             return 0;
-        }
-
-        private static IEnumerable<string> ExpandResponseFiles(IEnumerable<string> args)
-        {
-            foreach (string arg in args)
-            {
-                if (arg.StartsWith("@") && File.Exists(arg.Substring(1)))
-                {
-                    foreach (string line in File.ReadAllLines(arg.Substring(1)).SelectMany(line => line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)))
-                    {
-                        yield return line;
-                    }
-                }
-                else
-                {
-                    yield return arg;
-                }
-            }
         }
 
         /// <summary>

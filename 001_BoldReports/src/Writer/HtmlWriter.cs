@@ -50,18 +50,6 @@ namespace BoldReports.Writer
         }
 
         /// <summary>
-        /// This method is to save the HTML result to file.
-        /// </summary>
-        /// <param name="fileName">HTML file name to be saved.</param>
-        public void Save(string fileName)
-        {
-            using (FileStream stream = new FileStream(fileName, FileMode.Create))
-            {
-                this.Save(stream);
-            }
-        }
-
-        /// <summary>
         /// This method is to save the HTML result to stream.
         /// </summary>
         /// <param name="stream">stream where the result to be saved.</param>

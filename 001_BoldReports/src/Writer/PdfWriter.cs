@@ -42,18 +42,6 @@ namespace BoldReports.Writer
         }
 
         /// <summary>
-        /// This method is to save the PDF result to file.
-        /// </summary>
-        /// <param name="fileName">PDF file name to be saved.</param>
-        public void Save(string fileName)
-        {
-            using (FileStream stream = new FileStream(fileName, FileMode.Create))
-            {
-                this.Save(stream);
-            }
-        }
-
-        /// <summary>
         /// This method is to save the PDF result to stream.
         /// </summary>
         /// <param name="stream">stream where the result to be saved.</param>

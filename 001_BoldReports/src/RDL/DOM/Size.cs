@@ -116,14 +116,6 @@ namespace BoldReports.RDL.DOM
         }
 
         /// <summary>
-        /// Returns the size in pixels (96 per inch), as PixelValue does.
-        /// </summary>
-        public double ToPixels()
-        {
-            return PixelValue;
-        }
-
-        /// <summary>
         /// Returns a copy of this size.
         /// </summary>
         public object Clone()

@@ -114,14 +114,6 @@ namespace BoldReports.RDL.DOM
             serializer.WriteEndElement();
         }
 
-        /// <summary>
-        /// Returns a copy of this sort expression.
-        /// </summary>
-        public object Clone()
-        {
-            return this.MemberwiseClone();
-        }
-
         #endregion
     }
 }

@@ -88,7 +88,6 @@ namespace BoldReports.RDL.Data
             this.EditableItemModel = new Dictionary<string, IReportItemModeler>();
             this.ToggleItemsCollection = new List<ReportToggleInfo>();
             this.ToggleItemsModel = new Dictionary<string, ReportToggleInfo>();
-            this.ToggleItems = new List<string>();
             this.TableGroups = new List<TableGroupInfo>();
             this.DataSetDetails = new List<DataSetInfo>();
             this.Assemblies = new List<Assembly>();
@@ -414,9 +413,6 @@ namespace BoldReports.RDL.Data
         [JsonProperty]
         public bool IgnoreChildItemPropertiesEvalCall { get; set; }
 
-        [JsonProperty]
-        public bool ShrinkToContent { get; set; }
-
         /// <summary>
         /// Gets whether an item needs the whole report processed before its page can be made
         /// (document map labels, bookmark links, drill-through).
@@ -470,20 +466,8 @@ namespace BoldReports.RDL.Data
         [JsonProperty]
         public Dictionary<string, ReportToggleInfo> ToggleItemsModel { get; set; }
 
-        /// <summary>
-        /// Gets or sets the names of the items that toggle others.
-        /// </summary>
-        [JsonProperty]
-        public List<string> ToggleItems { get; set; }
-
-        [JsonProperty]
-        public string CurrentToggleGroupKey { get; set; }
-
         [JsonProperty]
         public bool isContainsToggle { get; set; }
-
-        [JsonProperty]
-        public int LastStorageDataCount { get; set; }
 
         [JsonProperty]
         public List<TableGroupInfo> TableGroups { get; set; }

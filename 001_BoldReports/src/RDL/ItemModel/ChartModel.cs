@@ -61,9 +61,6 @@ namespace BoldReports.RDL.ItemModel
         internal List<object> Categories { get; set; }
 
         [JsonProperty]
-        public bool IsEmptyDataSource { get; set; }
-
-        [JsonProperty]
         public bool IsPerformanceIssue { get; set; }
 
         #endregion
@@ -146,8 +143,8 @@ namespace BoldReports.RDL.ItemModel
             {
                 exp.ChartBorderSkin = new ChartBorderSkinExp() { ChartBorderSkinType = GetExpressionKey(chart.ChartBorderSkin.ChartBorderSkinType), Style = GetItemStyleExp(chart.ChartBorderSkin.Style) };
             }
-            exp.DynamicHeight = new DynamicSizeExp() { Value = GetExpressionKey(chart.DynamicHeight), DefaultSize = chart.Height };
-            exp.DynamicWidth = new DynamicSizeExp() { Value = GetExpressionKey(chart.DynamicWidth), DefaultSize = chart.Width };
+            exp.DynamicHeight = new DynamicSizeExp() { Value = GetExpressionKey(chart.DynamicHeight) };
+            exp.DynamicWidth = new DynamicSizeExp() { Value = GetExpressionKey(chart.DynamicWidth) };
             exp.ChartAreas = new List<ChartAreasExp>();
             if (chart.ChartAreas != null)
             {
@@ -198,11 +195,11 @@ namespace BoldReports.RDL.ItemModel
                 }
                 if (categoryMembers != null && categoryMembers.Count > 0)
                 {
-                    this.ParseCategoryMembers(chart, categoryMembers, this.CatagoryGroup, this.CatagoryGroup, seriesCollection, ref categoryIndex);
+                    this.ParseCategoryMembers(categoryMembers, this.CatagoryGroup, this.CatagoryGroup, seriesCollection, ref categoryIndex);
                 }
                 else
                 {
-                    this.ParseCategoryLeaf(chart, this.CatagoryGroup, this.CatagoryGroup, seriesCollection, ref categoryIndex);
+                    this.ParseCategoryLeaf(this.CatagoryGroup, this.CatagoryGroup, seriesCollection, ref categoryIndex);
                 }
             }
             finally
@@ -211,7 +208,7 @@ namespace BoldReports.RDL.ItemModel
             }
         }
 
-        private void ParseCategoryMembers(Chart chart, ChartMembers members, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, ref int categoryIndex)
+        private void ParseCategoryMembers(ChartMembers members, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, ref int categoryIndex)
         {
             foreach (ChartMember member in members)
             {
@@ -221,11 +218,11 @@ namespace BoldReports.RDL.ItemModel
                     ChartGroupInfo scope = node.Type != GroupType.None ? node : dynamicParent;
                     if (member.ChartMembers != null && member.ChartMembers.Count > 0)
                     {
-                        this.ParseCategoryMembers(chart, member.ChartMembers, node, scope, seriesCollection, ref categoryIndex);
+                        this.ParseCategoryMembers(member.ChartMembers, node, scope, seriesCollection, ref categoryIndex);
                     }
                     else
                     {
-                        this.ParseCategoryLeaf(chart, node, scope, seriesCollection, ref categoryIndex);
+                        this.ParseCategoryLeaf(node, scope, seriesCollection, ref categoryIndex);
                     }
                 }
                 finally
@@ -241,22 +238,22 @@ namespace BoldReports.RDL.ItemModel
         /// <summary>
         /// Adds the copy of the series hierarchy under a category leaf and parses the data points of that category.
         /// </summary>
-        private void ParseCategoryLeaf(Chart chart, ChartGroupInfo leaf, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, ref int categoryIndex)
+        private void ParseCategoryLeaf(ChartGroupInfo leaf, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, ref int categoryIndex)
         {
             int seriesIndex = 0;
             string suffix = categoryIndex == 0 ? string.Empty : "_" + categoryIndex;
             if (this.ChartGroup.Groups.Count > 0)
             {
-                this.ParseSeriesMembers(chart, this.ChartGroup.Groups, leaf, dynamicParent, seriesCollection, categoryIndex, suffix, ref seriesIndex);
+                this.ParseSeriesMembers(this.ChartGroup.Groups, leaf, dynamicParent, seriesCollection, categoryIndex, suffix, ref seriesIndex);
             }
             else
             {
-                this.ParseDataPoint(chart, leaf, seriesCollection, seriesIndex, categoryIndex);
+                this.ParseDataPoint(leaf, seriesCollection, seriesIndex, categoryIndex);
             }
             categoryIndex++;
         }
 
-        private void ParseSeriesMembers(Chart chart, ChartGroupInfoCollection definitions, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, int categoryIndex, string suffix, ref int seriesIndex)
+        private void ParseSeriesMembers(ChartGroupInfoCollection definitions, ChartGroupInfo parent, ChartGroupInfo dynamicParent, ChartSeriesCollection seriesCollection, int categoryIndex, string suffix, ref int seriesIndex)
         {
             foreach (ChartGroupInfo definition in definitions)
             {
@@ -279,11 +276,11 @@ namespace BoldReports.RDL.ItemModel
                     ChartGroupInfo scope = node.Type != GroupType.None ? node : dynamicParent;
                     if (definition.Groups.Count > 0)
                     {
-                        this.ParseSeriesMembers(chart, definition.Groups, node, scope, seriesCollection, categoryIndex, suffix, ref seriesIndex);
+                        this.ParseSeriesMembers(definition.Groups, node, scope, seriesCollection, categoryIndex, suffix, ref seriesIndex);
                     }
                     else
                     {
-                        this.ParseDataPoint(chart, node, seriesCollection, seriesIndex, categoryIndex);
+                        this.ParseDataPoint(node, seriesCollection, seriesIndex, categoryIndex);
                         seriesIndex++;
                     }
                 }
@@ -360,7 +357,7 @@ namespace BoldReports.RDL.ItemModel
         /// <summary>
         /// Parses the series of a series leaf, once, and its data point of the given category leaf.
         /// </summary>
-        private void ParseDataPoint(Chart chart, ChartGroupInfo seriesLeaf, ChartSeriesCollection seriesCollection, int seriesIndex, int categoryIndex)
+        private void ParseDataPoint(ChartGroupInfo seriesLeaf, ChartSeriesCollection seriesCollection, int seriesIndex, int categoryIndex)
         {
             ChartSeries series = seriesCollection != null && seriesIndex < seriesCollection.Count ? seriesCollection[seriesIndex] : null;
             if (series == null)
@@ -839,7 +836,6 @@ namespace BoldReports.RDL.ItemModel
             {
                 bool isEmptyDataSource;
                 GroupValueInfo rootValue = DataRegionEvaluator.PopulateGroups(this, new ChartEvalEngine(), this.GroupCollection, records, out isEmptyDataSource);
-                this.IsEmptyDataSource = isEmptyDataSource;
                 this.Categories = new List<object>();
                 DataRegionEvaluator.EnterScope(this, this.CatagoryGroup, rootValue, rootValue.DataSources);
                 try

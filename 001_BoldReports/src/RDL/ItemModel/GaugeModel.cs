@@ -36,9 +36,6 @@ namespace BoldReports.RDL.ItemModel
         [JsonProperty]
         internal GroupInfo RootGroup { get; set; }
 
-        [JsonProperty]
-        public bool IsEmptyDataSource { get; set; }
-
         #endregion
 
         #region Constructor
@@ -401,12 +398,10 @@ namespace BoldReports.RDL.ItemModel
                 groups.Add(this.RootGroup);
                 bool isEmptyDataSource;
                 GroupValueInfo rootValue = DataRegionEvaluator.PopulateGroups(this, new GroupingEngineBase(), groups, records, out isEmptyDataSource);
-                this.IsEmptyDataSource = isEmptyDataSource;
                 DataRegionEvaluator.EnterScope(this, this.RootGroup, rootValue, rootValue.DataSources);
                 try
                 {
                     GaugePanelExpVal value = new GaugePanelExpVal();
-                    value.Hidden = this.Hidden;
                     value.ToolTip = GetEvalExpressionString(exp.ToolTip);
                     value.PageName = this.PageName = GetEvalExpressionString(exp.PageName);
                     value.BackgroundColor = GetEvalExpressionString(exp.BackgroundColor);
@@ -481,11 +476,9 @@ namespace BoldReports.RDL.ItemModel
         private GaugeScalePropertiesExpVal GetScaleExpVal(GaugeScalePropertiesExp exp)
         {
             GaugeScalePropertiesExpVal scale = new GaugeScalePropertiesExpVal();
-            scale.Name = exp.Name;
             scale.Hidden = DataRegionEvaluator.GetBool(this, exp.Hidden);
             scale.ToolTip = GetEvalExpressionString(exp.ToolTip);
             scale.LabelMultiplier = DataRegionEvaluator.GetDouble(this, exp.LabelMultiplier, 1);
-            scale.LogrithmicScale = exp.LogrithmicScale;
             scale.LogBase = DataRegionEvaluator.GetDouble(this, exp.LogBase, 10);
             scale.ReverseDirection = exp.ReverseDirection;
             scale.ScaleInterval = DataRegionEvaluator.GetDouble(this, exp.ScaleInterval, 0);
@@ -496,7 +489,6 @@ namespace BoldReports.RDL.ItemModel
             scale.Position = DataRegionEvaluator.GetDouble(this, exp.Position, 50);
             scale.StartMargin = DataRegionEvaluator.GetDouble(this, exp.StartMargin, 4);
             scale.EndMargin = DataRegionEvaluator.GetDouble(this, exp.EndMargin, 4);
-            scale.TickMarksonTop = exp.TickMarksonTop;
             scale.ScaleWidth = DataRegionEvaluator.GetDouble(this, exp.ScaleWidth, 0);
             scale.ScaleStyle = this.GetGaugeStyleExpVal(exp.ScaleStyle);
             scale.ScaleLabel = this.GetScaleLabelExpVal(exp.ScaleLabel);
@@ -533,7 +525,6 @@ namespace BoldReports.RDL.ItemModel
             pointer.Name = exp.Name;
             pointer.Hidden = exp.Hidden;
             pointer.PointerTooltip = GetEvalExpressionString(exp.PointerTooltip);
-            pointer.SnappingEnabled = exp.SnappingEnabled;
             pointer.SnappingInterval = DataRegionEvaluator.GetDouble(this, exp.SnappingInterval, 0);
             pointer.ScaleDistance = DataRegionEvaluator.GetDouble(this, exp.ScaleDistance, 0);
             pointer.Placement = GetEvalExpressionString(exp.Placement);

@@ -50,9 +50,6 @@ namespace BoldReports.RDL.ItemModel
     internal class GaugePanelExpVal
     {
         [JsonProperty]
-        public bool Hidden { get; set; }
-
-        [JsonProperty]
         public string ToolTip { get; set; }
 
         [JsonProperty]

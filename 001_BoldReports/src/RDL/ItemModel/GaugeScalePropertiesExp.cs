@@ -101,9 +101,6 @@ namespace BoldReports.RDL.ItemModel
     internal class GaugeScalePropertiesExpVal
     {
         [JsonProperty]
-        public string Name { get; set; }
-
-        [JsonProperty]
         public bool Hidden { get; set; }
 
         [JsonProperty]
@@ -111,9 +108,6 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public double LabelMultiplier { get; set; }
-
-        [JsonProperty]
-        public bool LogrithmicScale { get; set; }
 
         [JsonProperty]
         public double LogBase { get; set; }
@@ -144,9 +138,6 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public double EndMargin { get; set; }
-
-        [JsonProperty]
-        public bool TickMarksonTop { get; set; }
 
         [JsonProperty]
         public double ScaleWidth { get; set; }

@@ -76,7 +76,6 @@ namespace BoldReports.RDL.ItemModel
                 ImagePropertiesExp exp = new ImagePropertiesExp();
                 this.ImageExp = exp;
                 exp.Source = image.Source;
-                exp.Sizing = image.Sizing;
                 exp.Value = GetExpressionKey(image.Value);
                 exp.MIMEType = GetExpressionKey(image.MIMEType);
                 exp.Hidden = this.UpdateVisibility(image.Visibility);

@@ -88,9 +88,6 @@ namespace BoldReports.RDL.ItemModel
 
 
     /// <summary>
-    /// Defines the ImageActionInfoExp .
-    /// </summary>
-    /// <summary>
     /// Holds the expression keys of an image; the models cloned for the rows of a data region share it.
     /// </summary>
     [JsonObject]
@@ -104,9 +101,6 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public string MIMEType { get; set; }
-
-        [JsonProperty]
-        public Sizing Sizing { get; set; }
 
         [JsonProperty]
         public string Hidden { get; set; }
@@ -134,6 +128,9 @@ namespace BoldReports.RDL.ItemModel
     }
 
 
+    /// <summary>
+    /// Defines the ImageActionInfoExp .
+    /// </summary>
     [JsonObject]
     internal class ImageActionInfoExp
     {

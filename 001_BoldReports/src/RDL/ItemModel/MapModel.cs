@@ -113,7 +113,6 @@ namespace BoldReports.RDL.ItemModel
                 MapViewport viewport = map.MapViewport;
                 exp.MapViewportExp = new MapViewportExp();
                 this.UpdateSubItemExp(exp.MapViewportExp, viewport);
-                exp.MapViewportExp.MapCoordinateSystem = viewport.MapCoordinateSystem.ToString();
                 exp.MapViewportExp.MapProjection = viewport.MapProjection.ToString();
                 exp.MapViewportExp.MaximumZoom = GetExpressionKey(viewport.MaximumZoom);
                 exp.MapViewportExp.MinimumZoom = GetExpressionKey(viewport.MinimumZoom);
@@ -574,7 +573,6 @@ namespace BoldReports.RDL.ItemModel
                 MapViewportExp viewportExp = exp.MapViewportExp;
                 value.MapViewport = new MapViewportExpVal()
                 {
-                    MapCoordinateSystem = TryEnum<MapCoordinateSystem>(viewportExp.MapCoordinateSystem),
                     MapProjection = viewportExp.MapProjection,
                     MaximumZoom = (float)DataRegionEvaluator.GetDouble(this, viewportExp.MaximumZoom, 0),
                     MinimumZoom = (float)DataRegionEvaluator.GetDouble(this, viewportExp.MinimumZoom, 0)

@@ -1,4 +1,3 @@
-using BoldReports.RDL.DOM;
 using Newtonsoft.Json;
 
 namespace BoldReports.RDL.ItemModel
@@ -9,9 +8,6 @@ namespace BoldReports.RDL.ItemModel
     [JsonObject]
     internal class MapViewportExpVal : MapSubItemExpVal
     {
-        [JsonProperty]
-        public MapCoordinateSystem MapCoordinateSystem { get; set; }
-
         [JsonProperty]
         public string MapProjection { get; set; }
 

@@ -76,9 +76,6 @@ namespace BoldReports.RDL.ItemModel
         public string PointerTooltip { get; set; }
 
         [JsonProperty]
-        public bool SnappingEnabled { get; set; }
-
-        [JsonProperty]
         public double SnappingInterval { get; set; }
 
         [JsonProperty]

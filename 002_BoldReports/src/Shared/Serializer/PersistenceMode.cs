@@ -8,11 +8,6 @@ namespace BoldReports.Shared.Serializer
     public enum PersistenceMode
     {
         /// <summary>
-        /// The property is persisted as an attribute.
-        /// </summary>
-        Attribute,
-
-        /// <summary>
         /// The property is persisted as a nested tag.
         /// </summary>
         InnerProperty

@@ -10,36 +10,24 @@ namespace System.ComponentModel.Design
     /// <summary>
     /// A design-time editor of the items of a collection.
     /// </summary>
-    internal class CollectionEditor : UITypeEditor
+    internal abstract class CollectionEditor : UITypeEditor
     {
         /// <summary>
         /// Initializes a new instance of the <see cref="CollectionEditor"/> class.
         /// </summary>
         /// <param name="type">The type of the collection.</param>
-        public CollectionEditor(Type type)
+        protected CollectionEditor(Type type)
         {
-            this.CollectionType = type;
         }
-
-        /// <summary>
-        /// Gets the type of the collection.
-        /// </summary>
-        protected Type CollectionType { get; private set; }
 
         /// <summary>
         /// Gets whether several items can be selected at once.
         /// </summary>
-        protected virtual bool CanSelectMultipleInstances()
-        {
-            return true;
-        }
+        protected abstract bool CanSelectMultipleInstances();
 
         /// <summary>
-        /// Gets the type of the items the editor creates: the collection's item type.
+        /// Gets the type of the items the editor creates.
         /// </summary>
-        protected virtual Type CreateCollectionItemType()
-        {
-            return CollectionType.IsGenericType ? CollectionType.GetGenericArguments()[0] : typeof(object);
-        }
+        protected abstract Type CreateCollectionItemType();
     }
 }
