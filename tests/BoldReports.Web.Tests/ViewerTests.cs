@@ -18,6 +18,7 @@ namespace BoldReports.Web.Tests
     /// in MemoryCache). ViewerSales.rdlc shows a logo and a page of sales per region whose products a click on the region
     /// hides, sorts by Amount, leaves out amounts under its parameter, and ends with a summary that has a bookmark
     /// and a document map label. ViewerChart.rdlc holds a chart, drawn for exports by the "External" browser stand-in.
+    /// ViewerSubreport.rdlc shows ViewerSales.rdlc as a subreport whose parameter and data the host is asked for.
     /// </summary>
     public class ViewerTests : IReportController, IExecutionLogger
     {
@@ -49,8 +50,17 @@ namespace BoldReports.Web.Tests
 
         private Stream report;
 
+        private ReportParameterInfoCollection subreportParameters;
+
         public void OnInitReportOptions(ReportViewerOptions reportOption)
         {
+            if (reportOption.SubReportModel != null)
+            {
+                this.subreportParameters = reportOption.SubReportModel.Parameters;
+                reportOption.SubReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
+                return;
+            }
+
             reportOption.ReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
             reportOption.ReportModel.Stream = this.report;
             if (this.browser != null)
@@ -98,6 +108,7 @@ namespace BoldReports.Web.Tests
 
             JObject page1 = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
             Assert.Equal(3, (int)page1["TotalPages"]);
+            Assert.Equal("Ivory", (string)page1["PageModel"]["BackgroundColor"]);
             Assert.Equal(new[] { "Region", "Product", "Amount", "East", "3", "60", "E1", "30", "E2", "10", "E3", "20" }, Texts(page1));
             Assert.Equal(new[] { "Region", "Product", "Amount", "North", "2", "65", "N2", "40", "N3", "25" }, Texts(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 2 })));
 
@@ -121,6 +132,15 @@ namespace BoldReports.Web.Tests
 
             Assert.True((bool)this.PostJson(new { reportAction = "ClearObjects", reportViewerToken = token })["Status"]);
             Assert.NotNull(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })["Exception"]);
+        }
+
+        [Fact]
+        public void TheHostGetsTheParametersThatASubreportIsGivenWithItsData()
+        {
+            string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "Data/ViewerSubreport.rdlc" })["reportViewerToken"];
+            JObject page = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
+            Assert.Equal("MinAmount=25", string.Join(";", this.subreportParameters.Select(parameter => parameter.Name + "=" + string.Join(",", parameter.Values))));
+            Assert.Contains("Rows: 4", Texts(page));
         }
 
         [Fact]

@@ -21,9 +21,9 @@ namespace BoldReports.Web
         public string ReportPath { get; internal set; }
 
         /// <summary>
-        /// Gets the parameter values passed to the subreport.
+        /// Gets the parameters of the subreport, with the values the subreport item passes to it.
         /// </summary>
-        public IList<ReportParameter> Parameters { get; internal set; }
+        public ReportParameterInfoCollection Parameters { get; internal set; }
 
         /// <summary>
         /// Gets the names of the datasets of the subreport.

@@ -449,6 +449,15 @@ namespace BoldReports.RDL.Data
         public ReportExpval FooterBehaviour { get; set; }
 
         [JsonProperty]
+        public ReportExp BodyBehaviourExp { get; set; }
+
+        [JsonProperty]
+        public ReportExp HeaderBehaviourExp { get; set; }
+
+        [JsonProperty]
+        public ReportExp FooterBehaviourExp { get; set; }
+
+        [JsonProperty]
         public Dictionary<string, BookmarkInfo> BookmarkInfos { get; set; }
 
         [JsonProperty]
@@ -829,7 +838,10 @@ namespace BoldReports.RDL.Data
                 this.BodyReportItemModels = this.GetModels(this.Body != null ? this.Body.ReportItems : null);
                 this.HeaderReportItemModels = this.HeaderReportItems != null ? this.GetModels(this.HeaderReportItems) : null;
                 this.FooterReportItemModels = this.FooterReportItems != null ? this.GetModels(this.FooterReportItems) : null;
-                this.ReportBehaviourExp = this.GetBehaviourExp(this.Report.CustomProperties, this.Body != null ? this.Body.Style : null);
+                this.ReportBehaviourExp = this.GetBehaviourExp(this.Report.CustomProperties, this.Page != null ? this.Page.Style : null);
+                this.BodyBehaviourExp = this.GetBehaviourExp(null, this.Body != null ? this.Body.Style : null);
+                this.HeaderBehaviourExp = this.GetBehaviourExp(null, this.Page != null && this.Page.PageHeader != null ? this.Page.PageHeader.Style : null);
+                this.FooterBehaviourExp = this.GetBehaviourExp(null, this.Page != null && this.Page.PageFooter != null ? this.Page.PageFooter.Style : null);
             }
             catch (Exception ex)
             {
@@ -946,6 +958,14 @@ namespace BoldReports.RDL.Data
             {
                 behaviour.ImageSource = style.BackgroundImage.Source;
                 behaviour.ImageValue = this.GetExpressionKey(style.BackgroundImage.Value);
+            }
+
+            if (style != null)
+            {
+                ContainerItemModel section = new ContainerItemModel() { Model = this };
+                behaviour.BackgroundColor = this.GetExpressionKey(style.BackgroundColor);
+                behaviour.Border = section.GetBorderExp(style);
+                section.ExceptionDetails?.ForEach(this.AddExceptionDetails);
             }
 
             return behaviour;
@@ -1102,26 +1122,40 @@ namespace BoldReports.RDL.Data
 
         private void EvaluateBehaviour()
         {
-            if (this.ReportBehaviourExp == null)
+            this.ReportBehaviour = this.EvaluateBehaviour(this.ReportBehaviourExp);
+            this.BodyBehaviour = this.EvaluateBehaviour(this.BodyBehaviourExp);
+            this.HeaderBehaviour = this.EvaluateBehaviour(this.HeaderBehaviourExp);
+            this.FooterBehaviour = this.EvaluateBehaviour(this.FooterBehaviourExp);
+        }
+
+        private ReportExpval EvaluateBehaviour(ReportExp behaviourExp)
+        {
+            if (behaviourExp == null)
             {
-                return;
+                return null;
             }
 
-            this.ReportBehaviour = new ReportExpval();
-            if (this.ReportBehaviourExp.CustomPropertiesExp != null)
+            ReportExpval behaviour = new ReportExpval();
+            if (behaviourExp.CustomPropertiesExp != null)
             {
-                this.ReportBehaviour.CustomPropertiesExpVal = new CustomPropertiesExpVal();
-                foreach (CustomPropertyExp property in this.ReportBehaviourExp.CustomPropertiesExp)
+                behaviour.CustomPropertiesExpVal = new CustomPropertiesExpVal();
+                foreach (CustomPropertyExp property in behaviourExp.CustomPropertiesExp)
                 {
-                    this.ReportBehaviour.CustomPropertiesExpVal.Add(new CustomPropertyExpVal() { Name = this.GetEvalExpressionString(property.Name), Value = this.GetEvalExpressionString(property.Value) });
+                    behaviour.CustomPropertiesExpVal.Add(new CustomPropertyExpVal() { Name = this.GetEvalExpressionString(property.Name), Value = this.GetEvalExpressionString(property.Value) });
                 }
             }
 
-            if (this.ReportBehaviourExp.ImageValue != null)
+            if (behaviourExp.ImageValue != null)
             {
-                this.ReportBehaviour.ImageSource = this.ReportBehaviourExp.ImageSource;
-                this.ReportBehaviour.ImageValue = this.GetEvalExpressionString(this.ReportBehaviourExp.ImageValue);
+                behaviour.ImageSource = behaviourExp.ImageSource;
+                behaviour.ImageValue = this.GetEvalExpressionString(behaviourExp.ImageValue);
             }
+
+            ContainerItemModel section = new ContainerItemModel() { Model = this };
+            behaviour.BackgroudColor = this.GetEvalExpressionString(behaviourExp.BackgroundColor);
+            behaviour.Border = section.GetBorderEval(behaviourExp.Border);
+            section.ExceptionDetails?.ForEach(this.AddExceptionDetails);
+            return behaviour;
         }
 
         private void AddException(Exception ex, string methodName)

@@ -4,8 +4,8 @@ using Newtonsoft.Json;
 namespace BoldReports.RDL.ItemModel
 {
     /// <summary>
-    /// Holds the source and the value expression key of an image used as a background, and the expression keys of the
-    /// custom properties of the report.
+    /// Holds the source and the value expression key of an image used as a background; for the report, its body, page
+    /// header and page footer, also the expression keys of their background color, border and custom properties.
     /// </summary>
     [JsonObject]
     internal class ReportExp
@@ -15,6 +15,12 @@ namespace BoldReports.RDL.ItemModel
 
         [JsonProperty]
         public string ImageValue { get; set; }
+
+        [JsonProperty]
+        public string BackgroundColor { get; set; }
+
+        [JsonProperty]
+        public BorderExp Border { get; set; }
 
         [JsonProperty]
         public CustomPropertiesExp CustomPropertiesExp { get; set; }

@@ -189,7 +189,7 @@ namespace BoldReports.RDL.ItemModel
             {
                 SubreportProcessingEventArgs args = new SubreportProcessingEventArgs();
                 args.ReportPath = this.subReportItemExp.ReportName;
-                args.Parameters = parameters;
+                args.Parameters = subReportModel.ParameterModel.ParametersExpVal;
                 args.DataSourceNames = subReportModel.ReportDataSets != null ? subReportModel.ReportDataSets.Select(dataSet => dataSet.Name).ToList() : new List<string>();
                 args.DataSources = subReportModel.DataSources = new ReportDataSourceCollection();
                 this.Model.RaiseSubreportProcessingEvent(args);

@@ -860,7 +860,7 @@ namespace BoldReports.Web.ReportViewer.Internal
 
         /// <summary>
         /// Gives the host the subreport of an RDLC report to set its data: OnInitReportOptions runs with the
-        /// options' SubReportModel naming the subreport.
+        /// options' SubReportModel naming the subreport and holding its parameters.
         /// </summary>
         private void OnSubreportProcessing(object sender, SubreportProcessingEventArgs e)
         {
@@ -869,7 +869,7 @@ namespace BoldReports.Web.ReportViewer.Internal
                 return;
             }
             ReportViewerOptions options = this.LayoutModel.ReportViewerOptions;
-            options.SubReportModel = new SubReportModel() { ReportPath = e.ReportPath, DataSourceNames = e.DataSourceNames, DataSources = new ReportDataSourceCollection() };
+            options.SubReportModel = new SubReportModel() { ReportPath = e.ReportPath, DataSourceNames = e.DataSourceNames, Parameters = e.Parameters, DataSources = new ReportDataSourceCollection() };
             this.ApiController.OnInitReportOptions(options);
             if (e.DataSources != null && options.SubReportModel.DataSources != null)
             {
