@@ -61,7 +61,10 @@ namespace BoldReports.Web.Tests
                 return;
             }
 
-            reportOption.ReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
+            if (reportOption.ReportModel.ReportPath != "Stock")
+            {
+                reportOption.ReportModel.DataSources.Add(new ReportDataSource { Name = "Sales", Value = Sales });
+            }
             reportOption.ReportModel.Stream = this.report;
             if (this.browser != null)
             {
@@ -132,6 +135,47 @@ namespace BoldReports.Web.Tests
 
             Assert.True((bool)this.PostJson(new { reportAction = "ClearObjects", reportViewerToken = token })["Status"]);
             Assert.NotNull(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })["Exception"]);
+        }
+
+        /// <summary>Loads Stock.rdl (ODBC over the test database; a data source that asks for credentials).</summary>
+        private JObject LoadStock(object parameters, bool credentials = true)
+        {
+            string report = File.ReadAllText(ReportParameterTests.DataPath("Stock.rdl"));
+            string odbc = Environment.GetEnvironmentVariable("BOLDREPORTS_TEST_ODBC");
+            this.report = new MemoryStream(Encoding.UTF8.GetBytes(odbc == null ? report : report.Replace("Driver={PostgreSQL Unicode};Server=127.0.0.1;Database=boldreports_test", odbc)));
+            return this.PostJson(new { reportAction = "ReportLoad", reportPath = "Stock", parameters, dataSourceCredentials = credentials ? StockCredentials : null });
+        }
+
+        private static readonly object[] StockCredentials = { new { Name = "Shop", UserName = "boldreports", Password = "boldreports" } };
+
+        [Fact]
+        public void AMultiValueStringParameterGivesAllItsValuesToExpressionsAndFilters()
+        {
+            string token = (string)this.LoadStock(new[] { new { Name = "Category", Values = new[] { "Kitchen", "Tools" } } })["reportViewerToken"];
+            Assert.Equal(new[] { "Stock of Kitchen, Tools", "Kitchen", "2 items, qty 13", "Knife", "5", "Pan", "8", "Tools", "3 items, qty 19", "Drill", "3", "Hammer", "12", "Saw", "4" },
+                Texts(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })));
+        }
+
+        [Fact]
+        public void AChangedParameterFetchesTheDataSetsThatDependOnItAgain()
+        {
+            string token = (string)this.LoadStock(new[] { new { Name = "Category", Values = new[] { "Tools" } } })["reportViewerToken"];
+            Assert.Contains("3 items, qty 19", Texts(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })));
+            JObject page = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1, parameters = new[] { new { Name = "MinQty", Values = new[] { "10" } } } });
+            Assert.Equal(new[] { "Stock of Tools", "Tools", "1 items, qty 12", "Hammer", "12" }, Texts(page));
+        }
+
+        [Fact]
+        public void ParametersThatReadADataSourceWaitForItsCredentials()
+        {
+            JObject load = this.LoadStock(null, false);
+            Assert.Null(load["Exception"]);
+            Assert.Equal("Shop:Shop login", string.Join(";", load["DataSources"].Select(dataSource => dataSource["Name"] + ":" + dataSource["Prompt"])));
+            string token = (string)load["reportViewerToken"];
+            JObject credentials = this.PostJson(new { reportAction = "SetDataSourceCredentials", reportViewerToken = token, dataSourceCredentials = StockCredentials });
+            Assert.Empty(credentials["DataSources"]);
+            Assert.Equal(new[] { "Garden", "Kitchen", "Tools" }, credentials["Parameters"].Single(parameter => (string)parameter["Name"] == "Category")["Values"].ToObject<string[]>());
+            Assert.Contains("Hose", Texts(this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 })));
         }
 
         [Fact]

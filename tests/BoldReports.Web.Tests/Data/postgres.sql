@@ -7,6 +7,9 @@ CREATE DATABASE boldreports_test OWNER boldreports;
 CREATE TABLE orders (region varchar(20), year integer, amount numeric(10,2));
 INSERT INTO orders VALUES ('East', 2023, 120.50), ('West', 2023, 80.00), ('East', 2024, 99.25);
 GRANT SELECT ON orders TO boldreports;
+CREATE TABLE stock (category text, item text, qty int, price numeric);
+INSERT INTO stock VALUES ('Kitchen', 'Knife', 5, 9.50), ('Kitchen', 'Pan', 8, 24.00), ('Tools', 'Hammer', 12, 15.00), ('Tools', 'Saw', 4, 21.00), ('Tools', 'Drill', 3, 89.00), ('Garden', 'Hose', 7, 18.00);
+GRANT SELECT ON stock TO boldreports;
 -- SQL Server's default schema, for the SQL Server data extension's tests through the TDS stand-in (stubs/SqlServer);
 -- a function that returns rows stands for a stored procedure there.
 CREATE SCHEMA dbo;

@@ -1697,6 +1697,11 @@ namespace BoldReports.RDL.Data
                     parameter.IsModified = true;
                     parameter.IsSetCodeBehind = true;
                 }
+
+                foreach (DataSetInfo info in this.DataSetDetails.Where(item => item.IsUsedDataSet && item.DependentParameters != null && item.DependentParameters.Contains(parameter.Name)))
+                {
+                    this.ProcessedData.RemoveDataSet(info.Name);
+                }
             }
 
             this.IsEvaluatedReport = false;

@@ -2309,12 +2309,9 @@ namespace BoldReports.RDL.Internal
                 {
                     parameterValues = new List<object>();
                     firstValue = modelParameter.Values.FirstOrDefault();
-                    if (modelParameter.DataType != Web.ParamType.String)
+                    foreach (string data in modelParameter.Values)
                     {
-                        foreach (string data in modelParameter.Values)
-                        {
-                            parameterValues.Add(data);
-                        }
+                        parameterValues.Add(data);
                     }
                 }
 
@@ -2322,13 +2319,10 @@ namespace BoldReports.RDL.Internal
                 {
                     parameterLabels = new List<object>();
                     firstLabelValue = modelParameter.Labels.FirstOrDefault();
-                    if (modelParameter.DataType != Web.ParamType.String)
+                    foreach (string data in modelParameter.Labels)
                     {
-                        foreach (string data in modelParameter.Labels)
-                        {
-                            parameterLabels.Add(data);
+                        parameterLabels.Add(data);
 
-                        }
                     }
                 }
 
@@ -2340,7 +2334,7 @@ namespace BoldReports.RDL.Internal
                     return;
 
                 }
-                if (modelParameter.MultiValue && modelParameter.DataType != Web.ParamType.String)
+                if (modelParameter.MultiValue)
                 {
                     if (parameterValues != null)
                     {

@@ -218,7 +218,7 @@ namespace BoldReports.Web.ReportViewer.Internal
                 case ReportAction.SetDataSourceCredentials:
                     this.SetDataSourceCredentials(model);
                     model.IsEvaluatedReport = false;
-                    answer = new { DataSources = GetClientDataSources(layout) };
+                    answer = new { DataSources = GetClientDataSources(layout), Parameters = GetLoadParameters(layout) };
                     break;
                 case ReportAction.GetPageModel:
                     this.SetRequestParameters(model);
@@ -395,10 +395,26 @@ namespace BoldReports.Web.ReportViewer.Internal
             return new
             {
                 reportViewerToken = this.ReportViewerControlToken,
-                Parameters = GetClientParameters(layout.ReportModel.GetParameters()),
+                Parameters = GetLoadParameters(layout),
                 DataSources = GetClientDataSources(layout),
                 ExceptionDetails = GetExceptionDetails(layout.ReportModel)
             };
+        }
+
+        /// <summary>
+        /// Gets the parameters of the report; none while a data set that a parameter takes its values from reads a data
+        /// source that still needs credentials.
+        /// </summary>
+        private static List<ReportsParameter> GetLoadParameters(ReportViewerLayoutModel layout)
+        {
+            ReportModel model = layout.ReportModel;
+            List<string> waiting = GetClientDataSources(layout).Select(dataSource => dataSource.Name).ToList();
+            if (model.ReportDataSets != null && model.ReportDataSets.Any(dataSet => dataSet.Query != null && waiting.Contains(dataSet.Query.DataSourceName)
+                && model.DataSetDetails.Any(info => info.Name == dataSet.Name && info.IsParamaterDataSet)))
+            {
+                return null;
+            }
+            return GetClientParameters(model.GetParameters());
         }
 
         /// <summary>
