@@ -135,6 +135,20 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void ABookmarkAndAGroupDocumentMapLabelInsideATablixNavigateToTheirGroupInstance()
+        {
+            this.report = new MemoryStream(Encoding.UTF8.GetBytes(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ViewerSales.rdlc"))
+                .Replace("<Textbox Name=\"RegionName\"><CanGrow>true</CanGrow>", "<Textbox Name=\"RegionName\"><CanGrow>true</CanGrow><Bookmark>=\"bm_\" &amp; Fields!Region.Value</Bookmark>")
+                .Replace("</GroupExpressions>", "</GroupExpressions><DocumentMapLabel>=Fields!Region.Value</DocumentMapLabel>")));
+            string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "ViewerSales" })["reportViewerToken"];
+            JToken bookmark = this.PostJson(new { reportAction = "Bookmark", reportViewerToken = token, bookmarkId = "bm_North" })["NavigateInfo"];
+            Assert.Equal("2 0 24", bookmark["PageNo"] + " " + bookmark["LeftPos"] + " " + bookmark["TopPos"]);
+            JToken[] nodes = this.PostJson(new { reportAction = "DocumentMapNodes", reportViewerToken = token })["DocumentMapNodes"].ToArray();
+            Assert.Equal(new[] { "East", "North", "West", "Summary" }, nodes.Select(node => (string)node["NodeLabel"]));
+            Assert.Equal(2, (int)this.PostJson(new { reportAction = "DocumentMap", reportViewerToken = token, documentMapNodeId = (string)nodes[1]["NodeId"] })["NavigateInfo"]["PageNo"]);
+        }
+
+        [Fact]
         public void TheHostGetsTheParametersThatASubreportIsGivenWithItsData()
         {
             string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "Data/ViewerSubreport.rdlc" })["reportViewerToken"];

@@ -843,6 +843,9 @@ namespace BoldReports.RDL.ItemModel
         [JsonIgnore]
         private TablixRow openRow;
 
+        [JsonIgnore]
+        private DocumentMapNode documentMapNode;
+
         /// <summary>
         /// Gets the row the next cells of the current row member instance go to, adding it when the instance has none yet.
         /// </summary>
@@ -949,6 +952,10 @@ namespace BoldReports.RDL.ItemModel
             groupInfo.IsToggle = node.IsToggle;
             groupInfo.Hidden = node.Hidden != null && TryParse<bool>(GetEvalExpressionString(node.Hidden));
             groupInfo.PageName = GetEvalExpressionString(node.PageNameExp);
+            string label = GetEvalExpressionString(node.DocumentMapKey);
+            DocumentMapInfo documentMap = string.IsNullOrEmpty(label) ? null : new DocumentMapInfo() { Lable = label, ReportItem = this, ModelType = this.ModelType, IsTablixChild = true, Node = new DocumentMapNode() };
+            DocumentMapNode parentNode = this.documentMapNode;
+            this.documentMapNode = documentMap != null ? documentMap.Node : parentNode;
             if (node.IsToggle)
             {
                 this.AddGroupToggle(node, groupInfo);
@@ -977,10 +984,19 @@ namespace BoldReports.RDL.ItemModel
                 }
             }
             this.openRow = null;
+            this.documentMapNode = parentNode;
             groupInfo.Count = this.Data.Count - groupInfo.StartIndex;
             if (groupInfo.Count <= 0)
             {
                 return;
+            }
+            TablixCellInfo firstCell = documentMap != null ? this.Data[groupInfo.StartIndex].CellInfo.FirstOrDefault(cell => cell != null && cell.DocumentMapDatas == null) : null;
+            if (firstCell != null)
+            {
+                // The group instance's entry goes under its parent's, the tablix's own or the report's; its page is
+                // the page of the first free cell of its first row.
+                (parentNode ?? (this.DocumentMapInfo != null ? this.DocumentMapInfo.Node ?? (this.DocumentMapInfo.Node = new DocumentMapNode()) : this.Model.DocumentMapNode)).NodeInfo.Add(documentMap);
+                firstCell.DocumentMapDatas = documentMap;
             }
             if (header != null)
             {
@@ -1222,6 +1238,46 @@ namespace BoldReports.RDL.ItemModel
         public override List<ReportPageInfo> GetPageInfo(ReportItemViewMode updateMode)
         {
             return TablixPageLayout.GetPageInfo(this, updateMode);
+        }
+
+        /// <summary>
+        /// Sets the page of the tablix's bookmark and document map entry, and those of the cells on the tablix's part
+        /// of the page: the bookmarks of their items, at the place of the cell, and the entries of the group instances
+        /// they start.
+        /// </summary>
+        public override void UpdateReportNavigationInfo(int pageNo, ReportItemViewMode layoutMode)
+        {
+            base.UpdateReportNavigationInfo(pageNo, layoutMode);
+            int index = this.GetPage(pageNo, layoutMode);
+            List<ReportPageInfo> pages = this.GetPageInfo(layoutMode);
+            TablixPageInfo page = pages != null && index >= 0 && index < pages.Count ? pages[index] as TablixPageInfo : null;
+            if (page == null || page.RowIndices == null || page.ColumnIndices == null)
+            {
+                return;
+            }
+            ReportItemLocationInfo location = this.GetMargin(index, layoutMode);
+            double top = location.Top;
+            foreach (SizeWH row in page.RowIndices)
+            {
+                double left = location.Left;
+                foreach (SizeWH column in page.ColumnIndices)
+                {
+                    TablixCellInfo cell = this.Data[row.Index].CellInfo[column.Index];
+                    BookmarkInfo bookmark = cell != null && cell.ItemModel != null ? this.Model.GetBookMarkLink(cell.ItemModel.Bookmark) : null;
+                    if (bookmark != null)
+                    {
+                        bookmark.PageNo = pageNo + 1;
+                        bookmark.LeftPosition = left;
+                        bookmark.TopPosition = top;
+                    }
+                    if (cell != null && cell.DocumentMapDatas != null)
+                    {
+                        cell.DocumentMapDatas.PageNo = pageNo + 1;
+                    }
+                    left += column.Size;
+                }
+                top += row.Size;
+            }
         }
 
         #endregion
