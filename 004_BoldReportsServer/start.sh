@@ -1,8 +1,8 @@
 #!/usr/bin/env bash
 # Starts the report service (004) on 127.0.0.1: nginx on $BOLDREPORTS_PORT (8080) sends /reportservice/ to
 # fastcgi-mono-server4 hosting the site, and the rest of the site to the report-server stand-in (stubs/ReportServer),
-# which names azurite (npm, blob service on $BOLDREPORTS_BLOB_PORT, 10000) as the Azure blob storage of drafts.
-# The site, the stand-in's store, the blobs, pid files and logs go to $BOLDREPORTS_RUN (<repo>/.run).
+# which names no Azure blob storage: drafts stay in the site's DesignerCache folder.
+# The site, the stand-in's store, pid files and logs go to $BOLDREPORTS_RUN (<repo>/.run).
 # Usage: bash 004_BoldReportsServer/start.sh        (start, or restart)
 #        bash 004_BoldReportsServer/start.sh stop
 set -eu
@@ -11,11 +11,10 @@ run=${BOLDREPORTS_RUN:-$root/.run}
 port=${BOLDREPORTS_PORT:-8080}
 fcgi_port=${BOLDREPORTS_FASTCGI_PORT:-9100}
 rs_port=${BOLDREPORTS_REPORTSERVER_PORT:-5100}
-blob_port=${BOLDREPORTS_BLOB_PORT:-10000}
 mkdir -p "$run"
 
 stop() {
-  for name in nginx fastcgi reportserver azurite; do
+  for name in nginx fastcgi reportserver; do
     if [ -f "$run/$name.pid" ]; then
       pid=$(cat "$run/$name.pid")
       kill "$pid" 2>/dev/null || true
@@ -31,14 +30,11 @@ need=""
 command -v mono >/dev/null || need="$need mono-devel ca-certificates-mono libgdiplus"
 [ -x /usr/sbin/nginx ] || need="$need nginx-light"
 command -v fastcgi-mono-server4 >/dev/null || need="$need mono-fastcgi-server4"
-command -v npm >/dev/null || need="$need nodejs npm"
 if [ -n "$need" ]; then
   (apt-get update -qq && DEBIAN_FRONTEND=noninteractive apt-get install -y -qq $need) > "$run/apt.log" 2>&1 || { tail -20 "$run/apt.log"; exit 1; }
 fi
 
 cd "$root"
-azurite=$root/.run/azurite
-[ -x "$azurite/node_modules/.bin/azurite-blob" ] || npm install --prefix "$azurite" --no-audit --no-fund azurite@3.37.0 > "$run/npm.log" 2>&1 || { tail -20 "$run/npm.log"; exit 1; }
 export DOTNET_CLI_TELEMETRY_OPTOUT=1 DOTNET_NOLOGO=1
 dotnet build 004_BoldReportsServer/BoldReportsServer.csproj -nologo -v q > "$run/build.log" 2>&1 || { grep -E "error" "$run/build.log" | sort -u | head -20; exit 1; }
 dotnet build stubs/ReportServer/ReportServer.csproj -nologo -v q >> "$run/build.log" 2>&1 || { grep -E "error" "$run/build.log" | sort -u | head -20; exit 1; }
@@ -52,14 +48,9 @@ cp -r 004_BoldReportsServer/Global.asax 004_BoldReportsServer/Web.config 004_Bol
   004_BoldReportsServer/BoldLicense.txt 004_BoldReportsServer/ShapeData "$site/"
 cp 004_BoldReportsServer/bin/*.dll 004_BoldReportsServer/bin/*.pdb 004_BoldReportsServer/bin/*.dll.config 004_BoldReportsServer/bin/*.so "$site/bin/"
 
-nohup "$azurite/node_modules/.bin/azurite-blob" --blobHost 127.0.0.1 --blobPort "$blob_port" --location "$run/blob" --silent --disableTelemetry > "$run/azurite.log" 2>&1 &
-echo $! > "$run/azurite.pid"
-# azurite's well-known development account
-blob="DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==;BlobEndpoint=http://127.0.0.1:$blob_port/devstoreaccount1;"
-
 # The report-server stand-in writes the service's PrivateKeys.dat from its store's token key.
 nohup dotnet stubs/ReportServer/bin/Debug/net10.0/ReportServer.dll --urls "http://127.0.0.1:$rs_port" --store "$run/store" \
-  --site-config "$site/Web.config" --keys-file "$site/App_Data/PrivateKeys.dat" --blob-connection "$blob" > "$run/reportserver.log" 2>&1 &
+  --site-config "$site/Web.config" --keys-file "$site/App_Data/PrivateKeys.dat" > "$run/reportserver.log" 2>&1 &
 echo $! > "$run/reportserver.pid"
 
 # Mono's VBCodeProvider runs vbnc from the PATH for a report's Code block: the stand-in (stubs/vbnc). ASP.NET runs

@@ -46,7 +46,8 @@ namespace Bold.Licensing
     public static class LicenseProvider
     {
         /// <summary>
-        /// Gets the licence message for a platform: empty means licensed. Every key is refused, so a message always comes back.
+        /// Gets the licence message for a platform: empty means licensed. Every key is refused, so a message always comes back,
+        /// in the words the callers match (001 Base/Utils/ReportUtil.GetDesignerLicenseMsg): no key "not registered", a key "invalid".
         /// </summary>
         /// <param name="platform">Platform the licence is asked for.</param>
         /// <param name="customBrandSettings">Brand settings of the caller; not used by the refusal.</param>
@@ -54,7 +55,7 @@ namespace Bold.Licensing
         public static string GetLicenseType(BoldPlatform platform, object customBrandSettings = null)
         {
             if (string.IsNullOrWhiteSpace(BoldLicenseProvider.RegisteredKey))
-                return "This application was built without a license key. Register a valid license key to remove this message.";
+                return "The license key is not registered for " + platform + ". Register a valid license key to remove this message.";
             return "The registered license key is invalid for " + platform + ". Register a valid license key to remove this message.";
         }
     }

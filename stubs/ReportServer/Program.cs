@@ -4,7 +4,7 @@
 // Requests come as DataContractJsonSerializer writes them (PascalCase, enums as numbers, byte[] as arrays of
 // numbers); answers go out as Newtonsoft writes them (byte[] as Base64); failures carry {Message, StatusCode}.
 // Run: dotnet ReportServer.dll --urls http://127.0.0.1:5100 --store <dir> --site-config <service Web.config>
-//      [--keys-file <site>/App_Data/PrivateKeys.dat] [--blob-connection <Azure storage connection string>]
+//      [--keys-file <site>/App_Data/PrivateKeys.dat]
 using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -126,18 +126,8 @@ app.MapPost("/sso-settings/get", () => Json(new { Status = true, SSOSettingsResp
 
 app.MapGet("/system-settings/culture/get", (HttpRequest request) => Authorized(request, user => Json("en-US")));
 
-app.MapGet("/azureblob", (HttpRequest request) => Authorized(request, user => Json(new
-{
-    ApiStatus = true,
-    Status = true,
-    Data = string.IsNullOrEmpty(config["blob-connection"]) ? null : new
-    {
-        AzureBlobStorageContainerName = "designer",
-        AzureBlobStorageUri = string.Empty,
-        ConnectionString = config["blob-connection"],
-        ConnectionType = "Azure"
-    }
-})));
+// A server with no Azure blob storage configured: the service keeps drafts in its DesignerCache folder.
+app.MapGet("/azureblob", (HttpRequest request) => Authorized(request, user => Json(new { ApiStatus = true, Status = true, Data = (object)null })));
 
 app.MapPost("/v1.0/categories", async (HttpRequest request) =>
 {

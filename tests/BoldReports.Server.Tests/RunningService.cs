@@ -15,7 +15,7 @@ namespace BoldReports.Server.Tests
 {
     /// <summary>
     /// The report service as the README starts it (004_BoldReportsServer/start.sh: nginx, fastcgi-mono-server4, the
-    /// report-server stand-in and azurite) on free ports with its own run folder, and a client that posts as the
+    /// report-server stand-in) on free ports with its own run folder, and a client that posts as the
     /// browser components do, with the stand-in user's token.
     /// </summary>
     public sealed class RunningService : IDisposable
@@ -28,11 +28,10 @@ namespace BoldReports.Server.Tests
         {
             RunPath = Path.Combine(Path.GetTempPath(), "boldreports-service-tests-" + Guid.NewGuid().ToString("N"));
             int port = FreePort();
-            BlobPort = FreePort();
             environment = new Dictionary<string, string>
             {
                 { "BOLDREPORTS_RUN", RunPath }, { "BOLDREPORTS_PORT", port.ToString() }, { "BOLDREPORTS_FASTCGI_PORT", FreePort().ToString() },
-                { "BOLDREPORTS_REPORTSERVER_PORT", FreePort().ToString() }, { "BOLDREPORTS_BLOB_PORT", BlobPort.ToString() }
+                { "BOLDREPORTS_REPORTSERVER_PORT", FreePort().ToString() }
             };
             Start(string.Empty);
             Url = "http://127.0.0.1:" + port + "/";
@@ -45,8 +44,6 @@ namespace BoldReports.Server.Tests
         public string Url { get; }
 
         public string RunPath { get; }
-
-        public int BlobPort { get; }
 
         public string Token { get; }
 

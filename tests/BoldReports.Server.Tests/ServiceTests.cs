@@ -5,8 +5,6 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Text;
-using Microsoft.WindowsAzure.Storage;
-using Microsoft.WindowsAzure.Storage.Blob;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -126,19 +124,26 @@ namespace BoldReports.Server.Tests
         }
 
         [Fact]
-        public void DeleteDraftReportDeletesTheDraftBlobsOfTheReport()
+        public void DeleteDraftReportLeavesTheReportWithoutDraft()
         {
             string reportId = (string)service.StoreItem("Product Sales")["Id"];
-            CloudBlobContainer container = CloudStorageAccount.Parse("DefaultEndpointsProtocol=http;AccountName=devstoreaccount1;AccountKey=Eby8vdM02xNOcqFlqUwJPLlmEtlCDXJ1OUzFT50uSRZ6IFsuFq2UVErCz4I6tq/K1SZFPTOtr/KBHBeksoGMGw==;BlobEndpoint=http://127.0.0.1:" + service.BlobPort + "/devstoreaccount1;")
-                .CreateCloudBlobClient().GetContainerReference("designer");
-            container.CreateIfNotExists();
-            CloudBlockBlob draft = container.GetBlockBlobReference("designercache/1/" + reportId + "/product sales");
-            draft.UploadText("<Report/>");
+            var check = new { designerAction = "checkdraftreport", customData = new { category = "Sales", reportName = "Product Sales" } };
+            JToken report = Design(new { designerAction = "OpenServerReport", reportInfo = new { reportPath = "/Sales/Product Sales" } }, reportId)["ReportModel"];
+            Design(new { designerAction = "autodraftreport", reportName = "Product Sales", rdlJSON = report }, reportId);
+            bool hadDraft = (bool)Design(check, reportId)["HasDraft"];
 
             string deleted = service.Send(HttpMethod.Post, "Designer/DeleteDraftReport", new StringContent(""), true, "ReportId", reportId).Content.ReadAsStringAsync().Result;
 
-            Assert.Equal("true", deleted);
-            Assert.False(draft.Exists());
+            Assert.Equal(new object[] { true, "true", false }, new object[] { hadDraft, deleted, (bool)Design(check, reportId)["HasDraft"] });
+        }
+
+        [Fact]
+        public void ControlInitializationGivesTheLicenceMessageWithTheCustomBrand()
+        {
+            JToken license = Design(new { designerAction = "ControlInitialization", customBrandSettings = new { CustomBrandName = "Acme Reports" } }, null)["LicenseValidate"];
+
+            Assert.True((bool)license["IsLicenseExpire"]);
+            Assert.StartsWith("The license for the Acme Reports Designer component has not been registered", (string)license["LicenseMessage"]);
         }
 
         [Fact]

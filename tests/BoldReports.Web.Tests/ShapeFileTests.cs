@@ -50,5 +50,15 @@ namespace BoldReports.Web.Tests
             Assert.Equal(vectors["ShapeData"]["features"].Select(feature => feature["geometry"]), geoJson["GeoJson"]["features"].Select(feature => feature["geometry"]), JToken.EqualityComparer);
             Assert.Equal("East", (string)geoJson["GeoJson"]["features"][1]["properties"]["Name"]);
         }
+
+        [Fact]
+        public void DesignerTurnsTheShapeFileOfSpatialDataIntoGeoJson()
+        {
+            var spatialData = new Dictionary<string, object> { { "designerAction", "VectorToGeoJson" }, { "spatialData", "{\"Source\":\"" + ShapePath + "regions.shp\"}" } };
+            JToken geoJson = JToken.FromObject(ReportDesignerHelper.ProcessDesigner(spatialData, new ReportDesignerTests.DesignerController()));
+
+            Assert.Equal(new[] { "West", "East", "North" }, geoJson["GeoJson"]["features"].Select(feature => (string)feature["properties"]["Name"]));
+            Assert.Equal(3, geoJson["CenterPoints"].Count());
+        }
     }
 }

@@ -889,7 +889,7 @@ namespace BoldReports.Web.ReportDesigner.Internal
                     var geoJsonData = ReportUtil.GetGeoJson(type, shapeData, spatialData, designConfig);
                     actionResult = new
                     {
-                        ShapePolygons = geoJsonData["Polygons"],
+                        ShapePolygons = geoJsonData.ContainsKey("Polygons") ? geoJsonData["Polygons"] : null,
                         GeoJson = geoJsonData["GeoJson"],
                         CenterPoints = geoJsonData["CenterPoints"]
                     };
