@@ -20,7 +20,8 @@ namespace BoldReports.Web.Tests
     /// and formatted or raw values from CsvOptions; the XML takes its element names, attributes and left-out items
     /// from the DataElementName (a group's name where it has none), DataElementStyle and DataElementOutput settings
     /// of the report. Excel (and the CSV that ExcelWriterAdv serves), Word and PowerPoint files read back through
-    /// DocumentFormat.OpenXml.
+    /// DocumentFormat.OpenXml. Issue 26: HeaderFooterSales.rdlc (loaded from its path) has a page header and footer and
+    /// text boxes outside the table without a Style; Word writes the header and footer, PowerPoint the text of each.
     /// </summary>
     public class ReportWriterTests
     {
@@ -33,7 +34,7 @@ namespace BoldReports.Web.Tests
             public decimal Amount { get; set; }
         }
 
-        private static ReportWriter CreateWriter()
+        private static ReportWriter CreateWriter(string report = null)
         {
             List<Sale> sales = new List<Sale>
             {
@@ -41,9 +42,12 @@ namespace BoldReports.Web.Tests
                 new Sale { Region = "East", Product = "Pear", Amount = 20m },
                 new Sale { Region = "West", Product = "Plum", Amount = 7.25m }
             };
+            ReportDataSourceCollection data = new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = sales } };
+            if (report != null)
+                return new ReportWriter(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", report), data);
             using (Stream stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ExportSales.rdlc")))
             {
-                return new ReportWriter(stream, new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = sales } });
+                return new ReportWriter(stream, data);
             }
         }
 
@@ -144,10 +148,30 @@ namespace BoldReports.Web.Tests
             }
         }
 
-        private static MemoryStream Save(WriterFormat format)
+        [Fact]
+        public void SavesWordWithThePageHeaderAndFooter()
+        {
+            using (WordprocessingDocument word = WordprocessingDocument.Open(Save(WriterFormat.Word, "HeaderFooterSales.rdlc"), false))
+            {
+                Assert.Equal("HeaderFooterSales", string.Concat(word.MainDocumentPart.HeaderParts.Single().Header.Descendants<Wordprocessing.Text>().Select(text => text.Text)));
+                Assert.Equal("Page 1 of 1", string.Concat(word.MainDocumentPart.FooterParts.Single().Footer.Descendants<Wordprocessing.Text>().Select(text => text.Text)));
+                Assert.Equal(new[] { "Sales by product", "Apple", "1,234.50", "Pear", "20.00", "Plum", "7.25" }, word.MainDocumentPart.Document.Body.Descendants<Wordprocessing.Text>().Select(text => text.Text));
+            }
+        }
+
+        [Fact]
+        public void SavesPowerPointTextBoxesWithoutAStyle()
+        {
+            using (PresentationDocument presentation = PresentationDocument.Open(Save(WriterFormat.PPT, "HeaderFooterSales.rdlc"), false))
+            {
+                Assert.Equal(new[] { "HeaderFooterSales", "Sales by product", "Apple", "1,234.50", "Pear", "20.00", "Plum", "7.25", "Page 1 of 1" }, presentation.PresentationPart.SlideParts.Single().Slide.Descendants<Drawing.Text>().Select(text => text.Text));
+            }
+        }
+
+        private static MemoryStream Save(WriterFormat format, string report = null)
         {
             MemoryStream stream = new MemoryStream();
-            CreateWriter().Save(stream, format);
+            CreateWriter(report).Save(stream, format);
             stream.Position = 0;
             return stream;
         }

@@ -1840,7 +1840,7 @@ namespace BoldReports.Writer
                         _border = modeler.TextBoxProperties.Border.Default;
                     }
 
-                    if (modeler.ReportItem.Style.BackgroundImage != null
+                    if (modeler.ReportItem.Style?.BackgroundImage != null
                       && !string.IsNullOrEmpty(modeler.ReportItem.Style.BackgroundImage.Value)
                       && modeler.ReportItem.Style.BackgroundImage.Source == Source.Embedded)
                     {

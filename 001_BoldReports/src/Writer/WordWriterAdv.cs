@@ -888,6 +888,7 @@ namespace BoldReports.Writer
         private void DrawHeaderFooter(HeaderFooter headerFooter)
         {
             List<SectionItemModel> sectionCellModels = new List<SectionItemModel>();
+            layoutHelper.PageModelFactoty.UpdateHeaderFooterLayout(0, _updateSection == UpdateSection.Header, this._viewMode);
             sectionCellModels = layoutHelper.GetReportItemCellModels(_updateSection, 0);
             if (sectionCellModels.Count > 0)
             {
