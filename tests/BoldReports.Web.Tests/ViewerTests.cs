@@ -19,6 +19,7 @@ namespace BoldReports.Web.Tests
     /// hides, sorts by Amount, leaves out amounts under its parameter, and ends with a summary that has a bookmark
     /// and a document map label. ViewerChart.rdlc holds a chart, drawn for exports by the "External" browser stand-in.
     /// ViewerSubreport.rdlc shows ViewerSales.rdlc as a subreport whose parameter and data the host is asked for.
+    /// Stock.rdl reads the stock table of the ODBC test database through a data source that asks for credentials.
     /// </summary>
     public class ViewerTests : IReportController, IExecutionLogger
     {
