@@ -632,7 +632,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                var rawValue = Encoding.ASCII.GetBytes(value);
+                var rawValue = Encoding.UTF8.GetBytes(value);
                 return MachineKey.Encode(rawValue, MachineKeyProtection.Validation);
             }
             catch
@@ -650,7 +650,7 @@ namespace BoldReports.Base.Utils
             try
             {
                 var rawValue = MachineKey.Decode(value, MachineKeyProtection.Validation);
-                return Encoding.ASCII.GetString(rawValue);
+                return Encoding.UTF8.GetString(rawValue);
             }
             catch
             {
@@ -720,8 +720,11 @@ namespace BoldReports.Base.Utils
                                             switch (results[j].HashTable[fields[k]].GetType().FullName)
                                             {
                                                 case "System.Decimal":
-                                                case "System.long":
-                                                case "System.float":
+                                                case "System.Byte":
+                                                case "System.SByte":
+                                                case "System.UInt16":
+                                                case "System.UInt32":
+                                                case "System.UInt64":
                                                 case "System.Single":
                                                 case "System.Double":
                                                 case "System.Int16":
