@@ -655,7 +655,7 @@ namespace BoldReports.Intenal.Server
         public bool SetReportDefinition(byte[] reportData, out string exception)
         {
             // Saves the bytes under the current ReportPath with a null folder on ReportingServer.
-            // The catch returns false but leaves the message empty, so callers only see the flag.
+            // The catch returns false with the exception message in the out parameter.
             SetReportServer();
             exception = string.Empty;
             try
@@ -671,8 +671,9 @@ namespace BoldReports.Intenal.Server
                     return true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                exception = ex.Message;
                 return false;
             }
 
@@ -695,12 +696,14 @@ namespace BoldReports.Intenal.Server
 
                 foreach (string referPath in references)
                 {
-                    FileStream stream = new FileStream(referPath, FileMode.Open, FileAccess.Read);
-                    RDL.DOM.ReportSerializer serializer = new RDL.DOM.ReportSerializer();
-                    DataSourceDefinition dataSource = serializer.GetSharedDataSourceDefinition(stream);
+                    using (FileStream stream = new FileStream(referPath, FileMode.Open, FileAccess.Read))
+                    {
+                        RDL.DOM.ReportSerializer serializer = new RDL.DOM.ReportSerializer();
+                        DataSourceDefinition dataSource = serializer.GetSharedDataSourceDefinition(stream);
 
-                    stream.Close();
-                    dataSources.Add(dataSource);
+                        stream.Close();
+                        dataSources.Add(dataSource);
+                    }
                 }
             }
 
@@ -990,11 +993,13 @@ namespace BoldReports.Intenal.Server
                     {
                         // Each file is opened read-only and closed after parsing, before the next
                         // path is opened.
-                        FileStream stream = new FileStream(referPath, FileMode.Open, FileAccess.Read);
-                        RDL.DOM.ReportSerializer serializer = new RDL.DOM.ReportSerializer();
-                        SharedDataSet sharedDataSet = serializer.GetSharedDataSet(stream);
-                        stream.Close();
-                        sharedDataSets.Add(sharedDataSet);
+                        using (FileStream stream = new FileStream(referPath, FileMode.Open, FileAccess.Read))
+                        {
+                            RDL.DOM.ReportSerializer serializer = new RDL.DOM.ReportSerializer();
+                            SharedDataSet sharedDataSet = serializer.GetSharedDataSet(stream);
+                            stream.Close();
+                            sharedDataSets.Add(sharedDataSet);
+                        }
                     }
                 }
 
