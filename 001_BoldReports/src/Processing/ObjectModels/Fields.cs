@@ -38,6 +38,7 @@ namespace BoldReports.Processing.ObjectModels
 
         internal object GetValue(string fieldName)
         {
+            this.DomField = null;
             if (!string.IsNullOrEmpty(fieldName) && !fieldName.StartsWith("SfTempExp"))
             {
                 if (fieldExpression != null && fieldExpression.DomField == null)
@@ -480,8 +481,13 @@ namespace BoldReports.Processing.ObjectModels
             ReportUtil.UpdateMethodType("BoldReports.Processing.ObjectModel.Variables", "GetValue");
             if (expressionEngine.ReportVariables != null && expressionEngine.ReportVariables.Count > 0)
             {
-                Variable result = new Variable(expressionEngine.ReportVariables
-                                        .Where(variable => variable.Name == variableName).FirstOrDefault());
+                VariableInfo info = expressionEngine.ReportVariables
+                                        .Where(variable => variable.Name == variableName).FirstOrDefault();
+                if (info == null)
+                {
+                    throw ReportUtil.UpdateException(expressionEngine.PageModel.CommonProperties, "RE0023", variableName);
+                }
+                Variable result = new Variable(info);
                 return result;
             }
             else
