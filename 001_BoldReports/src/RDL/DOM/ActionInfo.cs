@@ -78,9 +78,13 @@ namespace BoldReports.RDL.DOM
         internal object Clone()
         {
             ActionInfo actionInfo = new ActionInfo();
-            // The clone shares this Actions list instead of copying it, so an action added through
-            // either object shows in both.
-            actionInfo.Actions = this.Actions;
+            // The clone gets its own copy of this Actions list, so an action added through one
+            // object does not show in the other.
+            if (this.Actions != null)
+            {
+                actionInfo.Actions = new Actions();
+                actionInfo.Actions.AddRange(this.Actions);
+            }
             return actionInfo;
         }
        
