@@ -160,9 +160,9 @@ namespace BoldReports.RDL.DOM
             // Name is passed to the serializer as an attribute straight after the start tag,
             // before any child element, with no check for null.
             serializer.WriteAttributeString("Name", Name);
-            // Layout is compared with exact, case-sensitive text. Only "AutoTable" is left out,
-            // and any other value, null included, is passed to the writer.
-            if (Layout != "AutoTable")
+            // Layout is compared with exact, case-sensitive text. Null and "AutoTable" are left
+            // out, and any other value is passed to the writer.
+            if (Layout != null && Layout != "AutoTable")
             {
                 serializer.WriteElementString("Layout", ReportUtil.GetString(Layout));
             }
@@ -186,10 +186,10 @@ namespace BoldReports.RDL.DOM
             {
                 serializer.WriteElementString("DockToChartArea", DockToChartArea);
             }
-            // The string != operator is case-sensitive: only lower-case "false" is left out, while
-            // null and "False" are both written. AutoFitTextDisabled, InterlacedRows and
+            // The string != operator is case-sensitive: null and lower-case "false" are left out,
+            // while "False" is written. AutoFitTextDisabled, InterlacedRows and
             // EquallySpacedItems below follow the same rule.
-            if (DockOutsideChartArea != "false")
+            if (DockOutsideChartArea != null && DockOutsideChartArea != "false")
             {
                 serializer.WriteElementString("DockOutsideChartArea", ReportUtil.GetString(DockOutsideChartArea));
             }
@@ -206,7 +206,7 @@ namespace BoldReports.RDL.DOM
                 // The title writes its own ChartLegendTitle element, nested inside this legend.
                 ChartLegendTitle.WriteElement(serializer);
             }
-            if (AutoFitTextDisabled != "false")
+            if (AutoFitTextDisabled != null && AutoFitTextDisabled != "false")
             {
                 serializer.WriteElementString("AutoFitTextDisabled", ReportUtil.GetString(AutoFitTextDisabled));
             }
@@ -237,7 +237,7 @@ namespace BoldReports.RDL.DOM
             {
                 serializer.WriteElementString("ColumnSpacing", ReportUtil.GetString(ColumnSpacing));
             }
-            if (InterlacedRows != "false")
+            if (InterlacedRows != null && InterlacedRows != "false")
             {
                 serializer.WriteElementString("InterlacedRows", ReportUtil.GetString(InterlacedRows));
             }
@@ -245,7 +245,7 @@ namespace BoldReports.RDL.DOM
             {
                 serializer.WriteElementString("InterlacedRowsColor", InterlacedRowsColor);
             }
-            if (EquallySpacedItems != "false")
+            if (EquallySpacedItems != null && EquallySpacedItems != "false")
             {
                 serializer.WriteElementString("EquallySpacedItems", ReportUtil.GetString(EquallySpacedItems));
             }
