@@ -82,14 +82,14 @@ namespace BoldReports.RDL.DOM
                 }
                 else if (serializer.IsValueElement("Enabled"))
                 {
-                    // Enabled, ProjectionMode, Shading and Clustered pass through
-                    // ReportUtil.GetBoolString before they are stored. The numeric settings pass
-                    // through ReportUtil.GetString.
+                    // Enabled and Clustered pass through ReportUtil.GetBoolString before they are
+                    // stored. ProjectionMode, Shading and the numeric settings pass through
+                    // ReportUtil.GetString.
                     Enabled = ReportUtil.GetBoolString(serializer.ReadValueElementValue());
                 }
                 else if (serializer.IsValueElement("ProjectionMode"))
                 {
-                    ProjectionMode = ReportUtil.GetBoolString(serializer.ReadValueElementValue());
+                    ProjectionMode = ReportUtil.GetString(serializer.ReadValueElementValue());
                 }
                 else if (serializer.IsValueElement("Perspective"))
                 {
@@ -111,7 +111,7 @@ namespace BoldReports.RDL.DOM
                 }
                 else if (serializer.IsValueElement("Shading"))
                 {
-                    Shading = ReportUtil.GetBoolString(serializer.ReadValueElementValue());
+                    Shading = ReportUtil.GetString(serializer.ReadValueElementValue());
                 }
                 else if (serializer.IsValueElement("GapDepth"))
                 {
