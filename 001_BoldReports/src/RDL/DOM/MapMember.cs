@@ -12,17 +12,20 @@ namespace BoldReports.RDL.DOM
 
         public MapMember(ReportSerializer serializer)
         {
+            // Steps past this member's own start tag, so only a nested member matches below.
+            if (!serializer.IsEndElement("MapMember"))
+                serializer.Read();
             while (!serializer.IsEndElement("MapMember"))
             {
                 if (!serializer.CanIgnore())
                 {
                     if (serializer.IsElement("Group"))
                     {
-                        // Group reads its own subtree, while the MapMber branch recurses into this
+                        // Group reads its own subtree, while the MapMember branch recurses into this
                         // same constructor.
                         this.Group = new Group(serializer);
                     }
-                    else if (serializer.IsElement("MapMber"))
+                    else if (serializer.IsElement("MapMember"))
                     {
                         MapMber = new MapMember(serializer);
                     }
