@@ -436,6 +436,10 @@ namespace BoldReports.RDL.DOM
                     {
                         this.Value = serializer.ReadValueElementValue();
                     }
+                    else if (serializer.IsValueElement("rd:Type"))
+                    {
+                        this.Type = serializer.ReadValueElementValue();
+                    }
                     else if (serializer.IsValueElement("rd:UserDefined"))
                     {
                         this.UserDefined = ReportUtil.GetBoolean(serializer.ReadValueElementValue());
@@ -498,8 +502,7 @@ namespace BoldReports.RDL.DOM
         #region Clone
 
         /// <summary>
-        /// All four properties are copied. Type is included even though the serializer constructor
-        /// never sets it.
+        /// All four properties are copied, Type included.
         /// </summary>
         public object Clone()
         {
