@@ -676,7 +676,18 @@ namespace BoldReports.RDL.DOM
                     {
                         if (this.JoinFields == null)
                             this.JoinFields = new List<JoinField>();
-                        this.JoinFields.Add(new JoinField(serializer));
+                        while (!serializer.IsEndElement("JoinFields"))
+                        {
+                            serializer.Read();
+                            if (!serializer.CanIgnore() && serializer.IsElement("JoinField"))
+                            {
+                                JoinField joinField = new JoinField();
+                                joinField.LeftField = serializer.GetAttribute("LeftField");
+                                joinField.RightField = serializer.GetAttribute("RightField");
+                                joinField.OperatorType = serializer.GetAttribute("OperatorType");
+                                this.JoinFields.Add(joinField);
+                            }
+                        }
                     }
                     else if (serializer.HasAttributes())
                     {
