@@ -375,6 +375,7 @@ namespace BoldReports.RDL.DOM
             // The field must be set before the ReportDefinition constructor runs, because that
             // constructor reads through this object.
             this.xmlReader = reader;
+            ErrorMessage = null;
             // MoveToContent skips the declaration, comments and whitespace, so the reader ends up
             // on the root element.
             reader.MoveToContent();
