@@ -131,12 +131,22 @@ namespace BoldReports.RDL.DOM
             {
                 reader.ReadStartElement();
 
-                // ReadElementString needs the next element to carry the given name, so this path
-                // expects Host, Port, Username and Password all present and in exactly this order.
-                this.Host = this.Cryptor.DecryptData(reader.ReadElementString("rd:Host"));
-                this.Port = int.Parse(reader.ReadElementString("rd:Port"));
-                this.Username = this.Cryptor.DecryptData(reader.ReadElementString("rd:Username"));
-                this.Password = this.Cryptor.DecryptData(reader.ReadElementString("rd:Password"));
+                // Host, Port, Username and Password may each be omitted and may appear in any order.
+                reader.MoveToContent();
+                while (reader.NodeType == XmlNodeType.Element)
+                {
+                    if (reader.Name == "rd:Host")
+                        this.Host = this.Cryptor.DecryptData(reader.ReadElementString());
+                    else if (reader.Name == "rd:Port")
+                        this.Port = int.Parse(reader.ReadElementString());
+                    else if (reader.Name == "rd:Username")
+                        this.Username = this.Cryptor.DecryptData(reader.ReadElementString());
+                    else if (reader.Name == "rd:Password")
+                        this.Password = this.Cryptor.DecryptData(reader.ReadElementString());
+                    else
+                        reader.Skip();
+                    reader.MoveToContent();
+                }
 
                 reader.ReadEndElement();
             }
