@@ -229,6 +229,10 @@ namespace BoldReports.RDL.DOM
                         EndWidth = serializer.ReadValueElementValue();
                     else if (serializer.IsValueElement("InRangeBarPointerColor"))
                         InRangeBarPointerColor = serializer.ReadValueElementValue();
+                    else if (serializer.IsValueElement("InRangeLabelColor"))
+                        InRangeLabelColor = serializer.ReadValueElementValue();
+                    else if (serializer.IsValueElement("InRangeTickMarksColor"))
+                        InRangeTickMarksColor = serializer.ReadValueElementValue();
                     else if (serializer.IsValueElement("Placement"))
                         Placement = serializer.ReadValueElementValue();
                     else if (serializer.IsElement("ActionInfo"))
