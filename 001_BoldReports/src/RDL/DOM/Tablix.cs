@@ -598,8 +598,10 @@ namespace BoldReports.RDL.DOM
 		public object Clone()
 		{
 			TablixHeader temp = new TablixHeader();
-			temp.Size = (Size)Size.Clone();
-			temp.CellContents = (CellContents)CellContents.Clone();
+			if (Size != null)
+				temp.Size = (Size)Size.Clone();
+			if (CellContents != null)
+				temp.CellContents = (CellContents)CellContents.Clone();
 			return temp;
 		}
 	}
@@ -618,14 +620,14 @@ namespace BoldReports.RDL.DOM
 		}
 
 		/// <summary>
-		/// Replaces TablixMembers with an empty list on every call, then fills it only when the
+		/// Sets TablixMembers to an empty list if it is still null, then fills it only when the
 		/// serializer is on a TablixMembers element. The hierarchy constructors call this for every
-		/// node that CanIgnore does not skip, so the list ends up as whatever the last such call
-		/// left.
+		/// node that CanIgnore does not skip, so a list read earlier is kept by later calls.
 		/// </summary>
 		internal void UpdateBaseProperty(ReportSerializer serializer)
 		{
-			TablixMembers = new TablixMembers();
+			if (TablixMembers == null)
+				TablixMembers = new TablixMembers();
 
 			if (serializer.IsElement("TablixMembers"))
 			{
