@@ -375,7 +375,7 @@ namespace BoldReports.RDL.Data
                     if (parameters != null && parameters.Count == 3)
                     {
                         string negate = funcName == "datesub" ? "-" : "";
-                        paramExp += parameters[0] + ", " + negate + parameters[1] + ", " + parameters[2];
+                        paramExp += parameters[0] + ", " + negate + "(" + parameters[1] + "), " + parameters[2];
                     }
                     else
                     {
@@ -575,15 +575,9 @@ namespace BoldReports.RDL.Data
             string value = string.Empty;
             string result = null;
             updatedValue = updatedValue.Trim();
-            if (updatedValue.Contains('\''))
+            if (IsSingleQuotedLiteral(updatedValue))
             {
-                for (int i = 0; i < updatedValue.Length; i++)
-                {
-                    if (updatedValue[i] != '\'')
-                    {
-                        value += updatedValue[i];
-                    }
-                }
+                value = updatedValue.Substring(1, updatedValue.Length - 2);
             }
 
             if (value.Length > 0)
@@ -601,11 +595,41 @@ namespace BoldReports.RDL.Data
                         break;
                 }
             }
+            else if (funcName == "contains")
+            {
+                result = "'%' + (" + updatedValue + ") + '%'";
+            }
+            else if (funcName == "endswith")
+            {
+                result = "'%' + (" + updatedValue + ")";
+            }
             else
             {
                 result = updatedValue;
             }
             return result;
+        }
+        private bool IsSingleQuotedLiteral(string text)
+        {
+            if (text.Length < 2 || text[0] != '\'' || text[text.Length - 1] != '\'')
+            {
+                return false;
+            }
+            for (int i = 1; i < text.Length - 1; i++)
+            {
+                if (text[i] == '\'' && text[i - 1] != '\\')
+                {
+                    if (i + 1 < text.Length - 1 && text[i + 1] == '\'')
+                    {
+                        i++;
+                    }
+                    else
+                    {
+                        return false;
+                    }
+                }
+            }
+            return true;
         }
         private void ParseStrExp()
         {
