@@ -813,6 +813,8 @@ namespace BoldReports.RDL.Data
     [JsonObject]
     internal static class ReportLogWriter
     {
+        private static readonly object logLock = new object();
+
         /// <summary>
         /// The path comes from the current request's server mapping of App_Data, so
         /// HttpContext.Current must be set; outside a request, for example on a background thread,
@@ -823,18 +825,21 @@ namespace BoldReports.RDL.Data
             string path = System.Web.HttpContext.Current.Server.MapPath("~\\App_Data") + "\\sflog.txt";
             // Creates the file on the first call and appends on later ones; in both branches the
             // using block closes the writer before returning.
-            if (!System.IO.File.Exists(path))
+            lock (logLock)
             {
-                using (System.IO.StreamWriter sw = System.IO.File.CreateText(path))
+                if (!System.IO.File.Exists(path))
                 {
-                    sw.WriteLine(text);
+                    using (System.IO.StreamWriter sw = System.IO.File.CreateText(path))
+                    {
+                        sw.WriteLine(text);
+                    }
                 }
-            }
-            else
-            {
-                using (System.IO.StreamWriter sw = System.IO.File.AppendText(path))
+                else
                 {
-                    sw.WriteLine(text);
+                    using (System.IO.StreamWriter sw = System.IO.File.AppendText(path))
+                    {
+                        sw.WriteLine(text);
+                    }
                 }
             }
         }
