@@ -120,7 +120,8 @@ namespace BoldReports.RDL.Data
             if (Command.Parameters != null && Command.Parameters.Count > 0)
             {
                 foreach (BoldReports.Data.Parameter parameter in Command.Parameters)
-                    cmdText = cmdText.Replace(parameter.Name, ":" + parameter.Name.Substring(1));
+                    if (parameter.Name.StartsWith("@"))
+                        cmdText = cmdText.Replace(parameter.Name, ":" + parameter.Name.Substring(1));
             }
             else if (cmdText.Contains("@"))
                     cmdText = cmdText.Replace('@', ':');
@@ -180,7 +181,7 @@ namespace BoldReports.RDL.Data
                 case "Guid":
                     return OracleType.RowId;
                 case "Number":
-                    return OracleType.SByte;
+                    return OracleType.Number;
                 case "UInt16":
                     return OracleType.UInt16;
                 case "UInt32":
