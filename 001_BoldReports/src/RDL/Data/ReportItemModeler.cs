@@ -1069,7 +1069,7 @@ namespace BoldReports.RDL.Data
                                     fieldValue.Field = summaryValue.Field;
                                     fieldValue.Value = result;
                                     fieldValues.Add(fieldValue);
-                                    Model.ExpressionEngine.AddFieldValue(summaryValue.Field.Name, valueInfo);
+                                    Model.ExpressionEngine.AddFieldValue(summaryValue.Field.Name, result);
                                 }
                             }
 
@@ -1418,7 +1418,7 @@ namespace BoldReports.RDL.Data
                                 //Get Bottom Height
                                 rowIndex = tablixpageInfo.RowIndices.Last().Index;
                                 columnIndex = tablixpageInfo.ColumnIndices[i].Index;
-                            cell = columnIndex < tablixModel.Data[rowIndex].CellInfo.Count ? (Model.EnableVirtualEvaluation && Model.PerformanceSetting != null && Model.PerformanceSetting.PageCreation != PageCreation.Default && tablixModel.Data[rowIndex].CellInfo[columnIndex] != null) ? tablixModel.Data[rowIndex].CellInfo[columnIndex].CloneOnDemand("GetBorderGapSizeLastIndex") as TablixCellInfo : tablixModel.Data[rowIndex].CellInfo[columnIndex] : cell;
+                            cell = columnIndex < tablixModel.Data[rowIndex].CellInfo.Count ? (Model.EnableVirtualEvaluation && Model.PerformanceSetting != null && Model.PerformanceSetting.PageCreation != PageCreation.Default && tablixModel.Data[rowIndex].CellInfo[columnIndex] != null) ? tablixModel.Data[rowIndex].CellInfo[columnIndex].CloneOnDemand("GetBorderGapSizeLastIndex") as TablixCellInfo : tablixModel.Data[rowIndex].CellInfo[columnIndex] : null;
                                 if (cell != null && Model.EnableVirtualEvaluation)
                                 {
                                     cell.SetEvalItems(tablixModel, rowIndex, columnIndex);
@@ -1583,12 +1583,12 @@ namespace BoldReports.RDL.Data
         {
             if (ReportItemModelers != null)
             {
-                ReportItemModelers.Clear();
-
                 foreach (IReportItemModeler reportItemModeler in this.ReportItemModelers)
                 {
                     reportItemModeler.DisposeClonedReportItemObj();
                 }
+
+                ReportItemModelers.Clear();
             }
 
             if (this.DocumentMapInfo != null)

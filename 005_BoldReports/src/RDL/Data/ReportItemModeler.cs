@@ -1135,7 +1135,7 @@ namespace BoldReports.RDL.Data
                                     fieldValue.Field = field.Field;
                                     fieldValue.Value = evalResult;
                                     aggregateValues.Add(fieldValue);
-                                    Model.ExpressionEngine.AddFieldValue(field.Field.Name, parentValue);
+                                    Model.ExpressionEngine.AddFieldValue(field.Field.Name, evalResult);
                                 }
                             }
                             var summaryFields = new List<ReportingEngineFieldValue>();
@@ -1547,6 +1547,7 @@ namespace BoldReports.RDL.Data
 
                                 rowIndex = tabPageInfo.RowIndices.Last().Index;
                                 colIndex = tabPageInfo.ColumnIndices[i].Index;
+                                cell = null;
                                 if (colIndex < report.Data[rowIndex].CellInfo.Count)
                                 {
                                     if (Model.EnableVirtualEvaluation && Model.PerformanceSetting != null && Model.PerformanceSetting.PageCreation != PageCreation.Default && report.Data[rowIndex].CellInfo[colIndex] != null)
@@ -1724,11 +1725,11 @@ namespace BoldReports.RDL.Data
         {
             if (ReportItemModelers != null)
             {
-                ReportItemModelers.Clear();
                 foreach (var collection in ReportItemModelers)
                 {
                     collection.DisposeClonedReportItemObj();
                 }
+                ReportItemModelers.Clear();
             }
             if (DocumentMapInfo != null)
             {
