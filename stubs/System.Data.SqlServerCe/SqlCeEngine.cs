@@ -6,7 +6,7 @@ namespace System.Data.SqlServerCe
     /// <summary>
     /// Maintenance of a database file.
     /// </summary>
-    public class SqlCeEngine
+    public class SqlCeEngine : IDisposable
     {
         private readonly string connectionString;
 
@@ -32,6 +32,13 @@ namespace System.Data.SqlServerCe
                     command.ExecuteNonQuery();
                 }
             }
+        }
+
+        /// <summary>
+        /// Releases the engine; it holds no open connection between calls.
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 }

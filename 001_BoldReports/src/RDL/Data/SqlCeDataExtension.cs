@@ -56,12 +56,13 @@ namespace BoldReports.RDL.Data
 
             SqlCeCommand dbCommand = new SqlCeCommand(Command.Text);
             UpdateParameters(dbCommand);
+            SqlCeDataReader dataReader = null;
             try
             {
                 dbConnection.Open();
                 List<ReportData> result = new List<ReportData>();
                 dbCommand.Connection = dbConnection;
-                SqlCeDataReader dataReader = dbCommand.ExecuteReader();
+                dataReader = dbCommand.ExecuteReader();
                 int rowLimit = GetFetchLimit();
                 int numberOfRows = 0;
                 while (dataReader.Read())
@@ -86,8 +87,10 @@ namespace BoldReports.RDL.Data
                 Internal.ReportUtil.LogUnknownException(Helper != null ? Helper.CommonProperties : null, "RE0585", "SqlServerCe", ex, "GetData", "SqlDataExtension");
                 if ((ex != null && !string.IsNullOrEmpty(ex.ToString())) && (ex.ToString().Contains("SqlCeEngine.Upgrade()")) && !(tryUpgrade))
                 {
-                    SqlCeEngine engine = new SqlCeEngine(updatedConnectionString);
-                    engine.Upgrade();
+                    using (SqlCeEngine engine = new SqlCeEngine(updatedConnectionString))
+                    {
+                        engine.Upgrade();
+                    }
                     tryUpgrade = true;
                     return GetData(out error);
                 }
@@ -100,8 +103,10 @@ namespace BoldReports.RDL.Data
                 if ((ex != null && !string.IsNullOrEmpty(ex.ToString())) && (ex.ToString().Contains("SqlCeEngine.Upgrade()")) && !(tryUpgrade))
                 {
                     tryUpgrade = true;
-                    SqlCeEngine engine = new SqlCeEngine(updatedConnectionString);
-                    engine.Upgrade();
+                    using (SqlCeEngine engine = new SqlCeEngine(updatedConnectionString))
+                    {
+                        engine.Upgrade();
+                    }
                     return GetData(out error);
                 }
                 else
@@ -109,6 +114,9 @@ namespace BoldReports.RDL.Data
             }
             finally
             {
+                if (dataReader != null)
+                    dataReader.Dispose();
+                dbCommand.Dispose();
                 dbConnection.Close();
             }
         }
@@ -258,8 +266,10 @@ namespace BoldReports.RDL.Data
         {
             try
             {
-                SqlCeEngine engine = new SqlCeEngine(GetConnectionString(ConnectionProperties.ConnectionString));
-                engine.Upgrade();
+                using (SqlCeEngine engine = new SqlCeEngine(GetConnectionString(ConnectionProperties.ConnectionString)))
+                {
+                    engine.Upgrade();
+                }
                 return true;
             }
             catch (Exception ex)
