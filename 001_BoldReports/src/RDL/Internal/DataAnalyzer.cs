@@ -100,7 +100,7 @@ namespace BoldReports.RDL.Internal
                 var first = x;
                 var second = y;
 
-                if (first != 0)
+                if (first != 0 || second != 0)
                 {
                     var result = first.CompareTo(second);
 
@@ -210,7 +210,7 @@ namespace BoldReports.RDL.Internal
                 var first = x;
                 var second = y;
 
-                if (first != 0)
+                if (first != 0 || second != 0)
                 {
                     var result = first.CompareTo(second) * -1;
                     if (result == 0)
@@ -333,13 +333,13 @@ namespace BoldReports.RDL.Internal
                                 {
                                     // Values of the same type, and non-numeric values, use their
                                     // own CompareTo. If that call throws, as with an int against a
-                                    // string, the empty catch leaves compareValue at 0 and the
-                                    // loop moves on to the next position.
+                                    // string, the values are compared by their ordinal text.
                                     compareValue = this.Keys[index].CompareTo(argKey.Keys[index]);
                                 }
                             }
                             catch
                             {
+                                compareValue = string.Compare(this.Keys[index].ToString(), Convert.ToString(argKey.Keys[index]), StringComparison.Ordinal);
                             }
                         }
                         else if (argKey.Keys != null && this.Keys[index] == null && argKey.Keys[index] != null && argKey.Keys.Count > index)
