@@ -564,7 +564,7 @@ namespace BoldReports.RDL.Internal
 
             if (field != null && field.Count() > 0)
             {
-                foreach (ReportingEngineFieldValue reportField in field)
+                foreach (ReportingEngineFieldValue reportField in field.ToList())
                 {
                     this.MiscellaneousValues.Remove(reportField);
                 }
@@ -735,7 +735,7 @@ namespace BoldReports.RDL.Internal
 
                 switch (typeName)
                 {
-                    case "Integer":
+                    case "Int32":
                         int convertedInt;
                         if (int.TryParse(o.ToString(), NumberStyles.None, rptCulture, out convertedInt))
                         {
@@ -743,7 +743,7 @@ namespace BoldReports.RDL.Internal
                         }
                         break;
 
-                    case "Float":
+                    case "Single":
                         float convertedFloat;
                         if (float.TryParse(o.ToString(), NumberStyles.None, rptCulture, out convertedFloat))
                         {
@@ -2343,7 +2343,7 @@ namespace BoldReports.RDL.Internal
                             if (modelParameter.DataType == Web.ParamType.String || modelParameter.DataType == Web.ParamType.Integer
                                 || modelParameter.DataType == Web.ParamType.Float || modelParameter.DataType == Web.ParamType.DateTime)
                             {
-                                if (this.Expression == null || this.Expression.Equals("Parameters!" + "." + modelParameter.Name + ".Value"))
+                                if (this.Expression == null || this.Expression.Equals("Parameters!" + modelParameter.Name + ".Value"))
                                 {
                                     string finalValue = string.Empty;
 
@@ -2527,7 +2527,7 @@ namespace BoldReports.RDL.Internal
                             {
                                 try
                                 {
-                                    string temp = x.ToString(format.ToLower(), culture);
+                                    string temp = x.ToString(format?.ToLower(), culture);
                                     if (Regex.IsMatch(temp, @"^[a-zA-Z]+$"))
                                         return valueString;
                                     else
@@ -2543,7 +2543,7 @@ namespace BoldReports.RDL.Internal
                             {
                                 try
                                 {
-                                    string temp = num.ToString(format.ToLower(), culture);
+                                    string temp = num.ToString(format?.ToLower(), culture);
                                     if (Regex.IsMatch(temp, @"^[a-zA-Z]+$"))
                                         return valueString;
                                     else
