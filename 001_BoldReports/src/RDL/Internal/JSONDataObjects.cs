@@ -96,6 +96,7 @@ namespace BoldReports.RDL.Internal
             FieldValue clone = new FieldValue();
             clone.Name = Name;
             clone.Value = Value;
+            clone.GroupKey = GroupKey;
             return clone;
         }
     }
