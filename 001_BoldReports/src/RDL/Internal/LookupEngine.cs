@@ -28,7 +28,14 @@ namespace BoldReports.RDL.Internal
                 }
                 else if (searchValue != null && matchValue != null)
                 {
-                    searchValue = System.Convert.ChangeType(searchValue, matchValue.GetType());
+                    try
+                    {
+                        searchValue = System.Convert.ChangeType(searchValue, matchValue.GetType());
+                    }
+                    catch (Exception ex) when (ex is InvalidCastException || ex is FormatException || ex is OverflowException)
+                    {
+                        continue;
+                    }
                     if (searchValue.Equals(matchValue))
                     {
                         return this.Model.GetEvalExpression(returnExpression);
