@@ -27,13 +27,35 @@ namespace BoldReports.RDL.Internal
                 {
                     outValues.Add(null);
                 }
-                else if (searchValue != null && matchValue != null && searchValue.Equals(matchValue))
+                else if (searchValue != null && matchValue != null && ValuesEqual(searchValue, matchValue))
                 {
                     outValues.Add(this.Model.GetEvalExpression(returnExpression));
                 }
             }
 
             return outValues.Count > 0 ? outValues : null;
+        }
+
+        private static bool ValuesEqual(object a, object b)
+        {
+            if (a.Equals(b))
+            {
+                return true;
+            }
+            TypeCode codeA = Type.GetTypeCode(a.GetType());
+            TypeCode codeB = Type.GetTypeCode(b.GetType());
+            if (codeA < TypeCode.SByte || codeA > TypeCode.Decimal || codeB < TypeCode.SByte || codeB > TypeCode.Decimal)
+            {
+                return false;
+            }
+            try
+            {
+                return Convert.ToDecimal(a) == Convert.ToDecimal(b);
+            }
+            catch (OverflowException)
+            {
+                return Convert.ToDouble(a) == Convert.ToDouble(b);
+            }
         }
 
         #endregion
