@@ -210,7 +210,7 @@ namespace BoldReports.RDL.Internal
                                     {
                                         return (var as object[]).Length;
                                     }
-                                    return (var as string).Length;
+                                    return (var as string)?.Length;
                             }
                         }
                     }
@@ -232,8 +232,10 @@ namespace BoldReports.RDL.Internal
                     return (((DateTime)var).ToString(stringFormat));
                 else if (var is TimeSpan)
                     return (((TimeSpan)var).ToString(stringFormat));
-                else if ((var is double || var is float || var is long || var is int || var is uint || var is short))
+                else if ((var is double || var is float))
                     return ((double)Convert.ChangeType(var, typeof(double))).ToString(stringFormat);
+                else if ((var is long || var is int || var is uint || var is short))
+                    return ((IFormattable)var).ToString(stringFormat, null);
                 else if (var is decimal)
                     return (((decimal)var).ToString(stringFormat));
             }

@@ -619,10 +619,14 @@ namespace BoldReports.RDL.Internal
                 {
                     return ((TimeSpan)var).ToString(param);
                 }
-                else if (var is double || var is float || var is long || var is int || var is uint || var is short)
+                else if (var is double || var is float)
                 {
                     var val = Convert.ChangeType(var, typeof(double));
                     return ((double)val).ToString(param);
+                }
+                else if (var is long || var is int || var is uint || var is short)
+                {
+                    return ((IFormattable)var).ToString(param, null);
                 }
                 else if (var is decimal)
                 {
