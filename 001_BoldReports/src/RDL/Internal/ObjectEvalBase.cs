@@ -106,7 +106,7 @@ namespace BoldReports.RDL.Internal
                 return (obj as string).Replace(parameters[0].ToString(), parameters[1].ToString());
             }
 
-            hasMethod = true;
+            hasMethod = false;
             Type type = obj != null && obj is Type ? obj as Type : obj != null ? obj.GetType() : null;
             if(obj is Type)
             {
@@ -202,7 +202,7 @@ namespace BoldReports.RDL.Internal
                                                 if (obj1 != null)
                                                     Double.TryParse(obj1.ToString(), out d);
                                                 Int16 result;
-                                                Int16.TryParse(d.ToString(), out result);
+                                                Int16.TryParse(Math.Round(d).ToString(), out result);
                                                 val = result;
                                             }
                                         }
@@ -218,7 +218,7 @@ namespace BoldReports.RDL.Internal
                                                 if (obj1 != null)
                                                     Double.TryParse(obj1.ToString(), out d);
                                                 Int32 result;
-                                                Int32.TryParse(d.ToString(), out result);
+                                                Int32.TryParse(Math.Round(d).ToString(), out result);
                                                 val = result;
                                             }
                                         }
@@ -234,7 +234,7 @@ namespace BoldReports.RDL.Internal
                                                 if (obj1 != null)
                                                     Double.TryParse(parameters[k].ToString(), out d);
                                                 Int64 result;
-                                                Int64.TryParse(d.ToString(), out result);
+                                                Int64.TryParse(Math.Round(d).ToString(), out result);
                                                 val = result;
                                             }
                                         }
@@ -243,7 +243,7 @@ namespace BoldReports.RDL.Internal
                                             if (parameter.ParameterType.IsArray)
                                             {
                                                 if (obj1 != null)
-                                                    val = (obj1 as List<Char>).ToArray();
+                                                    val = obj1.ToString().ToCharArray();
                                             }
                                             else
                                             {
@@ -294,7 +294,7 @@ namespace BoldReports.RDL.Internal
                                             if (parameter.ParameterType.IsArray)
                                             {
                                                 if (obj1 != null)
-                                                    val = (obj1 as List<string>).ToArray();
+                                                    val = new string[] { obj1.ToString() };
                                             }
                                             else if (obj1 == null || obj1 is string)
                                             {
@@ -327,8 +327,8 @@ namespace BoldReports.RDL.Internal
                                         else if (string.Equals(parameter.ParameterType.FullName, "BoldReports.RDL.DOM.Parameter"))
                                         {
                                             RDL.DOM.Parameter val1 = new RDL.DOM.Parameter();
-                                            Type objType = obj1.GetType();
-                                            if (string.Equals(objType.FullName, "System.String"))
+                                            Type objType = obj1 != null ? obj1.GetType() : null;
+                                            if (objType == null || string.Equals(objType.FullName, "System.String"))
                                                 val1.Value = obj1 != null ? obj1.ToString() : null;
                                             else
                                                 val1.Value = string.Join(" ", (obj1 as System.Collections.IEnumerable).OfType<string>().ToArray());

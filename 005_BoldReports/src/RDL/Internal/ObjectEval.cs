@@ -229,7 +229,7 @@ namespace BoldReports.RDL.Internal
                                     {
                                         if (pi.ParameterType.IsArray)
                                         {
-                                            if (para != null) value = (para as List<char>).ToArray();
+                                            if (para != null) value = para.ToString().ToCharArray();
                                         }
                                         else
                                         {
@@ -272,7 +272,7 @@ namespace BoldReports.RDL.Internal
                                     {
                                         if (pi.ParameterType.IsArray)
                                         {
-                                            if (para != null) value = (para as List<string>).ToArray();
+                                            if (para != null) value = new string[] { para.ToString() };
                                         }
                                         else if (para == null || para is string)
                                             value = para != null ? para.ToString() : null;
