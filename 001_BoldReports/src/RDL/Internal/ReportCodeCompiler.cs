@@ -52,6 +52,12 @@ namespace BoldReports.RDL.Internal
 
         // Matches a particular variable: Report.Variables!VariableName
         internal const string CodeVariablesNameMatch = @"(?i)Report.Variables!\s*(?<Name>\w+)\s*";
+
+        // Matches a particular global variable: Report.Globals!GlobalName
+        internal const string CodeGlobalsNameMatch = @"(?i)Report.Globals!\s*(?<Name>\w+)\s*";
+
+        // Matches a particular user variable: Report.User!UserName
+        internal const string CodeUserNameMatch = @"(?i)Report.User!\s*(?<Name>\w+)\s*";
     }
 
     [JsonObjectAttribute]
@@ -113,7 +119,7 @@ namespace BoldReports.RDL.Internal
                 {
                     foreach (CodeModule assemblyName in pageModel.Report.CodeModules)
                     {
-                        string assemblyFullName = assemblyName.Value.Substring(0, assemblyName.Value.IndexOf(","));
+                        string assemblyFullName = assemblyName.Value.Split(',')[0];
                         assemblyFullName = assemblyFullName.ToLower();
                         if (!cp.ReferencedAssemblies.Contains(assemblyFullName + ".dll"))
                         {
@@ -139,7 +145,8 @@ namespace BoldReports.RDL.Internal
                                 {
                                     ReportUtil.UpdateException(pageModel.CommonProperties, "RE0571", "codemodule", null, null, null, null, ex2.Message + ex2.StackTrace, ex2);
                                 }
-                                cp.ReferencedAssemblies.Add(loadedAssembly.Location);
+                                if (loadedAssembly != null)
+                                    cp.ReferencedAssemblies.Add(loadedAssembly.Location);
                             }
                             else if ((loadedAssembly == null) && (defaultAssembly != null) && File.Exists(defaultAssembly + "\\" + assemblyFullName + ".dll"))
                             {
@@ -193,7 +200,10 @@ namespace BoldReports.RDL.Internal
                         {
                             if (parameters.Count > 0)
                             {
-                                functionParameters.Add(functionName, parameters);
+                                if (functionParameters.ContainsKey(functionName))
+                                    functionParameters[functionName].AddRange(parameters.Except(functionParameters[functionName]).ToList());
+                                else
+                                    functionParameters.Add(functionName, parameters);
                             }
                             parameters = new List<string>();
                             inFunction = false;
@@ -293,11 +303,11 @@ namespace BoldReports.RDL.Internal
                 expressionMatch = Regex.Match(line, CodeClassMatch.CodeParameterNameMatch);
             }
 
-            expressionMatch = Regex.Match(line, CodeClassMatch.CodeGlobalsMatch);
+            expressionMatch = Regex.Match(line, CodeClassMatch.CodeGlobalsNameMatch);
             while (expressionMatch.Success)
             {
                 line = line.Replace(expressionMatch.Value, "SfReportObject.Globals(\"" + expressionMatch.Groups["Name"].Value + "\")");
-                expressionMatch = Regex.Match(line, CodeClassMatch.CodeGlobalsMatch);
+                expressionMatch = Regex.Match(line, CodeClassMatch.CodeGlobalsNameMatch);
             }
 
             expressionMatch = Regex.Match(line, CodeClassMatch.CodeVariablesNameMatch);
@@ -307,11 +317,11 @@ namespace BoldReports.RDL.Internal
                 expressionMatch = Regex.Match(line, CodeClassMatch.CodeVariablesNameMatch);
             }
 
-            expressionMatch = Regex.Match(line, CodeClassMatch.CodeUserMatch);
+            expressionMatch = Regex.Match(line, CodeClassMatch.CodeUserNameMatch);
             while (expressionMatch.Success)
             {
                 line = line.Replace(expressionMatch.Value, "SfReportObject.User(\"" + expressionMatch.Groups["Name"].Value + "\")");
-                expressionMatch = Regex.Match(line, CodeClassMatch.CodeUserMatch);
+                expressionMatch = Regex.Match(line, CodeClassMatch.CodeUserNameMatch);
             }
             expressionMatch = Regex.Match(line, CodeClassMatch.CodeReportItemMatch);
             while (expressionMatch.Success)
