@@ -906,10 +906,13 @@ namespace BoldReports.RDL.Internal
                 
                 if (ms != null && IsOSWindows())
                 {
-                    var bMap = new System.Drawing.Bitmap(ms);
-                    actualImageSize.Height = bMap.Height;
-                    actualImageSize.Width = bMap.Width;
+                    using (var bMap = new System.Drawing.Bitmap(ms))
+                    {
+                        actualImageSize.Height = bMap.Height;
+                        actualImageSize.Width = bMap.Width;
+                    }
                 }
+                ms.Dispose();
                 
                 imageSize.Width = actualImageSize.Width * Math.Min((imageModel.Width / actualImageSize.Width), (imageModel.Height / actualImageSize.Height));
                 imageSize.Height = actualImageSize.Height * Math.Min((imageModel.Width / actualImageSize.Width), (imageModel.Height / actualImageSize.Height));
@@ -1026,6 +1029,7 @@ namespace BoldReports.RDL.Internal
             dataSourceDefinition.UseOriginalConnectString = dataSourceDef.UseOriginalConnectString;
             dataSourceDefinition.UserName = dataSourceDef.UserName;
             dataSourceDefinition.WindowsCredentials = dataSourceDef.WindowsCredentials;
+            dataSourceDefinition.CustomProperties = dataSourceDef.CustomProperties;
             return dataSourceDefinition;
         }
 
@@ -1273,10 +1277,15 @@ namespace BoldReports.RDL.Internal
         internal static System.Drawing.Image ResizeImage(System.Drawing.Image image, float newWidth, float newHeight)
         {
             Stream st = new MemoryStream();
-            var scaledImage = new System.Drawing.Bitmap((int)newWidth, (int)newHeight);
-            var graph = System.Drawing.Graphics.FromImage(scaledImage);
-            graph.DrawImage(image, 0, 0, newWidth, newHeight);
-            scaledImage.Save(st, System.Drawing.Imaging.ImageFormat.Bmp);
+            using (var scaledImage = new System.Drawing.Bitmap((int)newWidth, (int)newHeight))
+            {
+                using (var graph = System.Drawing.Graphics.FromImage(scaledImage))
+                {
+                    graph.DrawImage(image, 0, 0, newWidth, newHeight);
+                }
+                scaledImage.Save(st, System.Drawing.Imaging.ImageFormat.Bmp);
+            }
+            st.Position = 0;
             return System.Drawing.Image.FromStream(st);
         }
 
