@@ -202,7 +202,7 @@ namespace BoldReports.RDL.Internal
                 dataObj = data.ObjectData;
 
                 if (field == null)
-                    return data.Data[field];
+                    return null;
 
                 if (data != null && data.Data != null && data.Data.ContainsKey(field))
                 {
