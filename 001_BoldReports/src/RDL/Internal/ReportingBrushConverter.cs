@@ -106,8 +106,8 @@ namespace BoldReports.RDL.Internal
                 gradientCollection.Offset = 0.696;
                 gradientStops.Add(gradientCollection);
                 linearGradientBrush.GradientStops = gradientStops;
-                linearGradientBrush.EndPoint = new Point(0.50, 1);
-                linearGradientBrush.StartPoint = new Point(0.50, 0);
+                linearGradientBrush.EndPoint = new Point(1, 1);
+                linearGradientBrush.StartPoint = new Point(0, 0);
             }
             else if (gradientType == BoldReports.RDL.DOM.BackgroundGradientTypes.DiagonalRight)
             {
