@@ -31,6 +31,7 @@ namespace BoldReports.RDL.Internal
         public object Clone()
         {
             var clonedObj = new ReportingEngineFieldValue();
+            clonedObj.Field = this.Field;
             clonedObj.Summary = this.Summary;
             return clonedObj;
         }
