@@ -245,15 +245,19 @@ namespace BoldReports.RDL.Internal
             }
         }
         /// <summary>
-        /// Passes the other summary's double total through Combine as one double value, so it
-        /// counts once toward valueCount.
+        /// Passes the other summary's double total, or null if it saw only nulls, through Combine as
+        /// one value, so it counts once toward valueCount; its decimal total and error flag are added.
         /// </summary>
         public override void CombineSummary(SummaryBase other)
         {
-            this.Combine(((DoubleTotalSummary)other).doubleTotal);
+            DoubleTotalSummary summary = (DoubleTotalSummary)other;
+            this.Combine(summary.hasOnlyNull ? (object)null : summary.doubleTotal);
+            this.decimalTotal += summary.decimalTotal;
+            this.hasSummaryError |= summary.hasSummaryError;
         }
         public override void Reset()
         {
+            this.hasSummaryError = false;
             this.hasOnlyNull = false;
             this.valueCount = 0;
             this.doubleTotal = 0;
@@ -290,6 +294,8 @@ namespace BoldReports.RDL.Internal
             clone.decimalTotal = decimalTotal;
             clone.doubleTotal = doubleTotal;
             clone.hasSummaryError = hasSummaryError;
+            clone.hasOnlyNull = hasOnlyNull;
+            clone.valueCount = valueCount;
             return clone;
         }
     }
@@ -459,6 +465,10 @@ namespace BoldReports.RDL.Internal
         }
         public override object GetResult()
         {
+            if (this.list.Count == 0)
+            {
+                return null;
+            }
             return this.list.Last();
         }
         public override SummaryBase GetInstance()
