@@ -557,7 +557,7 @@ namespace BoldReports.RDL.Internal
                 {
                     TablixModel.Model.SearchSB.Append(TablixModel.Name + "|-|" + row + "|-|" + column + "|-|" + ((TextboxModel)this.ItemModel).TotalRunText + "@");
                 }
-                else if (this.ItemModel.ModelType == ModelType.RectangleModel)
+                else if (this.ItemModel.ModelType == ModelType.RectangleModel && this.ItemModel.ReportItemModelers != null)
                 {
                     foreach (IReportItemModeler model in this.ItemModel.ReportItemModelers)
                     {
@@ -673,13 +673,13 @@ namespace BoldReports.RDL.Internal
                     }
                     if (tablixModel.Model.DisablePageSplitting)
                     {
-                        if (cellEval.EvalItem == null)
+                        if (cellEval != null && cellEval.EvalItem == null)
                         {
                             this.ItemModel.Height = this.ItemModel.ReportItem.Height.PixelValue;
                             this.ItemModel.Width = this.ItemModel.ReportItem.Width.PixelValue;
                         }
                     }
-                    if (evalProperties)
+                    if (evalProperties && cellEval != null)
                     {
                         EvaluateItemProperties();
                         tablixModel.Model.ExpressionEngine.DataSetName = previousDS;
