@@ -148,6 +148,8 @@ namespace BoldReports.RDL.Internal
             newChartGroup.GroupExpressions = GroupExpressions;
             newChartGroup.SortExpressions = SortExpressions;
             newChartGroup.Groups = this.Groups;
+            newChartGroup.CatagoryGroups = this.CatagoryGroups;
+            newChartGroup.GroupType = this.GroupType;
             return newChartGroup;
         }
     }
