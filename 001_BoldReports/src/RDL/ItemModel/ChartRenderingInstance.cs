@@ -816,7 +816,7 @@ namespace BoldReports.RDL.ItemModel
                 Style = this.Style != null ? this.Style.Clone() as ItemStyleExpVal : null,
                 DataPointsStyle = this.DataPointsStyle != null ? this.DataPointsStyle.Select(item => item.Clone() as PointStylesExpVal).ToList() : null,
                 EmptyPointsStyle = this.EmptyPointsStyle != null ? this.EmptyPointsStyle.Clone() as PointStylesExpVal : null,
-                CustomProperties = this.CustomProperties != null ? this.CustomProperties.Select(item => item.Clone() as CustomPropertyExpVal).ToList() as CustomPropertiesExpVal : null,
+                CustomProperties = this.CustomProperties != null ? CloneCustomProperties(this.CustomProperties) : null,
                 Hidden = this.Hidden,
                 Name = this.Name,
                 Type = this.Type,
@@ -827,6 +827,16 @@ namespace BoldReports.RDL.ItemModel
                 TooltipX = this.TooltipX,
                 DataType = this.DataType,
             };
+        }
+
+        private static CustomPropertiesExpVal CloneCustomProperties(CustomPropertiesExpVal source)
+        {
+            CustomPropertiesExpVal result = new CustomPropertiesExpVal();
+            foreach (CustomPropertyExpVal item in source)
+            {
+                result.Add(item.Clone() as CustomPropertyExpVal);
+            }
+            return result;
         }
 
     }
