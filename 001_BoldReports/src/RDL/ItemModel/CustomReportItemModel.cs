@@ -923,7 +923,7 @@ namespace BoldReports.RDL.ItemModel
                 else
                 {
                     bool isHeightUpdated = false;
-                    bool isFirstPageUpdated = false;
+                    bool isFirstPageUpdated = !isFirstPage;
                     while (!isHeightUpdated)
                     {
                         if (!isFirstPageUpdated)
