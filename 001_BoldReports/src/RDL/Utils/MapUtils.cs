@@ -54,7 +54,7 @@ namespace BoldReports.RDL.Utils
             colorArray[0] = startColor;
             for (int i = 1; i < colorCount; i++)
             {
-                colorArray[i] = GetColorAtPoint(gradientRectangle, new Point(1, i + 1));
+                colorArray[i] = GetColorAtPoint(gradientRectangle, new Point(1, (double)i * colorCount / (colorCount - 1)));
             }
             colorArray[colorCount - 1] = endColor;
             return colorArray;
@@ -400,7 +400,7 @@ namespace BoldReports.RDL.Utils
         internal int[] GetJenksBreaks(List<object> list, int itervalCount)//GetJenksBreaks
         {
             int length = list.Count;
-            double[] array = list.Select(s => double.Parse(s.ToString())).ToArray();
+            double[] array = list.Select(s => s is DateTime ? (double)((DateTime)s).Ticks : s is TimeSpan ? (double)((TimeSpan)s).Ticks : double.Parse(s.ToString())).ToArray();
             double[][] matrix1 = new double[length + 1][];
             double[][] matrix_2 = new double[length + 1][];
             double variance = 0.0;
@@ -484,7 +484,7 @@ namespace BoldReports.RDL.Utils
 
                 if (value != 0)
                 {
-                    int log = (int)Math.Log10(value);
+                    int log = (int)Math.Log10(Math.Abs(value));
                     double pow = Math.Pow(10, log - 1);
                     value = value / pow;
 

@@ -49,7 +49,7 @@ namespace BoldReports.RDL.Utils
             colorsArray[0] = startColor;
             for (int i = 1; i < colorCount; i++)
             {
-                colorsArray[i] = GetColorAtPoint(originalRec, new Point(1, i + 1));
+                colorsArray[i] = GetColorAtPoint(originalRec, new Point(1, (double)i * colorCount / (colorCount - 1)));
             }
             colorsArray[colorCount - 1] = endColor;
 
