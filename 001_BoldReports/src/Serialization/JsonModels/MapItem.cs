@@ -171,6 +171,7 @@ namespace BoldReports.Serialization.JsonModels
                 MapViewport.Dispose();
                 MapViewport = null;
             }
+            ActionInfo = null;
             // Lists are released in two steps: each entry is disposed and its slot nulled, then
             // Clear empties the list before the list reference itself is dropped. Null entries are
             // skipped by the check, so a list with gaps does not throw.
