@@ -1392,7 +1392,7 @@ namespace BoldReports.Serialization.JsonModels
         /// </summary>
         public void Dispose()
         {
-            color = null;
+            _clrval = null;
             value = null;
         }
     }
