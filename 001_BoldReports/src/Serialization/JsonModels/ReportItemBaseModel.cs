@@ -50,6 +50,8 @@ namespace BoldReports.Serialization.JsonModels
             Image image = (Image)(new ImageConverter()).ConvertFrom(value);
             Bitmap bmp = new Bitmap(image, (int)width, (int)height);
             bmp.Save(memoryStreamIn, ImageFormat.Png);           
+            bmp.Dispose();
+            image.Dispose();
             var imageResource = new ImageResource(memoryStreamIn.ToArray(), ImageFormats.Png, name);
             return ResourceHandler.AddResource(imageResource);
         }
