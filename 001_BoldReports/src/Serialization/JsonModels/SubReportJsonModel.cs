@@ -158,8 +158,10 @@ namespace BoldReports.Serialization.JsonModels
             {
                 pageInfo = _subReportModel.PrintPageInfo.BelongsTo;
             }
-
-            pageInfo = _subReportModel.PageInfo.BelongsTo;
+            else
+            {
+                pageInfo = _subReportModel.PageInfo.BelongsTo;
+            }
 
             if (pageInfo.ContainsKey(page))
             {
