@@ -550,6 +550,7 @@ namespace BoldReports.Serialization.JsonModels
                                     {
                                         if (cellInfo.ItemModel.Model.IsWebBrowser)
                                         {
+                                            arrayIndex++;
                                             continue;
                                         }
                                         GaugeJsonModel gaugeInstance = new GaugeJsonModel();
@@ -602,7 +603,7 @@ namespace BoldReports.Serialization.JsonModels
                                     ReportUtil.LogUnknownException(model.Model?.CommonProperties,"RE0581","Tablix -" + cellInfo.ItemModel.Name, ex, "GetModel", "TablixJsonModel");
                                     tablixModel.Model.ExceptionDetails.Add(new ErrorInformation() { Message = "Unable to load Tablix Inner Reportitem " + cellInfo.ItemModel.Name + " Getting following error : " + ex.Message });
                                 }
-                                if (!IsClientExport && colSpan > 1)
+                                if (!IsClientExport && colSpan > 1 && instance.CellModels[rowIndex][arrayIndex].ItemModel != null)
                                 {
                                     double totalWidth = 0;
                                     for (int i = colIndex; i < colIndex + colSpan; i++)
@@ -610,7 +611,7 @@ namespace BoldReports.Serialization.JsonModels
                                     instance.CellModels[rowIndex][arrayIndex].ItemModel.Width = totalWidth;
                                 }
                             }
-                            if (tablixModel.Model.EnableVirtualEvaluation && cellInfo.ItemModel.ModelType != ModelType.TablixModel)
+                            if (tablixModel.Model.EnableVirtualEvaluation && (cellInfo.ItemModel == null || cellInfo.ItemModel.ModelType != ModelType.TablixModel))
                             {
                                 cellInfo.DisposeEvalObjects();
                             }
