@@ -132,7 +132,7 @@ namespace BoldReports.Serialization.JsonModels
 		{			
 			if(tablixModel == null)
 			{
-				this.ShowToggle = txtModel.IsToggle;
+				this.ShowToggle = jsonModel.ShowToggle = txtModel.IsToggle;
 			}
 
 			if (txtModel != null && txtModel.IsToggle && this.ShowToggle
@@ -291,7 +291,7 @@ namespace BoldReports.Serialization.JsonModels
 					jsonTextbox.Width = txtModel.Width;
 				}
 				height = jsonTextbox.Height;
-				width = txtModel.Width;
+				width = jsonTextbox.Width;
 
 				if (!this.IsClient && height > 0)
 				{
@@ -450,7 +450,10 @@ namespace BoldReports.Serialization.JsonModels
 							{
 								tmp.RunText += "\xA0";
 							}
-							tmp.Style.TextColor = item.Style.TextColor;
+							if (item.Style != null)
+							{
+								tmp.Style.TextColor = item.Style.TextColor;
+							}
 						}
 						paval.Runs.Add(tmp);
 					}
