@@ -404,6 +404,9 @@ namespace BoldReports.ItemModels
             cloneObj.Hyperlink = this.Hyperlink;
             cloneObj.BookmarkLink = this.BookmarkLink;
             cloneObj.ReportName = this.ReportName;
+#if RDL
+            cloneObj.BookmarkInfo = this.BookmarkInfo;
+#endif
             cloneObj.Parameters = this.Parameters != null ? this.Parameters.Select(item => item.Clone() as ReportParameterExpVal).ToList() : null; 
             return cloneObj;
         }
