@@ -187,7 +187,7 @@ namespace BoldReports.Util.Shape
                         }
                         else
                         {
-                            DBFValues.Add(new DBFFieldValues { Key = obj.Key, Value = obj.Value.ToString() });
+                            DBFValues.Add(new DBFFieldValues { Key = obj.Key, Value = Convert.ToString(obj.Value) });
                         }
                     }
                 }
