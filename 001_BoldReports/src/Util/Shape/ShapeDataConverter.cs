@@ -58,7 +58,7 @@ namespace BoldReports.Util.Shape
 
         /// <summary>
         /// Handed to the engine for logging row failures; the engine gets the value this field
-        /// holds when the constructor runs.
+        /// holds when GetShapeJsonData runs.
         /// </summary>
         internal CommonProperties CommonProperties;
 
@@ -107,6 +107,7 @@ namespace BoldReports.Util.Shape
                 // ShapeDataPath must be set before UpdateShapeReader, which reads it to pick out
                 // the shape column in each row.
                 spatialreader.ShapeDataPath = ShapeData;
+                spatialreader.CommonProperties = CommonProperties;
                 spatialreader.UpdateShapeReader(ShapeValues, shpreader, dbfreader);
             }
 
@@ -404,11 +405,11 @@ namespace BoldReports.Util.Shape
                 // Only this segment's points are scanned below, starting at its first index.
                 int pointIndex = record.Points.Count - pointCount;
 
-                // A bound still at 0 counts as unset and is seeded from the record's first point;
+                // For the first segment each bound is seeded from the record's first point;
                 // otherwise the earlier segments' bound carries forward, so the bounds cover every
                 // segment.
-                minX = (record.MinX == 0) ? record.Points[0].X : record.MinX;
-                maxX = (record.MaxX == 0) ? record.Points[0].X : record.MaxX;
+                minX = (geometryIndex == 0) ? record.Points[0].X : record.MinX;
+                maxX = (geometryIndex == 0) ? record.Points[0].X : record.MaxX;
 
                 for (var i = pointIndex; i < record.Points.Count; i++)
                 {
@@ -423,8 +424,8 @@ namespace BoldReports.Util.Shape
                     }
                 }
 
-                minY = (record.MinY == 0) ? record.Points[0].Y : record.MinY;
-                maxY = (record.MaxY == 0) ? record.Points[0].Y : record.MaxY;
+                minY = (geometryIndex == 0) ? record.Points[0].Y : record.MinY;
+                maxY = (geometryIndex == 0) ? record.Points[0].Y : record.MaxY;
 
                 for (var i = pointIndex; i < record.Points.Count; i++)
                 {
