@@ -56,8 +56,7 @@ namespace BoldReports.Utilities
             {
                 if (ReportModel != null)
                 {
-                    _ = ReportModel.HasReport;
-                    return true;
+                    return ReportModel.HasReport;
                 }
                 return false;
             }
@@ -333,9 +332,9 @@ namespace BoldReports.Utilities
             }
 
             List<IReportItemModeler> filterItems = null;
-            List<IReportItemModeler> reportItemModelers = null;
+            List<IReportItemModeler> reportItemModelers = new List<IReportItemModeler>();
 
-            if (ReportModel.BodyReportItemModels.Count > 0) reportItemModelers = ReportModel.BodyReportItemModels;
+            if (ReportModel.BodyReportItemModels.Count > 0) reportItemModelers.AddRange(ReportModel.BodyReportItemModels);
             if (ReportModel.HeaderReportItemModels != null) reportItemModelers.AddRange(ReportModel.HeaderReportItemModels);
             if (ReportModel.FooterReportItemModels != null) reportItemModelers.AddRange(ReportModel.FooterReportItemModels);
 

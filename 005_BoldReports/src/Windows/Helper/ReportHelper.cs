@@ -301,7 +301,7 @@ namespace BoldReports.Windows.Helper
             List<IReportItemModeler> reportItemModelers = null;
             if (ReportModel.BodyReportItemModels.Count > 0)
             {
-                reportItemModelers = ReportModel.BodyReportItemModels;
+                reportItemModelers.AddRange(ReportModel.BodyReportItemModels);
             }
             if (ReportModel.HeaderReportItemModels != null)
             {
