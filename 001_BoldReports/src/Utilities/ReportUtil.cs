@@ -45,7 +45,8 @@ namespace BoldReports.Utilities
             }
             catch
             {
-
+                stream.Dispose();
+                throw;
             }
             return stream;
         }
@@ -329,7 +330,7 @@ namespace BoldReports.Utilities
             }
             catch
             {
-
+                throw;
             }
         }
 
@@ -357,6 +358,9 @@ namespace BoldReports.Utilities
                 this.HasUserId = ReportModel.ExpressionEngine.HasUserId;
 
             }
+            BoldReports.Web.ReportLoadedEventHandler handler = this.ReportLoaded;
+            if (handler != null)
+                handler(this, e);
         }
     }
 }

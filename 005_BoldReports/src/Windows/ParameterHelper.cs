@@ -339,6 +339,9 @@ namespace BoldReports.Windows
                 this.HasUserId = this.ReportModel.ExpressionEngine.HasUserId;
                 this.HasExtendedAttributes = this.ReportModel.ExpressionEngine.HasExtendedAttributes;
             }
+            ReportLoadedEventHandler handler = this.ReportLoaded;
+            if (handler != null)
+                handler(this, e);
         }
         #endregion
     }
