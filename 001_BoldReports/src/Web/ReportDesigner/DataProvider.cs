@@ -282,7 +282,8 @@ namespace BoldReports.Web.ReportDesigner
         public object GetDesignerState(string provider)
         {
             var extension = GetExtension(provider);
-            UpdateExtension(extension);
+            if (extension != null)
+                UpdateExtension(extension);
             bool colEnabled = false, designEnabled = false, filterEnabled = false, joinerEnabled = false, configEnabled = false, colEditable = false, parseEnabled = false;
             bool paramEnabled = false;
             string joiners = string.Empty, aggregations = string.Empty;
@@ -411,7 +412,7 @@ namespace BoldReports.Web.ReportDesigner
                 {
                     foreach(var column in actualTable.First().Data)
                     {
-                        columns.Add(new TableColumns() { Name = column.Key, DataType = column.Value.ToString() });
+                        columns.Add(new TableColumns() { Name = column.Key, DataType = (column.Value != null) ? column.Value.GetType().ToString() : typeof(string).ToString() });
                     }
                 }
             }
@@ -754,7 +755,13 @@ namespace BoldReports.Web.ReportDesigner
                             else if (dataType.Equals("system.single") || dataType.Equals("system.decimal"))
                             {
                                 float numeric;
-                                if (parameter.Value != null && parameter.Value is string && float.TryParse(parameter.Value.ToString(), out numeric))
+                                decimal decimalValue;
+                                if (parameter.Value != null && parameter.Value is string && dataType.Equals("system.decimal"))
+                                {
+                                    if (decimal.TryParse(parameter.Value.ToString(), out decimalValue))
+                                        value = decimalValue;
+                                }
+                                else if (parameter.Value != null && parameter.Value is string && float.TryParse(parameter.Value.ToString(), out numeric))
                                 {
                                     value = numeric;
                                 }
@@ -770,7 +777,9 @@ namespace BoldReports.Web.ReportDesigner
                                     }
                                     else
                                     {
-                                        value = Int64.Parse(parameter.Value.ToString());
+                                        long longResult;
+                                        if (long.TryParse(parameter.Value.ToString(), out longResult))
+                                            value = longResult;
                                     }
                                 }
                             }
