@@ -21,7 +21,7 @@ namespace BoldReports.Web.ReportDesigner.Internal
             try
             {
                 string stringData = JsonConverter.SerializeObject(data);
-                byte[] itemByte = Encoding.ASCII.GetBytes(stringData);
+                byte[] itemByte = Encoding.UTF8.GetBytes(stringData);
                 ReportUtil.SetItemData(this.DesignConfig, itemByte, this.DesignConfig.DesignerToken + setting);
             }
             catch (Exception ex)
@@ -42,7 +42,7 @@ namespace BoldReports.Web.ReportDesigner.Internal
 
                 if (itemByte != null)
                 {
-                    string str = Encoding.ASCII.GetString(itemByte);
+                    string str = Encoding.UTF8.GetString(itemByte);
                     return JsonConverter.Deserialize<T>(str);
                 }
             }
