@@ -90,7 +90,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                     {
                         DateFormat = dateformat,
                         TimeFormat = timeformat,
-                        Is24Hours = true,
+                        Is24Hours = timeformat.IndexOf('t') < 0,
                         Formats = formats
                     },
                     DisplayCulture = CultureInfo.GetCultureInfo(culture),
