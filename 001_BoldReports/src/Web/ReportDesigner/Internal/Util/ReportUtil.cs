@@ -126,6 +126,10 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                 errorMsg = ex.Message;
                 LogError(designConfig.Logger, "Failed to DeSerialize the RDL DOM", ex, MethodBase.GetCurrentMethod(), ErrorType.Error);
             }
+            finally
+            {
+                BoldReports.Base.Utils.ReportUtil.ResetDefaults();
+            }
 
             return null;
         }
@@ -216,6 +220,10 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
             {
                 errorMsg = ex.Message;
                 LogError(designConfig.Logger, "Failed to DeSerialize the Report", ex, MethodBase.GetCurrentMethod(), ErrorType.Error);
+            }
+            finally
+            {
+                BoldReports.Base.Utils.ReportUtil.ResetDefaults();
             }
 
             return null;
@@ -447,7 +455,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                         var jMapField = jMapFields[i];
                         MapField mapField = new MapField();
                         mapField.Name = jMapField["Name"].ToString();
-                        mapField.Value = jMapField["Value"].ToString();
+                        mapField.Value = jMapField["Value"]?.ToString();
                         mapFields.Add(mapField);
                     }
                 }
@@ -470,7 +478,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
             {
                 fieldDefinitions = new MapFieldDefinitions();
                 var mapPolygon = mapPolygons[0];
-                if (mapPolygon != null && mapPolygon.MapFields.Count > 0)
+                if (mapPolygon != null && mapPolygon.MapFields != null && mapPolygon.MapFields.Count > 0)
                 {
                     MapFields jMapFields = mapPolygon.MapFields;
                     for (int i = 0; i < jMapFields.Count; i++)
@@ -610,9 +618,12 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                         return Convert.ToBase64String(imageBytes);
                     }
 
-                    Image image = Image.FromStream(new MemoryStream(imageBytes));
-                    image.Save(ms, GetImgFormat(mimeType));
-                    return Convert.ToBase64String(ms.ToArray());
+                    using (MemoryStream imageStream = new MemoryStream(imageBytes))
+                    using (Image image = Image.FromStream(imageStream))
+                    {
+                        image.Save(ms, GetImgFormat(mimeType));
+                        return Convert.ToBase64String(ms.ToArray());
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -780,8 +791,11 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                     {
                         var eI = images[i];
                         var ext = GetExtImgFormat(eI.MIMEType);
-                        WriteImg(designConfig, eI.ImageData, eI.Name + "." + ext.ToLower());
-                        eI.ImageData = null;
+                        byte[] imageBytes = Convert.FromBase64String(eI.ImageData);
+                        if (SetItemData(designConfig, imageBytes, eI.Name + "." + ext.ToLower()))
+                        {
+                            eI.ImageData = null;
+                        }
                     }
                     catch (Exception ex)
                     {
@@ -806,7 +820,11 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                     if (eD != null && !string.IsNullOrEmpty(eD.Name))
                     {
                         string error = string.Empty;
-                        eD.Data = Convert.ToBase64String(GetItemByte(designConfig, eD.Name + "." + eD.FileType, out error));
+                        byte[] itemBytes = GetItemByte(designConfig, eD.Name + "." + eD.FileType, out error);
+                        if (itemBytes != null)
+                        {
+                            eD.Data = Convert.ToBase64String(itemBytes);
+                        }
                     }
                 }
             }
@@ -844,8 +862,10 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                         if (eD != null && !string.IsNullOrEmpty(eD.Name))
                         {
                             byte[] plainData = Convert.FromBase64String(eD.Data);
-                            SetItemData(designConfig, plainData, eD.Name + "." + eD.FileType);
-                            eD.Data = null;
+                            if (SetItemData(designConfig, plainData, eD.Name + "." + eD.FileType))
+                            {
+                                eD.Data = null;
+                            }
                         }
                     }
                     catch (Exception ex)
@@ -1173,7 +1193,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
             {
                 var mapFields = new Dictionary<string, object>();
                 var jsonMapFields = polygon.MapFields;
-                foreach (var jsonMapField in jsonMapFields)
+                foreach (var jsonMapField in jsonMapFields ?? new MapFields())
                 {
                     mapFields.Add(jsonMapField.Name, jsonMapField.Value);
                 }
@@ -1381,7 +1401,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
         internal static Stream GetItemData(DesignHelperSettings designConfig, string itemName, out string errorMessage)
         {
             ResourceInfo rsInfo = designConfig.Designer.GetData(designConfig.DesignerToken, itemName);
-            errorMessage = rsInfo.ErrorMessage;
+            errorMessage = rsInfo?.ErrorMessage;
             if (rsInfo != null && rsInfo.Data != null && rsInfo.Data.Length > 0)
             {
                 return new MemoryStream(rsInfo.Data);
@@ -1400,7 +1420,7 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
         internal static byte[] GetItemByte(DesignHelperSettings designConfig, string itemName, out string errorMessage)
         {
             ResourceInfo rsInfo = designConfig.Designer.GetData(designConfig.DesignerToken, itemName);
-            errorMessage = rsInfo.ErrorMessage;
+            errorMessage = rsInfo?.ErrorMessage;
             if (rsInfo != null && rsInfo.Data != null && rsInfo.Data.Length > 0)
             {
                 return rsInfo.Data;
