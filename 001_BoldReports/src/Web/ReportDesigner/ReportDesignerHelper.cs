@@ -124,7 +124,7 @@ namespace BoldReports.Web.ReportDesigner
                     return response;
                 }
 
-                Stream stream = ReportUtil.GetItemData(designerModel, image, out error);
+                using (Stream stream = ReportUtil.GetItemData(designerModel, image, out error))
                 if (stream != null)
                 {
                     string extension = Path.GetExtension(image) != null ? Path.GetExtension(image).Substring(1) : null;
@@ -137,8 +137,9 @@ namespace BoldReports.Web.ReportDesigner
                     }
                     else
                     {
-                        System.Drawing.Image png = new Bitmap(System.Drawing.Image.FromStream(stream));
-                        png.Save(ms, ImageFormat.Png);
+                        using (System.Drawing.Image source = System.Drawing.Image.FromStream(stream))
+                        using (System.Drawing.Image png = new Bitmap(source))
+                            png.Save(ms, ImageFormat.Png);
                         response.Content = new ByteArrayContent(ms.ToArray());
                     }
                     response.StatusCode = System.Net.HttpStatusCode.OK;
