@@ -359,11 +359,11 @@ namespace BoldReports.Web.ReportViewer.Internal
                 {
                     Dictionary<string, string> exportImages = new Dictionary<string, string>();
                     token = Guid.NewGuid().ToString();
-                    tempDirectory = this.IsWebBrowser ? Path.GetTempPath() : Path.Combine(resourcePath, isOSLinux || isOSMac ? "Temp/" : "Temp\\");
+                    tempDirectory = this.IsWebBrowser ? Path.GetTempPath() : Path.Combine(resourcePath, isOSLinux || isOSMac ? "Temp/" + token + "/" : "Temp\\" + token + "\\");
                     BoldReports.RDL.Internal.ReportUtil.CreateDirectory(ReportModel.CommonProperties, tempDirectory);
                     tempDirectory = Path.GetFullPath(tempDirectory);
                     string jsonFilePath = tempDirectory + token + "_jsonModels.js";
-                    string json = JSONSerializer.Serialize(ExportJsonModels, null).Replace(@"\r\n", "\\\r\\\n");
+                    string json = JSONSerializer.Serialize(ExportJsonModels, null).Replace("\\", "\\\\").Replace(@"\\r\\n", "\\\r\\\n");
                     BoldReports.RDL.Internal.ReportUtil.WriteFileText(ReportModel.CommonProperties, jsonFilePath, "var data =JSON.parse('" + json + "');");
                     string currentdirectory = Environment.CurrentDirectory;
                     if (this.IsWebBrowser)
@@ -449,7 +449,7 @@ namespace BoldReports.Web.ReportViewer.Internal
 
                 string jsScriptPath = tempDirectory + token + "js.js";
                 BoldReports.RDL.Internal.ReportUtil.WriteFileText(ReportModel.CommonProperties, jsScriptPath, jsScript);
-                Environment.CurrentDirectory = tempDirectory;
+                jsProcess.StartInfo.WorkingDirectory = tempDirectory;
 
                 if (isOSLinux || isOSMac)
                 {
@@ -547,6 +547,10 @@ namespace BoldReports.Web.ReportViewer.Internal
                             }
                         }
                     }
+                }
+                catch (Exception ex)
+                {
+                    errorMessage = ex.Message;
                 }
                 finally
                 {
