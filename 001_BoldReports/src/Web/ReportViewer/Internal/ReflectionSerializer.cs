@@ -37,7 +37,9 @@ namespace BoldReports.Web.ReportViewer.Internal
                         }
                         else if (items.Value is string && items.Key.Contains("System.Type") && File.Exists(items.Value as string))
                         {
-                            string[] key = items.Key.ToString().Split('-');
+                            string itemKey = items.Key.ToString();
+                            int separatorIndex = itemKey.LastIndexOf("-System.Type-", StringComparison.Ordinal);
+                            string[] key = new string[] { itemKey.Substring(0, separatorIndex), "System.Type", itemKey.Substring(separatorIndex + "-System.Type-".Length) };
                             Assembly assembly = GetAssemblyFromLocation(items.Value as string);
                             assemblyCoulection.Add(key[0], assembly.GetType(key[2]));
                         }
