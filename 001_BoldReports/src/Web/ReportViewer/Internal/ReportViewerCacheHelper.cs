@@ -206,12 +206,12 @@ namespace BoldReports.Web.ReportViewer.Internal
 
         private bool IsFormData()
         {
-            return this.Request != null && this.Request.Content != null && string.Equals("application/x-www-form-urlencoded", this.Request.Content.Headers.ContentType.MediaType, StringComparison.OrdinalIgnoreCase);
+            return this.Request != null && this.Request.Content != null && this.Request.Content.Headers.ContentType != null && string.Equals("application/x-www-form-urlencoded", this.Request.Content.Headers.ContentType.MediaType, StringComparison.OrdinalIgnoreCase);
         }
 
         private bool IsMultipartContent()
         {
-            return this.Request != null && this.Request.Content != null && string.Equals("multipart/form-data", this.Request.Content.Headers.ContentType.MediaType, StringComparison.OrdinalIgnoreCase);
+            return this.Request != null && this.Request.Content != null && this.Request.Content.Headers.ContentType != null && string.Equals("multipart/form-data", this.Request.Content.Headers.ContentType.MediaType, StringComparison.OrdinalIgnoreCase);
         }
 
         private string ExtractBoundary(string contentType)
@@ -223,7 +223,7 @@ namespace BoldReports.Web.ReportViewer.Internal
             }
             else
             {
-                return "--" + contentType.Substring(boundaryIndex + 9);
+                return "--" + contentType.Substring(boundaryIndex + 9).Trim('"');
             }
         }
 
@@ -498,7 +498,7 @@ namespace BoldReports.Web.ReportViewer.Internal
 
                 CacheItemPolicy item = new CacheItemPolicy();
                 item.SlidingExpiration = MemoryCache.NoSlidingExpiration;
-                this.MemoryCache.Add(title, item);
+                this.MemoryCache.Set(title, item);
                 return;
             }
             HttpContext.Current.Cache[key] = value;
@@ -609,23 +609,23 @@ namespace BoldReports.Web.ReportViewer.Internal
                 if (cacheSettings.CachingMode == CachingMode.SlidingTime)
                 {
                     var cacheItemPolicy = new CacheItemPolicy { SlidingExpiration = cacheSettings.ExpireTimeSpan };
-                    this.MemoryCache.Add(title, cacheItemPolicy);
+                    this.MemoryCache.Set(title, cacheItemPolicy);
                 }
                 else
                 {
                     var cacheItemPolicy = new CacheItemPolicy { AbsoluteExpiration = cacheSettings.ExpireDateTime };
-                    this.MemoryCache.Add(title, cacheItemPolicy);
+                    this.MemoryCache.Set(title, cacheItemPolicy);
                 }
                 return;
             }
 
             if (cacheSettings.CachingMode == CachingMode.SlidingTime)
             {
-                HttpContext.Current.Cache.Add(key, value, null, System.Web.Caching.Cache.NoAbsoluteExpiration, cacheSettings.ExpireTimeSpan, System.Web.Caching.CacheItemPriority.Normal, null);
+                HttpContext.Current.Cache.Insert(key, value, null, System.Web.Caching.Cache.NoAbsoluteExpiration, cacheSettings.ExpireTimeSpan, System.Web.Caching.CacheItemPriority.Normal, null);
             }
             else
             {
-                HttpContext.Current.Cache.Add(key, value, null, cacheSettings.ExpireDateTime, System.Web.Caching.Cache.NoSlidingExpiration, System.Web.Caching.CacheItemPriority.Normal, null);
+                HttpContext.Current.Cache.Insert(key, value, null, cacheSettings.ExpireDateTime, System.Web.Caching.Cache.NoSlidingExpiration, System.Web.Caching.CacheItemPriority.Normal, null);
             }
         }
         public void RemoveCacheValue(string key, string storageModeType = null)
@@ -633,6 +633,10 @@ namespace BoldReports.Web.ReportViewer.Internal
             if (this.StorageSettings != null && this.StorageSettings.Provider != StorageProvider.Memory)
             {
                 this.StorageSettings.Delete(key);
+                if (this.IsMemoryCache)
+                    this.MemoryCache.Remove(key);
+                else
+                    HttpContext.Current.Cache.Remove(key);
             }
             else
             {
@@ -689,7 +693,7 @@ namespace BoldReports.Web.ReportViewer.Internal
         public void ClearInMemoryCache(string key)
         {
             DisposeCacheObject(key);
-            this.memoryCache.Remove(key);
+            this.MemoryCache.Remove(key);
         }
 
         private void DisposeCacheObject(string key)
