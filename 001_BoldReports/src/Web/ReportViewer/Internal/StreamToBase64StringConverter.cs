@@ -31,10 +31,15 @@ namespace BoldReports.Web.ReportViewer.Internal
             if (stream != null && stream.Length > 0)
             {
                 byte[] bytes = new byte[stream.Length];
+                stream.Position = 0;
                 stream.Read(bytes, 0, ((int)stream.Length));
                 // Encode to Base64
                 string base64String = Convert.ToBase64String(bytes);
                 writer.WriteValue(base64String);
+            }
+            else
+            {
+                writer.WriteNull();
             }
         }
     }
