@@ -31,6 +31,7 @@ namespace BoldReports.Web.ReportViewer.Internal
             updatePrarms.Name = Name;
             updatePrarms.Values = (Values != null) ? Values.ToList() : null;
             updatePrarms.Labels = (Labels != null) ? Labels.ToList() : null;
+            updatePrarms.DateTimeInfo = DateTimeInfo;
             return updatePrarms;
         }
     }
