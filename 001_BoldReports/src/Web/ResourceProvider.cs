@@ -113,12 +113,14 @@ namespace BoldReports.Web
                     detail = errorInformation.Detail;
                 }
                 message = String.Format(message, args[1], args[2], args[3], args[4], args[5]);
+                detail = String.Format(detail, args[1], args[2], args[3], args[4], args[5]);
                 errorInformation.Message = message;
                 errorInformation.Detail = detail;
             }
             else if (errorInformation!=null)
             {
                 errorInformation.Message= String.Format(errorInformation.Message, args[1], args[2], args[3], args[4], args[5]);
+                errorInformation.Detail= String.Format(errorInformation.Detail, args[1], args[2], args[3], args[4], args[5]);
             }
             return errorInformation;
         }
