@@ -471,7 +471,15 @@ namespace BoldReports.Writer
                     this.AddNewLine();
                 }
 
-                this.ProcessReportItemModels(pendingModels, container);
+                for (int index = 0; index < pendingModels.Count; index++)
+                {
+                    if (index > 0)
+                    {
+                        this.AddNewLine();
+                    }
+
+                    this.ProcessReportItemModels(new List<Data.IReportItemModeler> { pendingModels[index] }, pendingModels[index].ContainerModel);
+                }
             }
         }
 
@@ -521,11 +529,11 @@ namespace BoldReports.Writer
                                     {
                                         if (this.useFormattedValues)
                                         {
-                                            fieldValueLine += textRun.Text;
+                                            fieldValueLine += (textRun.Text != null) ? textRun.Text.Replace("\"", "\"\"") : textRun.Text;
                                         }
                                         else
                                         {
-                                            fieldValueLine += (textRun.RunText != null) ? textRun.RunText.ToString() : textRun.RunText;
+                                            fieldValueLine += (textRun.RunText != null) ? textRun.RunText.ToString().Replace("\"", "\"\"") : textRun.RunText;
                                         }
                                     }
                                 }

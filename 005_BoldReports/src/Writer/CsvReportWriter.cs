@@ -317,7 +317,12 @@ namespace BoldReports.Writer
             {
                 if (writableModels.Count > 0)
                     AddNewLine();
-                ProcessReportItemModels(pendingModels, container);
+                for (int index = 0; index < pendingModels.Count; index++)
+                {
+                    if (index > 0)
+                        AddNewLine();
+                    ProcessReportItemModels(new List<IReportItemModeler> { pendingModels[index] }, pendingModels[index].ContainerModel);
+                }
             }
         }
 
@@ -358,9 +363,9 @@ namespace BoldReports.Writer
                                     foreach (TextRunExpval textRun in ParagraphList[para].Runs)
                                     {
                                         if (useFormattedValues)
-                                            ValueLine += textRun.Text;
+                                            ValueLine += textRun.Text?.Replace("\"", "\"\"");
                                         else
-                                            ValueLine += textRun.RunText?.ToString();
+                                            ValueLine += textRun.RunText?.ToString().Replace("\"", "\"\"");
                                     }
                                 }
                                 ValueLine = (para != ParagraphList.Count - 1) ? ValueLine + "\n" : ValueLine;
