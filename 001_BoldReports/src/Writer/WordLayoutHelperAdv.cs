@@ -97,7 +97,7 @@ namespace BoldReports.Writer
 
                         cellModel.TotalHeight = cellModel.Top + cellModel.Height;
                         cellModel.TotalWidth = cellModel.Left + cellModel.Width;
-                        if (model.ModelType != ModelType.RectangleModel && model.ModelType != ModelType.SubReportModel &&
+                        if (cellModel.ModelType != ModelType.RectangleModel && cellModel.ModelType != ModelType.SubReportModel &&
                         cellModel.Height != 0 && cellModel.Width != 0)
                             sectionItemModel[sectionModelIndex].ItemModels.Add(cellModel);
                     }
@@ -229,14 +229,14 @@ namespace BoldReports.Writer
                     cellModel.Height = ReportUtil.GetRoundValue(roundMeasures, margin.Height);
                     cellModel.Width = ReportUtil.GetRoundValue(roundMeasures, margin.Width);
                     cellModel.Top = ReportUtil.GetRoundValue(roundMeasures, margin.Top + internalTop + top);
-                    cellModel.Left = ReportUtil.GetRoundValue(roundMeasures, margin.Left + internalLeft);
+                    cellModel.Left = ReportUtil.GetRoundValue(roundMeasures, margin.Left + internalLeft + left);
                 }
                 else
                 {
                     cellModel.Height = ReportUtil.GetRoundValue(roundMeasures, model.Height);
                     cellModel.Width = ReportUtil.GetRoundValue(roundMeasures, model.Width);
                     cellModel.Top = ReportUtil.GetRoundValue(roundMeasures, model.Top + internalTop + top);
-                    cellModel.Left = ReportUtil.GetRoundValue(roundMeasures, model.Left + internalLeft);
+                    cellModel.Left = ReportUtil.GetRoundValue(roundMeasures, model.Left + internalLeft + left);
                 }
 
                 cellModel.ParentModel = parentModel;
