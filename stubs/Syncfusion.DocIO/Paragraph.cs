@@ -302,6 +302,15 @@ namespace Syncfusion.DocIO.DLS
             this.paragraph = paragraph;
         }
 
+        /// <summary>Sets the space before the paragraph.</summary>
+        public float BeforeSpacing
+        {
+            set
+            {
+                Xml.Get<W.SpacingBetweenLines>(this.Properties).Before = Xml.Twips(value).ToString();
+            }
+        }
+
         /// <summary>Sets the space after the paragraph.</summary>
         public float AfterSpacing
         {

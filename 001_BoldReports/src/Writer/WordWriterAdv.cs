@@ -631,6 +631,8 @@ namespace BoldReports.Writer
             this.ProcessExportImages(factory);         
             _document = new Syncfusion.DocIO.DLS.WordDocument();
             _document.ViewSetup.DocumentViewType = DocumentViewType.PrintLayout;
+            if (layoutHelper == null)
+                layoutHelper = new WordLayoutHelperAdv();
             layoutHelper.PageModelFactoty = factory;
             layoutHelper.ReportItemViewMode = this._viewMode;
             layoutHelper.MaxPageHeight = factory.PageHeight - (factory.Margin.Top + factory.Margin.Bottom + factory.HeaderHeight + factory.FooterHeight);
@@ -865,7 +867,7 @@ namespace BoldReports.Writer
         Syncfusion.DocIO.DLS.IWParagraph AppendParagraph(bool isTop, bool setMin)
         {
             Syncfusion.DocIO.DLS.IWParagraph para = _pageSection.AddParagraph();
-            para.ParagraphFormat.AfterSpacing = para.ParagraphFormat.AfterSpacing = 0f;
+            para.ParagraphFormat.BeforeSpacing = para.ParagraphFormat.AfterSpacing = 0f;
             if (setMin)
             {
                 para.ApplyStyle(BuiltinStyle.NoSpacing);
@@ -1483,7 +1485,7 @@ namespace BoldReports.Writer
                         this.ApplyBorders(customCell.CellFormat.Borders, containermodel.RectItemExpPro.Border);
                     }
                 }
-                if (customItem.ItemProperties.BackGroundColor != null)
+                if (customItem.ItemProperties != null && customItem.ItemProperties.BackGroundColor != null)
                 {
                     string backGroundColor = null;
                     backGroundColor = (string)customItem.ItemProperties.BackGroundColor;
@@ -1539,7 +1541,11 @@ namespace BoldReports.Writer
                 _paragraph = (imageTableCell as WTextBody).AddParagraph();
                 Syncfusion.DocIO.DLS.IWPicture picture=null;
                 if (stream != null)
-                    picture= _paragraph.AppendPicture(new Bitmap(stream));
+                {
+                    using (Bitmap bitmap = new Bitmap(stream))
+                        picture= _paragraph.AppendPicture(bitmap);
+                    stream.Dispose();
+                }
                 if (picture != null)
                 {
                     float height = PixelToPoint(cellValue.Height - 1);
@@ -1557,7 +1563,7 @@ namespace BoldReports.Writer
                 if (image.ImageProperties != null)
                 {
                     int imageRotateAngle = ReportUtil.GetImageRotateAngle(image.ImageProperties.Angle);
-                    if (imageRotateAngle != 0)
+                    if (imageRotateAngle != 0 && picture != null)
                     {
                         picture.Rotation = imageRotateAngle;
                     }
@@ -1690,7 +1696,10 @@ namespace BoldReports.Writer
             if (stream != null)
             {
                 _paragraph = (gaugeCell as WTextBody).AddParagraph();
-                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(new Bitmap(stream));
+                Bitmap bitmap = new Bitmap(stream);
+                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(bitmap);
+                bitmap.Dispose();
+                stream.Dispose();
                 if (picture != null)
                 {
                     if (!isTablixChild)
@@ -1729,7 +1738,10 @@ namespace BoldReports.Writer
             if (stream != null)
             {
                 _paragraph = (chartCell as WTextBody).AddParagraph();
-                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(new Bitmap(stream));
+                Bitmap bitmap = new Bitmap(stream);
+                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(bitmap);
+                bitmap.Dispose();
+                stream.Dispose();
                 if (picture != null)
                 {
                     if (!isTablixChild)
@@ -1767,7 +1779,10 @@ namespace BoldReports.Writer
             if (stream != null)
             {
                 _paragraph = (mapCell as WTextBody).AddParagraph();
-                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(new Bitmap(stream));
+                Bitmap bitmap = new Bitmap(stream);
+                Syncfusion.DocIO.DLS.IWPicture picture = _paragraph.AppendPicture(bitmap);
+                bitmap.Dispose();
+                stream.Dispose();
                 if (picture != null)
                 {
                     if (!isTablixChild)
