@@ -171,6 +171,7 @@ namespace BoldReports.Writer
                 catch (Exception exception)
                 {
                     RDL.Internal.ReportUtil.LogUnknownException(ReportModel.CommonProperties, "RE0580", "XML Export", exception, "Save", "XmlReportWriter");
+                    throw;
                 }
             }
             RaiseWriterProgressCompletedEvent(new WriterProgressCompletedEventArgs()
@@ -464,7 +465,7 @@ namespace BoldReports.Writer
                     if (paraExpval.Runs != null && paraExpval.Runs.Count > 0)
                     {
 
-                        if (paraExpval.Runs.Count == 1)
+                        if (paraExpval.Runs.Count == 1 && textbox.ParaExpval.Count == 1)
                         {
                             return paraExpval.Runs[0].RunText;
                         }

@@ -171,7 +171,10 @@ namespace BoldReports.Writer
                 catch (Exception ex)
                 {
                     if (!((ex is BoldReports.RDL.Internal.ReportException) && ((ex as BoldReports.RDL.Internal.ReportException).ErrorInformation.Code == "RV0602")))
+                    {
                         ReportUtil.LogUnknownException(ReportModel.CommonProperties, "RE0580", "XML Export", ex, "Save", "XmlReportWriter");
+                        throw;
+                    }
                 }
             }
             RaiseWriterProgressCompletedEvent(new WriterProgressCompletedEventArgs { Format = "XML" });
