@@ -20,12 +20,12 @@ namespace BoldReports.Linq
 
         public static bool operator !=(SortDescription sd1, SortDescription sd2)
         {
-            return false;
+            return !sd1.Equals(sd2);
         }
 
         public static bool operator ==(SortDescription sd1, SortDescription sd2)
         {
-            return false;
+            return sd1.Equals(sd2);
         }
 
         public ListSortDirection Direction
@@ -54,7 +54,10 @@ namespace BoldReports.Linq
 
         public override bool Equals(object obj)
         {
-            return true;
+            if (!(obj is SortDescription))
+                return false;
+            SortDescription other = (SortDescription)obj;
+            return other.propertyName == propertyName && other.direction == direction;
         }
 
         public override int GetHashCode()
