@@ -181,7 +181,7 @@ namespace BoldReports.Models.ReportViewer
             set
             {
                 List<String> Values = new List<String>();
-                foreach (var Value in value)
+                foreach (var Value in value ?? new List<string>())
                 {
                     if (Value !=null && ReportingControls.UnObtrusive)
                     {
