@@ -122,9 +122,8 @@ namespace BoldReports.Models
         /// <returns></returns>
         public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
         {
-            // Taken for an InstanceDescriptor target, and also for any string value whatever the
-            // target.
-            if (destinationType == typeof(InstanceDescriptor) || value is string)
+            // Taken for an InstanceDescriptor target.
+            if (destinationType == typeof(InstanceDescriptor))
             {
                 if (value is List<Int32>)
                 {
