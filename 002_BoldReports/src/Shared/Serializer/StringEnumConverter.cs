@@ -29,7 +29,7 @@ namespace BoldReports.Shared.Serializer
             // The field is looked up by the value's ToString text, so it is found only for a value
             // equal to one named member.
             var fi = type.GetField(value.ToString(), BindingFlags.Static | BindingFlags.Public);
-            var attributes = fi.GetCustomAttributes(typeof(EnumMemberAttribute), true);
+            var attributes = (fi != null) ? fi.GetCustomAttributes(typeof(EnumMemberAttribute), true) : new object[0];
             var data = attributes.OfType<EnumMemberAttribute>().FirstOrDefault();
             var val = (data != null) ? data.Value : value.ToString();
             dic.Add(value.GetType().Name, val);
