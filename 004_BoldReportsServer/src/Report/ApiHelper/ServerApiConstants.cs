@@ -42,7 +42,7 @@ namespace BoldReports.Server.Report.ApiHelper
         public const string GetItemsApi = "v1.0/items";
         public const string GetItemApi = "v1.0/items/{id}";
         public const string ItemAvailableApi = "v1.0/items/is-name-exists";
-        public const string GetCacheSettingApi = "v1.0/ cache-expiry-time/{itemId}";
+        public const string GetCacheSettingApi = "v1.0/cache-expiry-time/{itemId}";
         public const string GetSsoSettingApi = "sso-settings/get";
         public const string MachineKeyConfig = "system.web/machineKey";
         public const string EmptyString = "";
