@@ -703,7 +703,7 @@ namespace BoldReports.Server.Report.ApiHelper
             }
             else if (itemType == ItemType.Report)
             {
-                queryParams += "&serverPath=" + serverPath;
+                queryParams += "&serverPath=" + HttpUtility.UrlEncode(serverPath);
             }
             ApiHelperResponse response = InvokeServerApiRequest(authenticationToken, serverUrl, "v1.0/items", queryParams, RequestTypes.Get);
             if (response.IsSuccess)
@@ -730,7 +730,7 @@ namespace BoldReports.Server.Report.ApiHelper
         }
         public static ApiHelperResponse GetCahcheSetting(string authenticationToken, string serverUrl, Guid itemGuid)
         {
-            ApiHelperResponse response = InvokeServerApiRequest(authenticationToken, serverUrl, "v1.0/ cache-expiry-time/{itemId}".Replace("{itemId}", itemGuid.ToString()), RequestTypes.Get, RequestTypes.Post);
+            ApiHelperResponse response = InvokeServerApiRequest(authenticationToken, serverUrl, "v1.0/cache-expiry-time/{itemId}".Replace("{itemId}", itemGuid.ToString()), null, RequestTypes.Get);
             if (response.IsSuccess)
             {
                 ItemResponse itemResponse = JsonConvert.DeserializeObject<ItemResponse>(response.Result as string);
@@ -787,6 +787,11 @@ namespace BoldReports.Server.Report.ApiHelper
                             LogExtension.LogError(response.Message, ex, MethodBase.GetCurrentMethod(), "", ServiceUtil.GetServerUriStringFromReportService());
                         }
                     }
+                    finally
+                    {
+                        if (client != httpClient)
+                            client.Dispose();
+                    }
                     client = null;
                 }
             }
@@ -811,11 +816,21 @@ namespace BoldReports.Server.Report.ApiHelper
                 else
                 {
                     helperResponse.Message = httpResponse.Content.ReadAsStringAsync().Result;
-                    ApiResponse apiResponse = JsonConvert.DeserializeObject<ApiResponse>(helperResponse.Message);
                     helperResponse.IsSuccess = false;
-                    helperResponse.Message = apiResponse.Message;
                     helperResponse.StatusCode = ((int)httpResponse.StatusCode).ToString();
-                    helperResponse.InternalStatusCode = apiResponse.StatusCode;
+                    ApiResponse apiResponse = null;
+                    try
+                    {
+                        apiResponse = JsonConvert.DeserializeObject<ApiResponse>(helperResponse.Message);
+                    }
+                    catch (JsonException)
+                    {
+                    }
+                    if (apiResponse != null)
+                    {
+                        helperResponse.Message = apiResponse.Message;
+                        helperResponse.InternalStatusCode = apiResponse.StatusCode;
+                    }
                 }
             }
         }
