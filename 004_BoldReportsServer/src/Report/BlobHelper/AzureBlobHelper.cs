@@ -43,7 +43,7 @@ namespace BoldReports.Server.Report.BlobHelper
                 {
                     var permissions = new BlobContainerPermissions();
 
-                    permissions.PublicAccess = BlobContainerPublicAccessType.Blob;
+                    permissions.PublicAccess = BlobContainerPublicAccessType.Off;
 
                     blobContainer.CreateIfNotExists();
 
@@ -146,23 +146,28 @@ namespace BoldReports.Server.Report.BlobHelper
             CloudBlobContainer container = blobClient.GetContainerReference(containerName);
             CloudBlobDirectory blobDir = container.GetDirectoryReference(directoryName);
 
-            Microsoft.WindowsAzure.Storage.Blob.BlobResultSegment blobListItem
-                            = blobDir.ListBlobsSegmented(true, BlobListingDetails.None, 500, null, null, null);
-            IEnumerable<IListBlobItem> blobItems = blobListItem.Results;
-            foreach (IListBlobItem blobItem in blobItems)
+            BlobContinuationToken continuationToken = null;
+            do
             {
-                if (blobItem.GetType() == typeof(CloudBlockBlob))
+                Microsoft.WindowsAzure.Storage.Blob.BlobResultSegment blobListItem
+                                = blobDir.ListBlobsSegmented(true, BlobListingDetails.None, 500, continuationToken, null, null);
+                continuationToken = blobListItem.ContinuationToken;
+                IEnumerable<IListBlobItem> blobItems = blobListItem.Results;
+                foreach (IListBlobItem blobItem in blobItems)
                 {
-                    string blobItemPath = GetBlobNameFromBlobUri(blobItem.Uri, containerName);
-                    blobList.Add(blobItemPath);
+                    if (blobItem.GetType() == typeof(CloudBlockBlob))
+                    {
+                        string blobItemPath = GetBlobNameFromBlobUri(blobItem.Uri, containerName);
+                        blobList.Add(blobItemPath);
+                    }
+                    else if (blobItem.GetType() == typeof(CloudBlobDirectory))
+                    {
+                        string blobItemPath = GetBlobNameFromBlobUri(blobItem.Uri, containerName);
+                        List<string> subDirBlobList = GetBlobListForRelativePath(blobItemPath);
+                        blobList.AddRange(subDirBlobList);
+                    }
                 }
-                else if (blobItem.GetType() == typeof(CloudBlobDirectory))
-                {
-                    string blobItemPath = GetBlobNameFromBlobUri(blobItem.Uri, containerName);
-                    List<string> subDirBlobList = GetBlobListForRelativePath(blobItemPath);
-                    blobList.AddRange(subDirBlobList);
-                }
-            }
+            } while (continuationToken != null);
 
             return blobList;
         }
