@@ -57,7 +57,7 @@ namespace BoldReports.Server.Report.CompressionHelper
             bool isCompressionSupported = CompressionHelper.IsCompressionSupported();
             string contentType = HttpContext.Current.Request.Headers["Content-Type"];
             // Checking for valid Content-Type
-            if (isCompressionSupported && !string.IsNullOrEmpty(contentType) && contentType.Contains("application/json"))
+            if (isCompressionSupported && !string.IsNullOrEmpty(contentType) && contentType.Contains("application/json") && actionContext.Response != null && actionContext.Response.Content != null)
             {
                 string acceptEncodingHeader = HttpContext.Current.Request.Headers["Accept-Encoding"];
                 var content = actionContext.Response.Content;
