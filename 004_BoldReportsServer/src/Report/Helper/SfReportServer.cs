@@ -361,7 +361,7 @@ namespace BoldReports.Server.Report.Helper
                 category = this.Catagory.TrimStart('/').TrimEnd('/').Trim();
                 reportName = this.ReportName;
             }
-            else if (string.IsNullOrEmpty(this.ReportName) && string.IsNullOrEmpty(folderName) && string.IsNullOrEmpty(category) && !string.IsNullOrEmpty(reportName))
+            else if (string.IsNullOrEmpty(this.ReportName) && string.IsNullOrEmpty(folderName) && string.IsNullOrEmpty(category) && !string.IsNullOrEmpty(reportName) && reportName.Trim().TrimStart('/').TrimEnd('/').Contains("/"))
             {
                 string fileName1 = reportName.TrimStart('/').TrimEnd('/').Trim();
                 category = fileName1.Substring(0, fileName1.LastIndexOf("/"));
