@@ -200,7 +200,7 @@ namespace BoldReports.Server.Services
                     exportResources.PhantomJSPath = path + @"\ExportHelpers\";
                     LogExtension.LogInfo("Report Service PhantomJSPath path = " + exportResources.PhantomJSPath, MethodInfo.GetCurrentMethod(), "", ServiceUtil.GetServerUriStringFromReportService());
                     string jqueryCdnLink = @"../../Scripts/jQuery/jquery-1.10.2.min.js";
-                    string boldEjsLink = @"../../Scripts/jQuery/jquery-1.10.2.min.js";
+                    string boldEjsLink = @"../../Scripts/EssentialJS/bold.reportviewer.min.js";
                     if (!string.IsNullOrWhiteSpace(ConfigurationManager.AppSettings["JQueryCdnLink"]))
                     {
                         jqueryCdnLink = ConfigurationManager.AppSettings["JQueryCdnLink"].TrimEnd('/').ToLower() + @"/jquery-1.10.2.min.js";
