@@ -293,7 +293,7 @@ namespace BoldReports.Server.Services
         }
         public void LogError(string errorCode, string message, Exception exception, string errorDetail, string methodName, string className)
         {
-            LogExtension.LogError(message, exception, System.Reflection.MethodBase.GetCurrentMethod(), errorCode + "-" + errorDetail, ServiceUtil.GetServerUriStringFromReportService());
+            LogExtension.LogError(message, exception, System.Reflection.MethodBase.GetCurrentMethod(), errorCode + "-" + errorDetail + " (" + className + "." + methodName + ")", ServiceUtil.GetServerUriStringFromReportService());
         }
         public void LogError(string message, Exception exception, System.Reflection.MethodBase methodType, Web.ErrorType errorType)
         {
@@ -330,7 +330,9 @@ namespace BoldReports.Server.Services
         [HttpPost]
         public bool DeleteTempData(string cacheId)
         {
-            return CacheHelper.Instance.DeleteTempData(cacheId);
+            if (ServerApiHelper.IsAuthenticatedReportServerRequest() || ServerApiHelper.IsRequestValid())
+                return CacheHelper.Instance.DeleteTempData(cacheId);
+            return false;
         }
 
         /// <summary>
@@ -340,6 +342,8 @@ namespace BoldReports.Server.Services
         [HttpPost]
         public bool DeleteDraftReport()
         {
+            if (this.Server == null || !(ServerApiHelper.IsAuthenticatedReportServerRequest() || ServerApiHelper.IsRequestValid()))
+                return false;
             string userId = "-1";
             string reportId = DraftHelper.GetReportId();
             //Retrieve the user id from the validated token
@@ -361,7 +365,9 @@ namespace BoldReports.Server.Services
         [HttpPost]
         public bool DisposeObjects()
         {
-            return CacheHelper.Instance.DisposeObjects();
+            if (ServerApiHelper.IsAuthenticatedReportServerRequest() || ServerApiHelper.IsRequestValid())
+                return CacheHelper.Instance.DisposeObjects();
+            return false;
         }
             #region other actions
         [HttpPost]

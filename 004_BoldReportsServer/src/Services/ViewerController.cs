@@ -110,7 +110,7 @@ namespace BoldReports.Server.Services
         
         public void LogError(string errorCode,string message, Exception exception, string errorDetail, string methodName, string className)
         {
-            LogExtension.LogError(message, exception, System.Reflection.MethodBase.GetCurrentMethod(), errorCode + "-" + errorDetail, ServiceUtil.GetServerUriStringFromReportService());
+            LogExtension.LogError(message, exception, System.Reflection.MethodBase.GetCurrentMethod(), errorCode + "-" + errorDetail + " (" + className + "." + methodName + ")", ServiceUtil.GetServerUriStringFromReportService());
         }
 
 
