@@ -52,8 +52,8 @@ namespace BoldReports.Base.Utils
         /// <param name="Find">string</param>
         public static string TrimEnd(string Source, string Find)
         {
-            int index = Source.LastIndexOf(Find);
-            if (index == -1)
+            int index = Source.LastIndexOf(Find, StringComparison.Ordinal);
+            if (index == -1 || index != Source.Length - Find.Length)
                 return Source;
             string updatedSource = Source.Remove(index, Find.Length);
             return updatedSource;
@@ -621,7 +621,14 @@ namespace BoldReports.Base.Utils
 
         internal static bool IsRTL(string TextRunCulture)
         {
-            return !string.IsNullOrEmpty(TextRunCulture) && CultureInfo.GetCultureInfoByIetfLanguageTag(TextRunCulture).TextInfo.IsRightToLeft;
+            try
+            {
+                return !string.IsNullOrEmpty(TextRunCulture) && CultureInfo.GetCultureInfoByIetfLanguageTag(TextRunCulture).TextInfo.IsRightToLeft;
+            }
+            catch (CultureNotFoundException)
+            {
+                return false;
+            }
         }
 
         /// <summary>
@@ -679,11 +686,11 @@ namespace BoldReports.Base.Utils
                 {
                     string sheetName = reportItem.DataSetName.Length > 28 ? reportItem.DataSetName.Substring(0, 28) : reportItem.DataSetName;
 
-                    if (existingSheets.Contains(sheetName))
+                    if (existingSheets.Contains(sheetName, StringComparer.OrdinalIgnoreCase))
                     {
                         for (int i = 1; i <= 99; i++)
                         {
-                            if (!existingSheets.Contains(sheetName + "_" + i))
+                            if (!existingSheets.Contains(sheetName + "_" + i, StringComparer.OrdinalIgnoreCase))
                             {
                                 sheetName += ("_" + i);
                                 break;
@@ -740,6 +747,10 @@ namespace BoldReports.Base.Utils
                                                     break;
                                                 case "System.String":
                                                     range.Text = results[j].HashTable[fields[k]] as string;
+                                                    break;
+                                                case "System.Guid":
+                                                case "System.Char":
+                                                    range.Text = results[j].HashTable[fields[k]].ToString();
                                                     break;
                                             }
                                         }

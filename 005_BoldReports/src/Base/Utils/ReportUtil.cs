@@ -59,9 +59,9 @@ namespace BoldReports.Base.Utils
         /// <returns>Trimmed string</returns>
         public static string TrimEnd(string Source, string Find)
         {
-            int i = Source.LastIndexOf(Find);
+            int i = Source.LastIndexOf(Find, StringComparison.Ordinal);
 
-            if (i == -1)
+            if (i == -1 || i != Source.Length - Find.Length)
                 return Source;
 
             return Source.Remove(i, Find.Length);
@@ -537,7 +537,14 @@ namespace BoldReports.Base.Utils
 		/// <returns>Bool indicates whether text is having RTL culture</returns>
 		internal static bool IsRTL(string? TextRunCulture)
 		{
-			return !string.IsNullOrEmpty(TextRunCulture) && CultureInfo.GetCultureInfoByIetfLanguageTag(TextRunCulture).TextInfo.IsRightToLeft;
+			try
+			{
+				return !string.IsNullOrEmpty(TextRunCulture) && CultureInfo.GetCultureInfoByIetfLanguageTag(TextRunCulture).TextInfo.IsRightToLeft;
+			}
+			catch (CultureNotFoundException)
+			{
+				return false;
+			}
 		}
 
 		/// <summary>
@@ -593,11 +600,11 @@ namespace BoldReports.Base.Utils
 
                 // Excel allows only 31 characters.
                 string dataSetModifiedName = reportItemModel.DataSetName.Length > 28 ? reportItemModel.DataSetName.Substring(0, 28) : reportItemModel.DataSetName;
-                if (workbookSheetNames.Contains(dataSetModifiedName))
+                if (workbookSheetNames.Contains(dataSetModifiedName, StringComparer.OrdinalIgnoreCase))
                 {
                     for (int i = 1; i <= 99; i++)
                     {
-                        if (!workbookSheetNames.Contains(dataSetModifiedName + "_" + i.ToString()))
+                        if (!workbookSheetNames.Contains(dataSetModifiedName + "_" + i.ToString(), StringComparer.OrdinalIgnoreCase))
                         {
                             dataSetModifiedName = dataSetModifiedName + "_" + i.ToString();
                             break;
@@ -686,6 +693,11 @@ namespace BoldReports.Base.Utils
                                         switch (value.GetType().FullName)
                                         {
                                             case "System.Decimal":
+                                            case "System.Byte":
+                                            case "System.SByte":
+                                            case "System.UInt16":
+                                            case "System.UInt32":
+                                            case "System.UInt64":
                                             case "System.long":
                                             case "System.float":
                                             case "System.Int16":
@@ -706,6 +718,11 @@ namespace BoldReports.Base.Utils
                                                 break;
                                             case "System.String":
                                                 range.Text = value as string;
+
+                                                break;
+                                            case "System.Guid":
+                                            case "System.Char":
+                                                range.Text = value.ToString();
 
                                                 break;
                                         }
