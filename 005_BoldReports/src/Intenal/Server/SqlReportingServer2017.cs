@@ -89,6 +89,8 @@ namespace BoldReports.Intenal.Server
                             sharedDataSet = reportSerialize.GetSharedDataSet(response.Result as Stream);
 
                             response = InvokeServerApiRequest(string.Format(GetDataSetDataSourcesApi, GetItemPath(refer)), RequestTypes.Get);
+                            if (!response.IsSuccess)
+                                throw new Exception(response.Message);
 
                             Items sharedDataSource = JsonConvert.DeserializeObject<Items>(new StreamReader(response.Result as Stream).ReadToEnd());
                             if (sharedDataSource != null && sharedDataSource.Value != null && sharedDataSource.Value.Count > 0 && sharedDataSet.DataSet != null)
@@ -153,6 +155,8 @@ namespace BoldReports.Intenal.Server
             List<ReferenceInfo> references = null;
 
             var response = InvokeServerApiRequest(string.Format(GetReportDataSourcesApi, GetItemPath(ReportPath)), RequestTypes.Get);
+            if (!response.IsSuccess)
+                throw new Exception(response.Message);
             Items dataSources = JsonConvert.DeserializeObject<Items>(new StreamReader(response.Result as Stream).ReadToEnd());
 
             if (dataSources != null && dataSources.Value != null)
@@ -180,6 +184,8 @@ namespace BoldReports.Intenal.Server
             List<ReferenceInfo> references = null;
 
             var response = InvokeServerApiRequest(string.Format(GetReportSharedDataSetsApi, GetItemPath(ReportPath)), RequestTypes.Get);
+            if (!response.IsSuccess)
+                throw new Exception(response.Message);
             Items datasets = JsonConvert.DeserializeObject<Items>(new StreamReader(response.Result as Stream).ReadToEnd());
 
             if (datasets != null && datasets.Value != null)
@@ -293,6 +299,8 @@ namespace BoldReports.Intenal.Server
 
                 if (response != null)
                 {
+                    if (!response.IsSuccessStatusCode)
+                        responseModel.Message = response.Content.ReadAsStringAsync().Result;
                     responseModel.Result = response.Content.ReadAsStreamAsync().Result;
                     responseModel.IsSuccess = response.IsSuccessStatusCode;
                 }
@@ -305,6 +313,18 @@ namespace BoldReports.Intenal.Server
                     string responsePayload = new StreamReader(ex.Response.GetResponseStream()).ReadToEnd();
                     responseModel.Message = responsePayload;
                 }
+            }
+            catch (AggregateException)
+            {
+                responseModel.IsSuccess = false;
+            }
+            catch (HttpRequestException)
+            {
+                responseModel.IsSuccess = false;
+            }
+            finally
+            {
+                client.Dispose();
             }
             return responseModel;
         }
