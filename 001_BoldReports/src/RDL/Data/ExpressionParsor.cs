@@ -284,6 +284,10 @@ namespace BoldReports.RDL.Data
                 {
                     expression = ParseSQLDateExp(expression, "minute(");
                 }
+                if (expression.Contains("week(", StringComparison.OrdinalIgnoreCase))
+                {
+                    expression = ParseSQLDateExp(expression, "week(");
+                }
                 if (expression.Contains("month(", StringComparison.OrdinalIgnoreCase))
                 {
                     expression = ParseSQLDateExp(expression, "month(");

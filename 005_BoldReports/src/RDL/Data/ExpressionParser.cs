@@ -193,6 +193,8 @@ namespace BoldReports.RDL.Data
                     this.expression = ParseSQLDateExp(this.expression, "hour(");
                 if (this.expression.Contains("minute(", StringComparison.OrdinalIgnoreCase))
                     this.expression = ParseSQLDateExp(this.expression, "minute(");
+                if (this.expression.Contains("week(", StringComparison.OrdinalIgnoreCase))
+                    this.expression = ParseSQLDateExp(this.expression, "week(");
                 if (this.expression.Contains("month(", StringComparison.OrdinalIgnoreCase))
                     this.expression = ParseSQLDateExp(this.expression, "month(");
                 if (this.expression.Contains("now(", StringComparison.OrdinalIgnoreCase))
