@@ -164,11 +164,18 @@ namespace BoldReports.RDL.Data
             if (connectionString.EndsWith(";"))
                 connectionString = connectionString.TrimEnd(';');
             if (!string.IsNullOrEmpty(ConnectionProperties.UserName) || !string.IsNullOrEmpty(ConnectionProperties.Password))
-                connectionString += ";Uid=" + ConnectionProperties.UserName + ";Pwd=" + ConnectionProperties.Password;
+                connectionString += ";Uid=" + QuoteOdbcValue(ConnectionProperties.UserName) + ";Pwd=" + QuoteOdbcValue(ConnectionProperties.Password);
             if (ConnectionProperties.IntegratedSecurity)
                 connectionString += ";Integrated Security = true;";
 
             return connectionString;
+        }
+
+        private string QuoteOdbcValue(string value)
+        {
+            if (value == null || (value.IndexOf(';') < 0 && !value.StartsWith("{")))
+                return value;
+            return "{" + value.Replace("}", "}}") + "}";
         }
 
         public Dictionary<string, List<IDriver>> GetDrivers()
@@ -251,7 +258,7 @@ namespace BoldReports.RDL.Data
         [SuppressMessage("Microsoft.Globalization", "CA1309: Use ordinal StringComparison")]
         private void UpdateODBCParamter(System.Data.Odbc.OdbcCommand command)
         {
-            Regex queryParameterRegex = new Regex(@"(\@)([a-zA-Z0-9]+)", RegexOptions.IgnoreCase);
+            Regex queryParameterRegex = new Regex(@"(\@)([a-zA-Z0-9_]+)", RegexOptions.IgnoreCase);
             System.Data.Odbc.OdbcParameter[] dbParameters = new System.Data.Odbc.OdbcParameter[command.Parameters.Count];
             command.Parameters.CopyTo(dbParameters, 0);
             command.Parameters.Clear();
@@ -264,7 +271,7 @@ namespace BoldReports.RDL.Data
                 {
                     if (string.Equals(dbParameter.ParameterName, match.Value, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        command.Parameters.Add(new System.Data.Odbc.OdbcParameter(dbParameter.ParameterName, dbParameter.Value));  //ODBC only accepts positional parameter, the same sequence as the ? in the sql text
+                        command.Parameters.Add((System.Data.Odbc.OdbcParameter)((ICloneable)dbParameter).Clone());  //ODBC only accepts positional parameter, the same sequence as the ? in the sql text
                     }
                 }
             }
@@ -307,8 +314,8 @@ namespace BoldReports.RDL.Data
                 case "Boolean": return System.Data.Odbc.OdbcType.Bit;
                 case "Date": return System.Data.Odbc.OdbcType.Date;
                 case "DateTime": return System.Data.Odbc.OdbcType.DateTime;
-                case "DateTime2": return System.Data.Odbc.OdbcType.SmallDateTime;
-                case "DateTimeOffset": return System.Data.Odbc.OdbcType.Timestamp;
+                case "DateTime2": return System.Data.Odbc.OdbcType.DateTime;
+                case "DateTimeOffset": return System.Data.Odbc.OdbcType.DateTime;
                 case "Time": return System.Data.Odbc.OdbcType.Time;
                 case "Int16": return System.Data.Odbc.OdbcType.SmallInt;
                 case "Int32": return System.Data.Odbc.OdbcType.Int;

@@ -181,13 +181,25 @@ namespace BoldReports.RDL.Data
                 connectionString = connectionString.TrimEnd(';');
             if (!string.IsNullOrEmpty(ConnectionProperties.UserName) || !string.IsNullOrEmpty(ConnectionProperties.Password))
             {
-                connectionString = connectionString + "; Uid=" + ConnectionProperties.UserName + "; Pwd=" + ConnectionProperties.Password;
+                connectionString = connectionString + "; Uid=" + this.QuoteOdbcValue(ConnectionProperties.UserName) + "; Pwd=" + this.QuoteOdbcValue(ConnectionProperties.Password);
             }
             if (ConnectionProperties.IntegratedSecurity)
             {
                 connectionString += ";Integrated Security = true;";
             }
             return connectionString;
+        }
+
+        /// <summary>
+        /// Encloses a connection string value in braces when it holds a separator.
+        /// </summary>
+        /// <param name="value">The value.</param>
+        /// <returns>The braced value.</returns>
+        private string QuoteOdbcValue(string value)
+        {
+            if (value == null || (value.IndexOf(';') < 0 && !value.StartsWith("{")))
+                return value;
+            return "{" + value.Replace("}", "}}") + "}";
         }
 
         /// <summary>
@@ -270,7 +282,7 @@ namespace BoldReports.RDL.Data
         /// <param name="command">OdbcCommand to create and execute finally</param>
         private void UpdateODBCParamter(OdbcCommand command)
         {
-            string str1 = "(\\@)([a-zA-Z0-9]+)";
+            string str1 = "(\\@)([a-zA-Z0-9_]+)";
             Regex regex = new Regex(str1, RegexOptions.IgnoreCase);
             OdbcParameter[] odbcParameters = new OdbcParameter[command.Parameters.Count];
             command.Parameters.CopyTo(odbcParameters, 0);
@@ -282,7 +294,7 @@ namespace BoldReports.RDL.Data
                 {
                     if (String.Equals(item.ParameterName, match.Value, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        command.Parameters.Add(new OdbcParameter(item.ParameterName, item.Value));
+                        command.Parameters.Add((OdbcParameter)((ICloneable)item).Clone());
                     }
                 }
             }
@@ -342,9 +354,9 @@ namespace BoldReports.RDL.Data
                 case "DateTime":
                     return OdbcType.DateTime;
                 case "DateTime2":
-                    return OdbcType.SmallDateTime;
+                    return OdbcType.DateTime;
                 case "DateTimeOffset":
-                    return OdbcType.Timestamp;
+                    return OdbcType.DateTime;
                 case "Time":
                     return OdbcType.Time;
                 case "Int16":
