@@ -737,7 +737,7 @@ namespace BoldReports.RDL.Internal
                 {
                     case "Int32":
                         int convertedInt;
-                        if (int.TryParse(o.ToString(), NumberStyles.None, rptCulture, out convertedInt))
+                        if (int.TryParse(o.ToString(), NumberStyles.Integer, rptCulture, out convertedInt))
                         {
                             value = convertedInt.ToString(PageModel.UICulture);
                         }
@@ -745,7 +745,7 @@ namespace BoldReports.RDL.Internal
 
                     case "Single":
                         float convertedFloat;
-                        if (float.TryParse(o.ToString(), NumberStyles.None, rptCulture, out convertedFloat))
+                        if (float.TryParse(o.ToString(), NumberStyles.Float, rptCulture, out convertedFloat))
                         {
                             value = convertedFloat.ToString(PageModel.UICulture);
                         }

@@ -481,7 +481,13 @@ namespace BoldReports.RDL.Data
                 {
                     rptParamExp.DefaultValueInfo.IsParamameterDependent = true;
                     rptParamExp.DefaultValueInfo.Parameters = parameters.ToList();
-                    rptParamExp.RelationInfo.DependentParameters = parameters;
+                    foreach (string parameterName in parameters)
+                    {
+                        if (!rptParamExp.RelationInfo.DependentParameters.Contains(parameterName))
+                        {
+                            rptParamExp.RelationInfo.DependentParameters.Add(parameterName);
+                        }
+                    }
                 }
                 parameters = null;
             }
@@ -629,15 +635,15 @@ namespace BoldReports.RDL.Data
                 {
                     case "Integer":
                         int NumVal;
-                        if (int.TryParse(paramExpression, NumberStyles.None, culture, out NumVal))
+                        if (int.TryParse(paramExpression, NumberStyles.Integer, culture, out NumVal))
                         {
                             paramValue = NumVal.ToString(this.ReportModel.UICulture);
                         }
 
                         break;
                     case "Float":
-                        float FloatVal;
-                        if (float.TryParse(paramExpression, NumberStyles.None, culture, out FloatVal))
+                        double FloatVal;
+                        if (double.TryParse(paramExpression, NumberStyles.Float, culture, out FloatVal))
                         {
                             paramValue = FloatVal.ToString(this.ReportModel.UICulture);
                         }
@@ -666,6 +672,11 @@ namespace BoldReports.RDL.Data
                 foreach (string depParam in param.RelationInfo.DependentParameters)
                 {
                     ParameterModelExp evalParam = this.ParameterInfoExp.Where(paramExp => paramExp.Name.Equals(depParam)).FirstOrDefault();
+                    if (evalParam == null)
+                    {
+                        this.ReportModel.AddExceptionDetails(ReportUtil.UpdateException(this.ReportModel.CommonProperties, "RE0072", null, param.Name, null, depParam).ErrorInformation);
+                        break;
+                    }
                     if (evalParam.ParameterPosition > param.ParameterPosition)
                     {
                         this.ReportModel.AddExceptionDetails(ReportUtil.UpdateException(this.ReportModel.CommonProperties, "RE0130", evalParam.Name).ErrorInformation);
@@ -811,13 +822,14 @@ namespace BoldReports.RDL.Data
                 if (referred)
                 {
                     unreferredParams.Remove(param);
-                    if (cyclicCheck.Keys.Contains(param.Name))
+                    if (cyclicCheck.Keys.Contains(param.Name) && IsReferredBy(param, param.Name, new List<string>()))
                     {
                         cyclicCheck[param.Name] = 2;
+                        referredParams.Add(param);
                     }
                     else
                     {
-                        cyclicCheck.Add(param.Name, 1);
+                        cyclicCheck[param.Name] = 1;
                         unreferredParams.Insert(currentIndex, param);
                     }
                 }
@@ -891,6 +903,26 @@ namespace BoldReports.RDL.Data
                     }
                 }
             }
+        }
+
+        private bool IsReferredBy(ParameterModelExp param, string name, List<string> visited)
+        {
+            foreach (string referName in param.RelationInfo.ReferencedParameters)
+            {
+                if (referName == name)
+                {
+                    return true;
+                }
+                if (!visited.Contains(referName) && ParametersExp.ContainsKey(referName))
+                {
+                    visited.Add(referName);
+                    if (IsReferredBy(ParametersExp[referName], name, visited))
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         private void AddParameterParsedInfo()
@@ -1063,7 +1095,7 @@ namespace BoldReports.RDL.Data
                         foreach (string param in dataSetInfo.DependentParameters)
                         {
                             ReportParameterInfo reportParamExpVal = this.ParametersExpVal.Where(e => e.Name == param).FirstOrDefault();
-                            if (!reportParamExpVal.AllowBlank)
+                            if (reportParamExpVal != null && !reportParamExpVal.AllowBlank)
                             {
                                 if (reportParamExpVal != null && !reportParamExpVal.Nullable && (reportParamExpVal.Values == null || reportParamExpVal.Values.Count == 0))
                                 {

@@ -885,7 +885,7 @@ namespace BoldReports.RDL.Internal
                 {
                     case "Integer":
                         int output;
-                        if (Int32.TryParse(value.ToString(), System.Globalization.NumberStyles.None, culture, out output))
+                        if (Int32.TryParse(value.ToString(), System.Globalization.NumberStyles.Integer, culture, out output))
                         {
                             cellvalue = output.ToString(this.PageModel.UICulture);
                         }
@@ -893,7 +893,7 @@ namespace BoldReports.RDL.Internal
                         break;
                     case "Float":
                         float res;
-                        if (float.TryParse(value.ToString(), System.Globalization.NumberStyles.None, culture, out res))
+                        if (float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, culture, out res))
                         {
                             cellvalue = res.ToString(this.PageModel.UICulture);
                         }
