@@ -862,14 +862,15 @@ namespace BoldReports.RDL.Data
         }
 
         /// <summary>
-        /// Completes the current task, then replaces the source so each call finishes one wait and
+        /// Replaces the source, then completes the old one, so each call finishes one wait and
         /// arms the next. For example, the first call completes task A with its result, and Task
         /// then returns task B until the second call completes it.
         /// </summary>
         public void SetResult(T result)
         {
-            tcs.SetResult(result);
+            var completed = tcs;
             tcs = new System.Threading.Tasks.TaskCompletionSource<T>();
+            completed.SetResult(result);
         }
 
         /// <summary>

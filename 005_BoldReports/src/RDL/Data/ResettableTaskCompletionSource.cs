@@ -13,8 +13,9 @@ namespace BoldReports.RDL.Data
 
         public void SetResult(T result)
         {
-            tcs.SetResult(result);
+            var completed = tcs;
             tcs = new TaskCompletionSource<T>();
+            completed.SetResult(result);
         }
     }
 }
