@@ -58,7 +58,7 @@ namespace BoldReports.RDL.Data
                             if (ex != null && ex.Message.Contains("connection was successfully established"))
                             {
                                 error = ex.Message + ". To resolve this, refer the link https://learn.microsoft.com/en-us/ef/core/what-is-new/ef-core-7.0/breaking-changes?tabs=v7#high-impact-changes.";
-                                sqlConnection = new SqlConnection(GetConnectionString(sshConnection) + "; TrustServerCertificate=True");
+                                throw new Exception(error, ex);
                             }
                             sqlConnection.Open();
                         }
@@ -140,7 +140,7 @@ namespace BoldReports.RDL.Data
                             if (ex != null && ex.Message.Contains("connection was successfully established"))
                             {
                                 error = ex.Message + ". To resolve this, refer the link https://learn.microsoft.com/en-us/ef/core/what-is-new/ef-core-7.0/breaking-changes?tabs=v7#high-impact-changes.";
-                                sqlConnection = new SqlConnection(GetConnectionString(sshConnection) + "; TrustServerCertificate=True");
+                                throw new Exception(error, ex);
                             }
                             sqlConnection.Open();
                         }
@@ -271,7 +271,7 @@ namespace BoldReports.RDL.Data
 
             try
             {
-                string modifiedQuery = query.Replace("FetchLimit", $"OFFSET {batchStartRowNumber} ROWS FETCH NEXT {batchLimit} ROWS ONLY");
+                string modifiedQuery = query.Replace("FetchLimit", batchLimit > 0 ? $"OFFSET {batchStartRowNumber} ROWS FETCH NEXT {batchLimit} ROWS ONLY" : $"OFFSET {batchStartRowNumber} ROWS");
                 return Tuple.Create(modifiedQuery, true); // Indicates the replacement was successful
             }
             catch (Exception)
@@ -994,7 +994,7 @@ namespace BoldReports.RDL.Data
 
         private string GetImpersonationQuery()
         {
-            if (string.IsNullOrEmpty(ConnectionProperties.UserName))
+            if (string.IsNullOrEmpty(ConnectionProperties.Impersonate))
             {
                 return string.Empty;
             }
@@ -1213,6 +1213,10 @@ namespace BoldReports.RDL.Data
         public static Tuple<string, bool> AddLimitClause(string query, int limit)
         {
             var regex = new Regex(@"\bSELECT\b(?:\s+DISTINCT)?(?:\s+TOP\s*\(?\d+\)?)?", RegexOptions.IgnoreCase);
+            if (regex.Matches(query).Count != 1)
+            {
+                return Tuple.Create(query, false);
+            }
             bool isModified = false;
             return Tuple.Create(regex.Replace(query, match =>
             {
@@ -1354,7 +1358,7 @@ namespace BoldReports.RDL.Data
 
             if (!string.IsNullOrEmpty(ConnectionProperties.UserName) || !string.IsNullOrEmpty(this.ConnectionProperties.Password))
             {
-                newConnectionString += "; " + @"User ID='" + this.ConnectionProperties.UserName + "'; " + @"Password='" + this.ConnectionProperties.Password + "'";
+                newConnectionString += "; " + @"User ID='" + (this.ConnectionProperties.UserName ?? string.Empty).Replace("'", "''") + "'; " + @"Password='" + (this.ConnectionProperties.Password ?? string.Empty).Replace("'", "''") + "'";
             }
 
             if (this.ConnectionProperties.IntegratedSecurity)
