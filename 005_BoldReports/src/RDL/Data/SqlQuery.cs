@@ -16,10 +16,10 @@ namespace BoldReports.RDL.Data
     }
     internal class SqlQuery
     {
-        public const string TABLE_RELATION = @"select schema_name(f.schema_id) AS LeftSchema, object_name(f.referenced_object_id) AS LeftTable,
+        public const string TABLE_RELATION = @"select schema_name(t2.schema_id) AS LeftSchema, object_name(f.referenced_object_id) AS LeftTable,
                                 Col_name(fc.referenced_object_id, fc.referenced_column_id) AS 'LeftFields',
                                 'InnerJoin' as RelationShip,
-                                schema_name(t2.schema_id) AS RightSchema, object_name(f.parent_object_id) AS RightTable,
+                                schema_name(f.schema_id) AS RightSchema, object_name(f.parent_object_id) AS RightTable,
                                 Col_name(fc.parent_object_id, fc.parent_column_id) As 'RightFields'
                                 from sys.foreign_keys f
                                 inner join sys.foreign_key_columns as fc
