@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using Newtonsoft.Json.Serialization;
@@ -58,7 +59,7 @@ namespace BoldReports.RDL.Data
             if (commandType == BoldReports.Data.CommandType.StoredProcedure)
             {
                 sql = "exec ";
-                sql = sql + this.GetSchemaName(procedure.ProcedureInfo) + "." + this.GetTableName(procedure.ProcedureInfo) + " ";
+                sql = sql + "[" + this.EscapeIdentifier(this.GetSchemaName(procedure.ProcedureInfo)) + "].[" + this.EscapeIdentifier(this.GetTableName(procedure.ProcedureInfo)) + "] ";
                 if (procedure.Parameters != null && procedure.Parameters.Count > 0)
                 {
                     for (int index = 0; index < procedure.Parameters.Count; index++)
@@ -68,7 +69,7 @@ namespace BoldReports.RDL.Data
                         {
                             sql += ",";
                         }
-                        sql = sql + item.Name + "='" + this.EscapeSqlValue(item.Value) + "'";
+                        sql = sql + this.GetParameterName(item.Name) + "='" + this.EscapeSqlValue(item.Value) + "'";
                     }
                 }
             }
@@ -144,7 +145,7 @@ namespace BoldReports.RDL.Data
                     if (!string.IsNullOrEmpty(exps) && exps.IndexOf(name1, StringComparison.OrdinalIgnoreCase) != -1)
                     {
                         string aggregateField = "[" + this.EscapeIdentifier(this.GetSchemaName(item.TableInfo)) + "].[" + this.EscapeIdentifier(item.Name) + "].[" + this.EscapeIdentifier(field.Name) + "]";
-                        exps = exps.Replace(name1, aggregateField);
+                        exps = this.ReplaceIgnoreCase(exps, name1, aggregateField);
 
                     }
                 }
@@ -187,7 +188,7 @@ namespace BoldReports.RDL.Data
                                 table = "[" + this.EscapeIdentifier(LParentTableSchema) + "].[" + this.EscapeIdentifier(LParentTableName) + "]";
                                 relationTables.Add(LParentTableName);
                             }
-                            else
+                            else if (!relationTables.Contains(LChildTableName))
                             {
                                 table = "[" + this.EscapeIdentifier(LChildTableSchema) + "].[" + this.EscapeIdentifier(LChildTableName) + "]";
                                 relationTables.Add(LChildTableName);
@@ -199,7 +200,7 @@ namespace BoldReports.RDL.Data
                                 string rightTableField = fields[index].IsValueChecked == true ? "'" + this.EscapeSqlValue(fields[index].FieldValue) + "'" : "[" + this.EscapeIdentifier(LChildTableSchema) + "].[" + this.EscapeIdentifier(LChildTableName) + "].[" + this.EscapeIdentifier(fields[index].RightField) + "]";
                                 condition += ((condition.Length > 0) ? " AND " : "") + leftTableField + this.GetValidOperator(fields[index].OperatorType) + rightTableField + "";
                             }
-                            sql = sql + " " + this.GetJoinType(queryInfo.Joins[joinCount].JoinType).ToUpper() + " JOIN " + table + " ON " + condition;
+                            sql = sql + (table.Length > 0 ? " " + this.GetJoinType(queryInfo.Joins[joinCount].JoinType).ToUpper() + " JOIN " + table + " ON " : " AND ") + condition;
                             completeJoins.Add(queryInfo.Joins[joinCount].RelationKey);
                             count++;
                         }
@@ -232,25 +233,30 @@ namespace BoldReports.RDL.Data
                 {
                     BoldReports.Data.QueryFilter item = queryInfo.Filters[count];
                     string condition = !string.IsNullOrEmpty(queryInfo.Filters[count].Condition) && queryInfo.Filters[count].Condition.ToLower() == "or" ? " OR " : " AND ";
+                    string filterSql = string.Empty;
                     if (item.DataType == "System.Int32" || item.DataType == "System.Int16" || item.DataType == "System.Int64" || item.DataType == "System.Double" || item.DataType == "System.Single" || item.DataType == "System.Decimal" || item.DataType == "System.Byte")
                     {
-                        sql += ((sql.Length > 0) ? condition : where) + this.BuildDataFilter("int", item);
+                        filterSql = this.BuildDataFilter("int", item);
                     }
                     else if (item.DataType == "System.Boolean")
                     {
-                        sql += ((sql.Length > 0) ? condition : where) + this.BuildBoolFilter(item);
+                        filterSql = this.BuildBoolFilter(item);
                     }
                     else if (item.DataType == "System.String")
                     {
-                        sql += ((sql.Length > 0) ? condition : where) + this.BuildStringFilter(item);
+                        filterSql = this.BuildStringFilter(item);
                     }
                     else if (item.DataType == "System.Guid")
                     {
-                        sql += ((sql.Length > 0) ? condition : where) + this.BuildGuidFilter(item);
+                        filterSql = this.BuildGuidFilter(item);
                     }
                     else if (item.DataType == "System.DateTime")
                     {
-                        sql += ((sql.Length > 0) ? condition : where) + this.BuildDataFilter("date", item);
+                        filterSql = this.BuildDataFilter("date", item);
+                    }
+                    if (filterSql.Length > 0)
+                    {
+                        sql += ((sql.Length > 0) ? condition : where) + filterSql;
                     }
                 }
                 sql += sql.Length > 0 ? ")" : string.Empty;
@@ -393,6 +399,20 @@ namespace BoldReports.RDL.Data
             return (value ?? string.Empty).Replace("]", "]]");
         }
 
+        private string ReplaceIgnoreCase(string input, string oldValue, string newValue)
+        {
+            return Regex.Replace(input, Regex.Escape(oldValue), m => newValue, RegexOptions.IgnoreCase);
+        }
+
+        private string GetParameterName(string name)
+        {
+            if (!string.IsNullOrEmpty(name) && name.All(c => char.IsLetterOrDigit(c) || "@_#$".IndexOf(c) != -1))
+            {
+                return name;
+            }
+            throw new Exception(string.Format("Invalid Parameter Name: {0}", name));
+        }
+
         private string GetNumericValue(string value)
         {
             double number;
@@ -482,7 +502,7 @@ namespace BoldReports.RDL.Data
                         string expStr = expr[intCol].QueryExp;
                         if (expression.IndexOf(Name, StringComparison.OrdinalIgnoreCase) != -1)
                         {
-                            expression = expression.Replace(Name, expStr);
+                            expression = this.ReplaceIgnoreCase(expression, Name, "(" + expStr + ")");
                             expression = this.GetHierarchyExp(name, expression, expr);
                             return expression;
                         }
