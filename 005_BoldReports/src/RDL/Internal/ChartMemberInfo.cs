@@ -56,6 +56,8 @@ namespace BoldReports.RDL.Internal
             clone.GroupExpressions = this.GroupExpressions;
             clone.SortExpressions = this.SortExpressions;
             clone.Groups = this.Groups;
+            clone.CatagoryGroups = this.CatagoryGroups;
+            clone.GroupType = this.GroupType;
             return clone;
         }
     }
