@@ -82,7 +82,7 @@ namespace BoldReports.RDL.Internal
                 return (obj as string).Replace(parameters[0].ToString(), parameters[1].ToString());
             }
 
-            hasMethod = true;
+            hasMethod = false;
 
             Type type = obj != null && obj is Type ? (obj as Type) : obj != null ? obj.GetType() : null;
             if (obj is Type)
@@ -193,7 +193,7 @@ namespace BoldReports.RDL.Internal
                                         {
                                             if (para != null) double.TryParse(para.ToString(), out result);
                                             short parameter = 0;
-                                            short.TryParse(result.ToString(), out parameter);
+                                            short.TryParse(Math.Round(result).ToString(), out parameter);
                                             value = parameter;
                                         }
                                     }
@@ -207,7 +207,7 @@ namespace BoldReports.RDL.Internal
                                         {
                                             if (para != null) double.TryParse(para.ToString(), out result);
                                             int parameter = 0;
-                                            int.TryParse(result.ToString(), out parameter);
+                                            int.TryParse(Math.Round(result).ToString(), out parameter);
                                             value = parameter;
                                         }
                                     }
@@ -221,7 +221,7 @@ namespace BoldReports.RDL.Internal
                                         {
                                             if (para != null) double.TryParse(parameters[i].ToString(), out result);
                                             long parameter = 0;
-                                            long.TryParse(result.ToString(), out parameter);
+                                            long.TryParse(Math.Round(result).ToString(), out parameter);
                                             value = parameter;
                                         }
                                     }
@@ -296,7 +296,7 @@ namespace BoldReports.RDL.Internal
                                     else if (string.Equals(pi.ParameterType.FullName, "BoldReports.RDL.DOM.Parameter"))
                                     {
                                         DOM.Parameter parameter = new DOM.Parameter();
-                                        if (string.Equals(para.GetType().FullName, "System.String"))
+                                        if (para == null || string.Equals(para.GetType().FullName, "System.String"))
                                         {
                                             parameter.Value = para != null ? para.ToString() : null;
                                         }
@@ -454,7 +454,7 @@ namespace BoldReports.RDL.Internal
                 {
                     return (var as Processing.ObjectModel.Field).Value;
                 }
-                else if (variableName != null && variableName.ToLower() == "IsMissing")
+                else if (variableName != null && variableName.ToLower() == "ismissing")
                 {
                     return (var as Processing.ObjectModel.Field).IsMissing;
                 }
@@ -472,7 +472,7 @@ namespace BoldReports.RDL.Internal
                 {
                     return (var as Processing.ObjectModel.Variable).Value;
                 }
-                else if (variableName != null && variableName.ToLower() == "Writable")
+                else if (variableName != null && variableName.ToLower() == "writable")
                 {
                     return (var as Processing.ObjectModel.Variable).Writable;
                 }
@@ -595,8 +595,9 @@ namespace BoldReports.RDL.Internal
                         case "length":
                             if (var is object[])
                                 return (var as object[]).Length;
-                            else
+                            else if (var is string)
                                 return (var as string).Length;
+                            break;
                     }
                 }
                 return result;
