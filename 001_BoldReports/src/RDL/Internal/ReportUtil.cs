@@ -48,7 +48,7 @@ namespace BoldReports.RDL.Internal
         [Newtonsoft.Json.JsonPropertyAttribute]
         [ThreadStatic] private static Random random = null;
         [Newtonsoft.Json.JsonPropertyAttribute]
-        internal static Regex reg = new Regex("[~`!@#$%^&*()-+=|\\{}':;.,<>/?\\s]");
+        internal static Regex reg = new Regex("[~`!@#$%^&*()\\-+=|\\{}':;.,<>/?\\s]");
 
         /// <summary>
         /// Method to update the method name and class name. 
@@ -221,7 +221,7 @@ namespace BoldReports.RDL.Internal
             duplicateName = null;
             if (duplicateValues != null && duplicateValues.Count > 0)
             {
-                duplicateName = duplicateValues[0];
+                duplicateName = itemNames.GroupBy(x => x).Where(g => g.Count() > 1).Select(g => g.Key).FirstOrDefault();
             }
             return duplicateValues.Count;
         }

@@ -235,7 +235,7 @@ namespace BoldReports.RDL.Internal
         /// Matches the special characters and white space that are not allowed in CLS-compliant item names.
         /// </summary>
         [JsonProperty]
-        internal static Regex reg = new Regex(@"[~`!@#$%^&*()-+=|\{}':;.,<>/?\s]");
+        internal static Regex reg = new Regex(@"[~`!@#$%^&*()\-+=|\{}':;.,<>/?\s]");
 
         /// <summary>
         /// Validates the item names are CLS-compliant.
@@ -272,7 +272,9 @@ namespace BoldReports.RDL.Internal
                 {
                     if (IsOSWindows)
                     {
-                        var img = new Bitmap(ms);
+                        using (var img = new Bitmap(ms))
+                        {
+                        }
                     }
                 }
             }
@@ -301,7 +303,7 @@ namespace BoldReports.RDL.Internal
             duplicateName = null;
             if (repeatingNames != null && repeatingNames.Count > 0)
             {
-                duplicateName = repeatingNames[0];
+                duplicateName = itemNames.GroupBy(x => x).Where(g => g.Count() > 1).Select(g => g.Key).FirstOrDefault();
             }
             return repeatingNames.Count;
         }
@@ -767,7 +769,7 @@ namespace BoldReports.RDL.Internal
                     {
                         if (paramValIndex > 0)
                         {
-                            DateTime nextMonth = dateTime.AddMonths(realtiveNumber + 1);
+                            DateTime nextMonth = dateTime.AddMonths(realtiveNumber);
                             if (elementType == ElementType.DateTime)
                                 defaultValue = (new DateTime(nextMonth.Year, nextMonth.Month, 1)).AddMonths(1).AddSeconds(-1);
                             else
@@ -1044,10 +1046,11 @@ namespace BoldReports.RDL.Internal
                 {
                     if (imageStream != null && ReportUtil.IsOSWindows())
                     {
-                        var img = new Bitmap(imageStream);
-
-                        ActualImageSize.Height = img.Height;
-                        ActualImageSize.Width = img.Width;
+                        using (var img = new Bitmap(imageStream))
+                        {
+                            ActualImageSize.Height = img.Height;
+                            ActualImageSize.Width = img.Width;
+                        }
                     }
 
                     imageSize.Width = ActualImageSize.Width * Math.Min(imageModel.Width / ActualImageSize.Width, imageModel.Height / ActualImageSize.Height);
@@ -1564,13 +1567,18 @@ namespace BoldReports.RDL.Internal
         internal static System.Drawing.Image ResizeImage(System.Drawing.Image image, float newWidth, float newHeight)
         {
             MemoryStream stream = new MemoryStream();
-            Bitmap originalPicture = new Bitmap((int)newWidth, (int)newHeight);
-            Graphics graphic = Graphics.FromImage(originalPicture);
-            graphic.DrawImage(image, 0, 0, newWidth, newHeight);
-            System.Drawing.Image returnImage;
-            originalPicture.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
-            returnImage = System.Drawing.Image.FromStream(stream);
-            return returnImage;
+            using (Bitmap originalPicture = new Bitmap((int)newWidth, (int)newHeight))
+            {
+                using (Graphics graphic = Graphics.FromImage(originalPicture))
+                {
+                    graphic.DrawImage(image, 0, 0, newWidth, newHeight);
+                }
+                System.Drawing.Image returnImage;
+                originalPicture.Save(stream, System.Drawing.Imaging.ImageFormat.Bmp);
+                stream.Position = 0;
+                returnImage = System.Drawing.Image.FromStream(stream);
+                return returnImage;
+            }
         }
     }
 
