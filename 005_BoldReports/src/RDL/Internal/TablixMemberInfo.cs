@@ -216,7 +216,7 @@ namespace BoldReports.RDL.Internal
                     TextboxModel textModel = (ItemModel as TextboxModel);
                     this.TablixModel.Model.SearchSB.Append(this.TablixModel.Name + "|-|" + row.ToString() + "|-|" + column.ToString() + "|-|" + textModel.TotalRunText + "@");
                 }
-                else if (this.ItemModel.ModelType == ModelType.RectangleModel)
+                else if (this.ItemModel.ModelType == ModelType.RectangleModel && this.ItemModel.ReportItemModelers != null)
                 {
                     foreach (var reportItem in this.ItemModel.ReportItemModelers)
                     {
@@ -352,9 +352,12 @@ namespace BoldReports.RDL.Internal
                     if (evalProperties)
                     {
                         this.EvaluateItemProperties();
-                        tablixModel.Model.ExpressionEngine.DataSetName = cacheDataSetName;
-                        tablixModel.Model.PopReportDataSetEngine(tablixModel.DataSetName);
-                        tablixModel.Model.PopData();
+                        if (evalValue != null)
+                        {
+                            tablixModel.Model.ExpressionEngine.DataSetName = cacheDataSetName;
+                            tablixModel.Model.PopReportDataSetEngine(tablixModel.DataSetName);
+                            tablixModel.Model.PopData();
+                        }
                     }
                 }
                 else if (this.ItemModel.HasCumulative)
@@ -399,7 +402,7 @@ namespace BoldReports.RDL.Internal
             {
                 isValid = true;
                 TablixCellEvalInfo evalValue = tablixModel.Data[row].CellEvalInfo[column];
-                if (this.ItemModel.ModelType == ModelType.TextBoxModel && evalValue.EvalItem == null)
+                if (this.ItemModel.ModelType == ModelType.TextBoxModel && evalValue != null && evalValue.EvalItem == null)
                 {
                     var textbox = this.ItemModel as TextboxModel;
                     if (evalValue.Hidden && !textbox.IsToggle)
@@ -530,9 +533,19 @@ namespace BoldReports.RDL.Internal
                 if (!this.ItemModel.Model.DisableStyleEval)
                     this.UpdateCellBorder();
             }
-            catch
+            catch (Exception ex)
             {
-
+                var modeler = this.ItemModel as ReportItemModeler;
+                if (ex is ReportException)
+                {
+                    modeler.AddExceptionDetails((ex as ReportException).ErrorInformation);
+                }
+                else
+                {
+                    var exception = ReportUtil.UpdateException(this.TablixModel != null ? this.TablixModel.Model.CommonProperties : null, "RE0559", null, this.ItemModel.Name, null, null, null, ex.StackTrace, ex, null, null);
+                    modeler.AddExceptionDetails(exception.ErrorInformation);
+                }
+                modeler.SetErrorInformation("RE0560");
             }
         }
 
