@@ -2083,6 +2083,9 @@ namespace BoldReports.RDL.Internal
             }
             else if (field.FieldType == DataFieldType.NoneScopeField || field.FieldType == DataFieldType.ScopeField)
             {
+                if (scopeValue == null)
+                    this.NullScope("RE0307", fnInfo.Scope, fnInfo.ExpressionString);
+
                 scopeValue.Scope.ScopeFields.Add(field);
 
             }
@@ -2096,6 +2099,9 @@ namespace BoldReports.RDL.Internal
             }
             else if (field.FieldType == DataFieldType.MiscellaneousField)
             {
+                if (scopeValue == null)
+                    this.NullScope("RE0307", fnInfo.Scope, fnInfo.ExpressionString);
+
                 scopeValue.Scope.MiscellaneousFields.Add(field);
             }
 

@@ -711,7 +711,7 @@ namespace BoldReports.RDL.Internal
         /// <param name="dataField">Report data field.</param>
         internal void RemoveMiscellaneousField(DataField dataField)
         {
-            var values = this.MiscellaneousValues.Where(fn => fn.Field.Name == dataField.Name);
+            var values = this.MiscellaneousValues.Where(fn => fn.Field.Name == dataField.Name).ToList();
             if (values != null && values.Count() > 0)
             {
                 foreach (var v in values)
@@ -883,7 +883,7 @@ namespace BoldReports.RDL.Internal
 
                 switch (value.GetType().Name)
                 {
-                    case "Integer":
+                    case "Int32":
                         int output;
                         if (Int32.TryParse(value.ToString(), System.Globalization.NumberStyles.Integer, culture, out output))
                         {
@@ -891,7 +891,7 @@ namespace BoldReports.RDL.Internal
                         }
 
                         break;
-                    case "Float":
+                    case "Single":
                         float res;
                         if (float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, culture, out res))
                         {
@@ -2309,6 +2309,11 @@ namespace BoldReports.RDL.Internal
             }
             else if (field.FieldType == DataFieldType.NoneScopeField || field.FieldType == DataFieldType.ScopeField)
             {
+                if (rScope == null)
+                {
+                    this.NullScope("RE0307", fnInfo.Scope, fnInfo.ExpressionString);
+                }
+
                 rScope.Scope.ScopeFields.Add(field);
             }
             else if (field.FieldType == DataFieldType.NoneMiscellaneousField)
@@ -2322,6 +2327,11 @@ namespace BoldReports.RDL.Internal
             }
             else if (field.FieldType == DataFieldType.MiscellaneousField)
             {
+                if (rScope == null)
+                {
+                    this.NullScope("RE0307", fnInfo.Scope, fnInfo.ExpressionString);
+                }
+
                 rScope.Scope.MiscellaneousFields.Add(field);
             }
 
@@ -2587,7 +2597,7 @@ namespace BoldReports.RDL.Internal
                             {
                                 if (reportParameter.DataType == ParamType.String || reportParameter.DataType == ParamType.Integer || reportParameter.DataType == ParamType.Float || reportParameter.DataType == ParamType.DateTime)
                                 {
-                                    if (this.Expression == null || this.Expression.Equals("Parameters!." + reportParameter.Name + ".Value"))
+                                    if (this.Expression == null || this.Expression.Equals("Parameters!" + reportParameter.Name + ".Value"))
                                     {
                                         string paramValue = string.Empty;
                                         if (reportParameter.Operator == "relative" && values.Count > 0)
@@ -2804,7 +2814,7 @@ namespace BoldReports.RDL.Internal
                         {
                             try
                             {
-                                var result = intValue.ToString(format.ToLower(), cultureInfo);
+                                var result = intValue.ToString((format ?? string.Empty).ToLower(), cultureInfo);
                                 if (Regex.IsMatch(result, @"^[a-zA-Z]+$"))
                                 {
                                     return val;
@@ -2825,7 +2835,7 @@ namespace BoldReports.RDL.Internal
                         {
                             try
                             {
-                                var result = doubleValue.ToString(format.ToLower(), cultureInfo);
+                                var result = doubleValue.ToString((format ?? string.Empty).ToLower(), cultureInfo);
                                 if (Regex.IsMatch(result, @"^[a-zA-Z]+$"))
                                 {
                                     return val;
@@ -3121,7 +3131,7 @@ namespace BoldReports.RDL.Internal
                             {
                                 if (!IsAllowedAssembly(codeModule.Value.ToString(), executionPolicy.AllowedAssemblies))
                                 {
-                                    disableAssemblyNames = valuestr.Split(',')[0].Trim() + ",";
+                                    disableAssemblyNames += valuestr.Split(',')[0].Trim() + ",";
                                     isEnable = false;
                                 }
                             }
@@ -3157,7 +3167,7 @@ namespace BoldReports.RDL.Internal
                 {
                     try
                     {
-                        if (hasCodeModule = UpdateCodeClass(Assembly.Load(codeModule.Value)))
+                        if (UpdateCodeClass(Assembly.Load(codeModule.Value)))
                         {
                             hasCodeModule = true;
                         }
