@@ -403,7 +403,8 @@ namespace BoldReports.RDL.ItemModel
                 MimeType = this.MimeType,
                 BackgroundRepeat = this.BackgroundRepeat,
                 TransparentColor = this.TransparentColor,
-                Position = this.Position
+                Position = this.Position,
+                DataBaseImageData = this.DataBaseImageData
             };
         }
     }
