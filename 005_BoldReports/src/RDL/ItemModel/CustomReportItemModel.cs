@@ -225,7 +225,7 @@ namespace BoldReports.RDL.ItemModel
 
             if (reportItem.Style != null || !string.IsNullOrEmpty(styleKey))
             {
-                Style tempStyle = reportItem.Style;
+                Style tempStyle = reportItem.Style ?? new Style();
                 this.itemPropertyExp.Padding = new ThicknessExp();
                 this.itemPropertyExp.Padding.TopSize = tempStyle.PaddingTop;
                 this.itemPropertyExp.Padding.BottomSize = tempStyle.PaddingBottom;
@@ -626,12 +626,12 @@ namespace BoldReports.RDL.ItemModel
                 if (this.itemPropertyExp.Style.Font.FontWeight != null)
                 {
                     this.ItemProperties.Style.Font.FontWeight = TryEnum<FontWeight>(Model.ExpressionEngine.GetEvalExpressionString(itemPropertyExp.Style.Font.FontWeight));
-                    CriModelDefinition.Style.FontStyle = ItemProperties.Style.Font.FontStyle.ToString();
+                    CriModelDefinition.Style.FontWeight = ItemProperties.Style.Font.FontWeight.ToString();
                 }
                 if (this.itemPropertyExp.Style.TextDecoration != null)
                 {
                     this.ItemProperties.Style.TextDecoration = Model.ExpressionEngine.GetEvalExpressionString(itemPropertyExp.Style.TextDecoration);
-                    CriModelDefinition.Style.FontStyle = ItemProperties.Style.Font.FontStyle.ToString();
+                    CriModelDefinition.Style.TextDecoration = ItemProperties.Style.TextDecoration;
                 }
                 this.ItemProperties.Style.TextColor = Model.ExpressionEngine.GetEvalExpressionString(itemPropertyExp.Style.TextColor);
             }
