@@ -421,7 +421,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                 FetchColumnWidth(); // Fetch column widths if not already set
             }
 
-            int startingRowCount = LastProcessedRowCount;
+            int startingRowCount = LastProcessedRowCount == 0 ? 0 : LastProcessedRowCount + 1;
             if (!Model.IsExport)
             {
                 GenerateMatrixTemplate(reportDataList, reportModel, startingRowCount);
@@ -681,7 +681,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                                 }
                                 else
                                 {
-                                    GroupStateList[cellIndex] = Tuple.Create(batchRowStartIndex, new SortedList<string, TablixCellInfo>() { { text, this.Data[batchRowStartIndex].CellInfo[cellIndex] } });
+                                    GroupStateList[cellIndex] = Tuple.Create(batchRowStartIndex, new SortedList<string, TablixCellInfo>() { { text ?? string.Empty, this.Data[batchRowStartIndex].CellInfo[cellIndex] } });
                                     this.Data[batchRowStartIndex].IsHeader = true;
                                     var cell = this.Data[batchRowStartIndex].CellInfo[cellIndex];
                                     if (cell != null)
@@ -801,7 +801,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
             {
                 ItemModel = model,
                 Height = model != null ? model.Height : 0,
-                Width = ColumnWidths[colIndex],
+                Width = ColumnWidths[ColumnWidths.Count - this.TableModel.TablixBody.TablixColumns.Count + colIndex],
             };
 
             if (templateCell.CellContents.ColSpan > 1)
@@ -950,6 +950,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                         if (aggregationFields != null && aggregationFields.Count > 0)
                         {
                             // Ensure no duplicate FieldName+AggregationType is added
+                            lock (queryBuilderModel.AggregationFields)
                             foreach (var field in aggregationFields)
                             {
                                 if (!queryBuilderModel.AggregationFields.Any(existing =>
@@ -1057,7 +1058,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                         continue;
 
                     cellInfo.ItemModel.Evaluate();
-                    csvRowData += (cellInfo.ItemModel as TextboxModel).GetTablixCellText(cellInfo.ItemModel) + ",";
+                    csvRowData += (cellInfo.ItemModel as TextboxModel)?.GetTablixCellText(cellInfo.ItemModel) + ",";
 
                     // Dispose after CSV export
                     cellInfo.ItemModel.DisposeReportItemObj();
@@ -1314,6 +1315,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                         {
                             UpdatePageHeight(repeatItem.Key, repeatItem.Value);
                         }
+                        UpdatePageHeight(startCount, RowProperty.MaxRowHeight);
                     }
                     else
                     {
@@ -1410,7 +1412,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                 DeleteInMemoryData();
             QueryBuilderModel _queryBuilderModel = new QueryBuilderModel();
             GetCommandText(_queryBuilderModel, tablixItem.DataSetName, Model.ReportDataSets);
-            for (int index = 0; index < LastFetchDataCount; index += dataFetchLimitPerBatch)
+            for (int index = 0; index < LastFetchDataCount; index += dataFetchLimitPerBatch > 0 ? dataFetchLimitPerBatch : LastFetchDataCount)
             {
                 this.Data = null;
                 OnDemandPopulateTable(index, dataFetchLimitPerBatch, itemViewMode, locationInfo, abortHeight);
@@ -1490,14 +1492,14 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                 }
             }
             _pageSizesList = null;
-            pageSizesList = pageSizes.Cast<ReportPageInfo>().ToList<ReportPageInfo>();
+            _pageSizesList = pageSizes.Cast<ReportPageInfo>().ToList<ReportPageInfo>();
             locationInfo.TotalPages = pageSizes.Count;
 
             if (itemViewMode == ReportItemViewMode.Print)
             {
                 Model.PageModelFactory.LayoutTopStartPage = Model.PageModelFactory.PrintLayoutPageDictionary.Count;
                 PrintPageSizes = pageSizes;
-                printPageSizesList = pageSizesList;
+                printPageSizesList = _pageSizesList;
             }
             else if (itemViewMode == ReportItemViewMode.Normal)
             {
@@ -1550,7 +1552,7 @@ namespace BoldReports.RDL.OnDemand.ItemModel
                                 int previousIndex = 0;
                                 int previousSpan = 0;
                                 var colIndex = colIndices[col];
-                                if (batchRow != null && batchRow.CellInfo != null && batchRow.CellInfo[col] != null)
+                                if (batchRow != null && batchRow.CellInfo != null && batchRow.CellInfo[colIndex.Index] != null)
                                 {
                                     cellInfo = batchRow.CellInfo[colIndex.Index];
                                     previousIndex = cellInfoRowIndex.Index;
