@@ -231,7 +231,7 @@ namespace BoldReports.RDL.Utils
         {
             fromValues = new object[intervalCount];
             toValues = new object[intervalCount];
-            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(Int32))
+            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(long))
             {
                 int min = Convert.ToInt32(fromValue);
                 int max = Convert.ToInt32(toValue);
@@ -475,7 +475,7 @@ namespace BoldReports.RDL.Utils
         /// <returns></returns>
         private object GetRoundedAverage(System.Type fieldType, object value1, object value2, bool floor)
         {
-            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(Int32))
+            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(long))
             {
                 int min = Convert.ToInt32(value1);
                 int max = Convert.ToInt32(value2);

@@ -219,10 +219,10 @@ namespace BoldReports.RDL.Utils
             fromValues = new object[intervalCount];
             toValues = new object[intervalCount];
 
-            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(int))
+            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(long))
             {
-                int minimumValue = (int)fromValue;
-                int interval = (int)(Math.Round((((int)toValue - minimumValue) / (double)fromValues.Length)));
+                int minimumValue = Convert.ToInt32(fromValue);
+                int interval = (int)(Math.Round(((Convert.ToInt32(toValue) - minimumValue) / (double)fromValues.Length)));
                 int start = minimumValue;
 
                 for (int i = 0; i < fromValues.Length; i++)
@@ -369,7 +369,7 @@ namespace BoldReports.RDL.Utils
         internal int[] GetJenksBreaks(List<object> list, int itervalCount)
         {
             int dataList_count = list.Count;
-            double[] dataList = list.Select(s => double.Parse(s.ToString())).ToArray();
+            double[] dataList = list.Select(s => s is DateTime ? (double)((DateTime)s).Ticks : s is TimeSpan ? (double)((TimeSpan)s).Ticks : double.Parse(s.ToString())).ToArray();
             double[][] mat1 = new double[dataList_count + 1][];
             double[][] mat2 = new double[dataList_count + 1][];
 
@@ -450,7 +450,7 @@ namespace BoldReports.RDL.Utils
         /// </summary>
         private object GetRoundedAverage(Type fieldType, object value1, object value2, bool floor)
         {
-            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(int))
+            if (fieldType == typeof(int) || fieldType == typeof(Int16) || fieldType == typeof(long))
             {
                 int val1 = Convert.ToInt32(value1);
                 int val2 = Convert.ToInt32(value2);
@@ -458,7 +458,7 @@ namespace BoldReports.RDL.Utils
 
                 if (theAverage != 0)
                 {
-                    int factor1 = (int)Math.Log10(theAverage);
+                    int factor1 = (int)Math.Log10(Math.Abs(theAverage));
                     double fact2 = Math.Pow(10, factor1 - 1);
                     theAverage /= fact2;
                     if (floor) theAverage = Math.Floor(theAverage);
