@@ -126,7 +126,7 @@ namespace Syncfusion.Report.Intenal.Data
                 dataExt.CommandText = cmdTxt;
                 if (dataSource.ConnectionProperties != null)
                 {
-                    if(dataExt.Impersonate != null && helper != null)
+                    if(dataSource.ImpersonateUser && helper != null)
                     {
                         dataExt.Impersonate = ReportModel.UserProfile.UserID;
                     }
@@ -230,7 +230,7 @@ namespace Syncfusion.Report.Intenal.Data
                 try
                 {
                     data = dataExt.GetData();
-                    string dataprovider = dataExt.DataProvider.ToLower();
+                    string dataprovider = dataExt.DataProvider?.ToLower();
                     if (dataprovider == "ssas" || dataprovider == "microsoft sql server analysis services" || dataprovider == "oledb-md")
                     {
                         DataHelper.UpdateSSASData(data, this.dataSet);
