@@ -46,8 +46,7 @@ namespace BoldReports.Windows.Helper
             {
                 if (ReportModel != null)
                 {
-                    _ = ReportModel.HasReport;
-                    return true;
+                    return ReportModel.HasReport;
                 }
                 return false;
             }
@@ -298,7 +297,7 @@ namespace BoldReports.Windows.Helper
                 ReportModel.SetParameters(parameters);
             }
             List<IReportItemModeler> reportItems = null;
-            List<IReportItemModeler> reportItemModelers = null;
+            List<IReportItemModeler> reportItemModelers = new List<IReportItemModeler>();
             if (ReportModel.BodyReportItemModels.Count > 0)
             {
                 reportItemModelers.AddRange(ReportModel.BodyReportItemModels);
@@ -388,15 +387,16 @@ namespace BoldReports.Windows.Helper
 
             try
             {
-                X509Certificate2 certificate = new X509Certificate2(pfxFileBytes, pfxPassword, X509KeyStorageFlags.DefaultKeySet);
-
-                // Ensure the certificate has a private key
-                if (!certificate.HasPrivateKey)
+                using (X509Certificate2 certificate = new X509Certificate2(pfxFileBytes, pfxPassword, X509KeyStorageFlags.DefaultKeySet))
                 {
-                    return false;
-                }
+                    // Ensure the certificate has a private key
+                    if (!certificate.HasPrivateKey)
+                    {
+                        return false;
+                    }
 
-                return true;
+                    return true;
+                }
             }
             catch (CryptographicException)
             {
