@@ -298,7 +298,7 @@ namespace BoldReports.Windows
             }
             catch
             {
-
+                throw;
             }
         }
 
