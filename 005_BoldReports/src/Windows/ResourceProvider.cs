@@ -56,7 +56,7 @@ namespace BoldReports.Windows
 				if(string.IsNullOrEmpty(detail))
 					detail = errorInformation.Detail;
 				errorInformation.Message = string.Format(message, args[1], args[2], args[3], args[4], args[5]);
-				errorInformation.Detail = detail;
+				errorInformation.Detail = string.Format(detail, args[1], args[2], args[3], args[4], args[5]);
             }
             else if (errorInformation != null)
 			{
