@@ -559,7 +559,7 @@ namespace BoldReports.Writer
                 {
                     ChartModel chartModel = dataItem.Value as ChartModel;
                     Dictionary<string, List<string>> outputResult = ProcessChartModel(chartModel);
-                    dataItems += outputResult.Keys.First();
+                    dataItems += outputResult != null ? outputResult.Keys.First() : string.Empty;
                 }
                 else if (dataItem.Value is GaugeModel)
                 {
@@ -582,7 +582,7 @@ namespace BoldReports.Writer
                             {
                                 ChartModel chartModel = childItemModel as ChartModel;
                                 Dictionary<string, List<string>> outputResult = ProcessChartModel(chartModel);
-                                dataItems += outputResult.Keys.First();
+                                dataItems += outputResult != null ? outputResult.Keys.First() : string.Empty;
                             }
                             else if (childItemModel is GaugeModel)
                             {
@@ -1149,9 +1149,10 @@ namespace BoldReports.Writer
 
             if (gaugePanel!=null && gaugePanel.RadialGauges != null)
             {
+                int panelIndex = 0;
                 foreach (RadialGauge panel in gaugePanel.RadialGauges)
                 {
-                    foreach (GaugePropertiesExpVal gaugeProp in gaugeModel.GaugePanelProperties.RadialGauges)
+                    GaugePropertiesExpVal gaugeProp = gaugeModel.GaugePanelProperties.RadialGauges[panelIndex++];
                     {
                         for (int i = 0; i < gaugeProp.GaugeScales.Count; i++)
                         {
@@ -1216,9 +1217,10 @@ namespace BoldReports.Writer
 
             if (gaugePanel != null && gaugePanel.LinearGauges != null)
             {
+                int panelIndex = 0;
                 foreach (LinearGauge panel in gaugePanel.LinearGauges)
                 {
-                    foreach (GaugePropertiesExpVal gaugeProp in gaugeModel.GaugePanelProperties.LinearGauges)
+                    GaugePropertiesExpVal gaugeProp = gaugeModel.GaugePanelProperties.LinearGauges[panelIndex++];
                     {
                         for (int i = 0; i < gaugeProp.GaugeScales.Count; i++)
                         {
@@ -1326,13 +1328,13 @@ namespace BoldReports.Writer
         void WriteGaugeModel(GaugeModel gaugeModel,ref string nameLine)
         {
             GaugePanel gauge = gaugeModel.ReportItem as GaugePanel;
-            if (gauge.LinearGauges.Count > 0 && gauge.LinearGauges != null)
+            if (gauge.LinearGauges != null && gauge.LinearGauges.Count > 0)
             {
                 Dictionary<List<string>, string> outputResult = this.ProcessLinearGauges(gaugeModel, gauge);
                 nameLine += outputResult.Values.First();
                 return;
             }
-            if (gauge.RadialGauges.Count > 0 && gauge.RadialGauges != null)
+            if (gauge.RadialGauges != null && gauge.RadialGauges.Count > 0)
             {
                 Dictionary<List<string>, string> outputResult = this.ProcessRadialGauges(gaugeModel, gauge);
                 nameLine += outputResult.Values.First();
@@ -1348,7 +1350,7 @@ namespace BoldReports.Writer
                 string valueStringLine = valueLine;
                 ChartModel chartModel = reportModel as ChartModel;
                 Dictionary<string, List<string>> outputResult = ProcessChartModel(chartModel);
-                foreach (string pointValue in outputResult.Values.First())
+                foreach (string pointValue in outputResult != null ? outputResult.Values.First() : new List<string>())
                 {
                     addingValues.Add(valueStringLine + pointValue.TrimEnd(','));
                 }
@@ -1417,7 +1419,7 @@ namespace BoldReports.Writer
                 {
                     chartItemPos = (dataItem.Value is ChartModel) ? dataItemObjects.Keys.ToList().IndexOf(dataItem.Key) : -1;
                     ValueStringLines = ProcessNestedReportItems(dataItem.Value, data, ValueStringLines);
-                    data = ValueStringLines != null ? ValueStringLines.Keys.First() : string.Empty;
+                    data = ValueStringLines != null ? ValueStringLines.Keys.Last() : string.Empty;
                 }
                 else if (dataItem.Value is RectangleModel)
                 {
@@ -1428,10 +1430,11 @@ namespace BoldReports.Writer
                         {
                             ReportUtil.ValidateReportCancellationRequested(ReportModel);//Bug 987280:Need to validate the report cancellation
 
-                            ValueStringLines = ProcessNestedReportItems(childItemModel, data, ValueStringLines);
-                            data = ValueStringLines != null ? ValueStringLines.Keys.First() : data;
+                            Dictionary<string, List<string>> nestedLines = ProcessNestedReportItems(childItemModel, data, ValueStringLines);
+                            ValueStringLines = nestedLines ?? ValueStringLines;
+                            data = nestedLines != null ? ValueStringLines.Keys.Last() : data;
                             if(data.EndsWith(qualifier))
-                            data =  data.Substring(0, data.LastIndexOf(qualifier)).Substring(0, data.LastIndexOf(fieldDelimiter));
+                            data = data.LastIndexOf(fieldDelimiter) >= 0 ? data.Substring(0, data.LastIndexOf(qualifier)).Substring(0, data.LastIndexOf(fieldDelimiter)) : string.Empty;
                         }
                     }
                 }
@@ -1477,7 +1480,7 @@ namespace BoldReports.Writer
                                         writingValue += textRun.RunText?.ToString();
                                 }
                             }
-                            writingValue = (para != ParagraphList.Count - 1) ? writingValue + "\n" : writingValue;
+                            writingValue = (para != ParagraphList.Count - 1 && !suppressLineBreaks) ? writingValue + "\n" : writingValue;
                         }
                     }
                 }
