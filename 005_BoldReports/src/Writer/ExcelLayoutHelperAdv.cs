@@ -194,7 +194,7 @@ namespace BoldReports.Writer
                     foreach (var cell in item.ItemModels)
                     {
                         var collItems = item.ItemModels.Where(element => element.Left >= cell.TotalWidth - 5 && element.Left <= cell.TotalWidth + 5);
-                        if (collItems.Count() >= 0)
+                        if (collItems.Count() > 0)
                         {
                             var remainingItems = item.ItemModels.Where(element => element.Left >= cell.TotalWidth - 5);
                             foreach (var rem in remainingItems)
