@@ -306,6 +306,7 @@ namespace BoldReports.Writer
 
             colorValues = new Dictionary<string, Color>();
             fontValues = new Dictionary<string, IFont>();
+            NavigationInfos = new Dictionary<string, List<ExcelBookmarkInfo>>();
             _viewMode = (this.ExportLayout == ExportLayout.Print) ? ReportItemViewMode.Print : ReportItemViewMode.Flow;
 
             PageModelFactory factory = new PageModelFactory(reportModel);
@@ -874,6 +875,8 @@ namespace BoldReports.Writer
                             case ModelType.GaugeModel: this.ProcessGaugeModel(cellModel, isTablixCell); break;
                             case ModelType.ChartModel: this.ProcessChartModel(cellModel, isTablixCell); break;
                             case ModelType.MapModel: this.ProcessMapModel(cellModel); break;
+                            case ModelType.RectangleModel:
+                            case ModelType.SubReportModel: if (isTablixCell) this.ProcessRectangleModel(cellModel); break;
                         }
                     }
                     catch (Exception exe)
@@ -1670,7 +1673,7 @@ namespace BoldReports.Writer
                 string BackGroundColor = null;
                 if (gaugeModel.ReportItem.Style.BackgroundColor == null)
                 {
-                    if (gaugeModel.ContainerModel.ModelType == ModelType.RectangleModel
+                    if (gaugeModel.ContainerModel != null && gaugeModel.ContainerModel.ModelType == ModelType.RectangleModel
                         && gaugeModel.ReportItem.Style.BackgroundColor == "Transparent")
                     {
                         BackGroundColor = gaugeModel.ContainerModel.ReportItem.Style.BackgroundColor;
@@ -1789,7 +1792,7 @@ namespace BoldReports.Writer
         private void ProcessMapModel(ExcelLayoutCellModel cellValue)
         {
             IReportItemModeler model = cellValue.ReportItemModel;
-            int firstRow = cellValue.RowIndex;
+            int firstRow = cellValue.IsTablixCell ? cellValue.RowIndex : cellValue.RowIndex + TopRowIndex;
             int lastRow = 0;
             if (cellValue.RowSpan < 0)
             {
@@ -2206,7 +2209,7 @@ namespace BoldReports.Writer
 
             if ((!string.IsNullOrEmpty(textLocale)) && (textLocale != "en-US"))
             {
-                return runFormat = "[$-" + new CultureInfo(textLocale).LCID.ToString("X4") + "]" + runFormat;
+                return runFormat = "[$-" + cultureInfo.LCID.ToString("X4") + "]" + runFormat;
             }
 
             if (locale.Name != "en-US")

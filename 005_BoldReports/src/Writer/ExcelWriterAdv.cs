@@ -206,6 +206,7 @@ namespace BoldReports.Writer
             }
             colorValues = new Dictionary<string, Color>();
             fontValues = new Dictionary<string, IFont>();
+            NavigationInfos = new Dictionary<string, List<ExcelBookmarkInfo>>();
             _viewMode = ExportLayout == ExportLayout.Print ? ReportItemViewMode.Print : ReportItemViewMode.Flow;
             PageModelFactory pageModelFactory = new PageModelFactory(reportModel);
             reportModel.PageModelFactory = pageModelFactory;
@@ -786,6 +787,11 @@ namespace BoldReports.Writer
                                 break;
                             case ModelType.MapModel:
                                 ProcessMapModel(cellModel);
+                                break;
+                            case ModelType.RectangleModel:
+                            case ModelType.SubReportModel:
+                                if (isTablixCell)
+                                    ProcessRectangleModel(cellModel);
                                 break;
                         }
                     }
@@ -1531,7 +1537,7 @@ namespace BoldReports.Writer
                 string backgroundColor = null;
                 if (gaugeModel.ReportItem.Style.BackgroundColor == null)
                 {
-                    if (gaugeModel.ContainerModel.ModelType == ModelType.RectangleModel && gaugeModel.ReportItem.Style.BackgroundColor == "Transparent")
+                    if (gaugeModel.ContainerModel != null && gaugeModel.ContainerModel.ModelType == ModelType.RectangleModel && gaugeModel.ReportItem.Style.BackgroundColor == "Transparent")
                     {
                         backgroundColor = BoldReports.Base.Utils.ReportUtil.GetARGBColorString(gaugeModel.ContainerModel.ReportItem.Style.BackgroundColor);
 
@@ -1637,7 +1643,7 @@ namespace BoldReports.Writer
         void ProcessMapModel(ExcelLayoutCellModel cellValue)
         {
             IReportItemModeler model = cellValue.ReportItemModel;
-            int startRowIndex = cellValue.RowIndex;
+            int startRowIndex = cellValue.IsTablixCell ? cellValue.RowIndex : cellValue.RowIndex + TopRowIndex;
             int lastRowIndex = 0;
             if (cellValue.RowSpan < 0)
             {
@@ -1923,7 +1929,7 @@ namespace BoldReports.Writer
                 string backgroundColor = null;
                 if (textModel.ReportItem.Style.BackgroundColor == null)
                 {
-                    if (textModel.ContainerModel.ModelType == ModelType.RectangleModel && textModel.ReportItem.Style.BackgroundColor == "Transparent")
+                    if (textModel.ContainerModel != null && textModel.ContainerModel.ModelType == ModelType.RectangleModel && textModel.ReportItem.Style.BackgroundColor == "Transparent")
                     {
                         backgroundColor = textModel.ContainerModel.ReportItem.Style.BackgroundColor;
                     }
@@ -2048,7 +2054,7 @@ namespace BoldReports.Writer
             }
             if (!string.IsNullOrEmpty(language) && language != "en-US")
             {
-                return runFormat = "[$-" + (new CultureInfo(language)).LCID.ToString("X4") + "]" + runFormat;
+                return runFormat = "[$-" + cultureInfo.LCID.ToString("X4") + "]" + runFormat;
             }
             else
             {
