@@ -330,7 +330,7 @@ namespace BoldReports.Writer
             double pageHeight = pageModelFactory.PageHeight;
             double pageWidth = pageModelFactory.PageWidth;
             double headerOffset = 0d;
-            _pageWidth = pageModelFactory.PageWidth - (pageModelFactory.Margin.Left + pageModelFactory.Margin.Top);
+            _pageWidth = pageModelFactory.PageWidth - (pageModelFactory.Margin.Left + pageModelFactory.Margin.Right);
             if (reportModel.Page.PageHeader != null)
             {
                 headerOffset += pageModelFactory.HeaderHeight;
@@ -375,7 +375,7 @@ namespace BoldReports.Writer
                         _backColorname = null;
                         _border = null;
 
-                        float height = (float)(pageModelFactory.PageHeight - pageModelFactory.Margin.Left - pageModelFactory.Margin.Top);
+                        float height = (float)(pageModelFactory.PageHeight - pageModelFactory.Margin.Bottom - pageModelFactory.Margin.Top);
 
                         if (reportModel.ReportBehaviour.BackgroudColor != null)
                         {
@@ -1156,7 +1156,7 @@ namespace BoldReports.Writer
                         if (hasLeft)
                         {
                             this.ApplyCellBorder(table.BorderExpVal.LeftBorder, table.BorderExpVal.Default, cellRow.Cells[0].CellBorders.BorderLeft);
-                            if (table.BorderExpVal.LeftBorder != null && string.IsNullOrEmpty(table.BorderExpVal.LeftBorder.BorderBrush))
+                            if (table.BorderExpVal.LeftBorder != null && table.BorderExpVal.Default != null && string.IsNullOrEmpty(table.BorderExpVal.LeftBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(table.BorderExpVal.Default.BorderBrush, cellRow.Cells[0].CellBorders.BorderLeft.Fill.SolidFill);
                             }
@@ -1166,7 +1166,7 @@ namespace BoldReports.Writer
                         {
                             this.ApplyCellBorder(table.BorderExpVal.RightBorder, table.BorderExpVal.Default, cellRow.Cells[cellRow.Cells.Count - 1].CellBorders.BorderRight);
 
-                            if (table.BorderExpVal.RightBorder != null && string.IsNullOrEmpty(table.BorderExpVal.RightBorder.BorderBrush))
+                            if (table.BorderExpVal.RightBorder != null && table.BorderExpVal.Default != null && string.IsNullOrEmpty(table.BorderExpVal.RightBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(table.BorderExpVal.Default.BorderBrush, cellRow.Cells[cellRow.Cells.Count - 1].CellBorders.BorderRight.Fill.SolidFill);
                             }
@@ -1183,7 +1183,7 @@ namespace BoldReports.Writer
                         foreach (ICell cell in currentTable.Rows[0].Cells)
                         {
                             this.ApplyCellBorder(table.BorderExpVal.TopBorder, table.BorderExpVal.Default, cell.CellBorders.BorderTop);
-                            if (table.BorderExpVal.TopBorder != null && string.IsNullOrEmpty(table.BorderExpVal.TopBorder.BorderBrush))
+                            if (table.BorderExpVal.TopBorder != null && table.BorderExpVal.Default != null && string.IsNullOrEmpty(table.BorderExpVal.TopBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(table.BorderExpVal.Default.BorderBrush, cell.CellBorders.BorderTop.Fill.SolidFill);
                             }
@@ -1195,7 +1195,7 @@ namespace BoldReports.Writer
                         foreach (ICell cell in currentTable.Rows[currentTable.Rows.Count - 1].Cells)
                         {
                             this.ApplyCellBorder(table.BorderExpVal.BottomBorder, table.BorderExpVal.Default, cell.CellBorders.BorderBottom);
-                            if (table.BorderExpVal.BottomBorder != null && string.IsNullOrEmpty(table.BorderExpVal.BottomBorder.BorderBrush))
+                            if (table.BorderExpVal.BottomBorder != null && table.BorderExpVal.Default != null && string.IsNullOrEmpty(table.BorderExpVal.BottomBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(table.BorderExpVal.Default.BorderBrush, cell.CellBorders.BorderBottom.Fill.SolidFill);
                             }
@@ -2108,7 +2108,7 @@ namespace BoldReports.Writer
         {
             if (textRun.Contains("Globals.TotalPages"))
             {
-                textRun = textRun.Replace("Globals.TotalPages", (_currentPageNumber + 1).ToString());
+                textRun = textRun.Replace("Globals.TotalPages", _pageModelFactory.GetOverallTotalPages(ReportItemViewMode.Print).ToString());
             }
 
             if (textRun.Contains("Globals.ExecutionTime"))
@@ -2432,8 +2432,10 @@ namespace BoldReports.Writer
             MemoryStream imageStream = new MemoryStream();
             if (ReportUtil.IsOSWindows())
             {
-                System.Drawing.Image image = System.Drawing.Image.FromStream(stream);
-                image.Save(imageStream, ImageFormat.Png);
+                using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                {
+                    image.Save(imageStream, ImageFormat.Png);
+                }
             }
 
             return imageStream.ToArray();

@@ -329,7 +329,7 @@ namespace BoldReports.Writer
             int removedPDFBlankPageCount = 0;
             IsPPTExport = true;
             double offset = 0;
-            _pageWidth = pageModelFactory.PageWidth - (pageModelFactory.Margin.Left + pageModelFactory.Margin.Top); ;
+            _pageWidth = pageModelFactory.PageWidth - (pageModelFactory.Margin.Left + pageModelFactory.Margin.Right); ;
 
             if (PPTOptions != null && PPTOptions.ExcludePPTBlankPage)
             {
@@ -391,7 +391,7 @@ namespace BoldReports.Writer
                         _backgroundImage = null;
                         _backColorname = null;
                         _border = null;
-                        float pageHeight = (float)(pageModelFactory.PageHeight - pageModelFactory.Margin.Left - pageModelFactory.Margin.Top);
+                        float pageHeight = (float)(pageModelFactory.PageHeight - pageModelFactory.Margin.Bottom - pageModelFactory.Margin.Top);
                         if (reportModel.ReportBehaviour.BackgroudColor != null)
                         {
                             _backColorname = reportModel.ReportBehaviour.BackgroudColor;
@@ -1205,7 +1205,7 @@ namespace BoldReports.Writer
                     }
                 }
             }
-            foreach (int rowIndex in removeRow)
+            foreach (int rowIndex in removeRow.OrderByDescending(r => r))
             {
                 pSTable.Rows.RemoveAt(rowIndex);
             }
@@ -1228,7 +1228,7 @@ namespace BoldReports.Writer
                         {
                             this.ApplyCellBorder(tablixModel.BorderExpVal.LeftBorder, tablixModel.BorderExpVal.Default, row.Cells[0].CellBorders.BorderLeft);
 
-                            if (tablixModel.BorderExpVal.LeftBorder != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.LeftBorder.BorderBrush))
+                            if (tablixModel.BorderExpVal.LeftBorder != null && tablixModel.BorderExpVal.Default != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.LeftBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(tablixModel.BorderExpVal.Default.BorderBrush, row.Cells[0].CellBorders.BorderLeft.Fill.SolidFill);
                             }
@@ -1237,7 +1237,7 @@ namespace BoldReports.Writer
                         if (hasRight)
                         {
                             this.ApplyCellBorder(tablixModel.BorderExpVal.RightBorder, tablixModel.BorderExpVal.Default, row.Cells[row.Cells.Count - 1].CellBorders.BorderRight);
-                            if (tablixModel.BorderExpVal.RightBorder != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.RightBorder.BorderBrush))
+                            if (tablixModel.BorderExpVal.RightBorder != null && tablixModel.BorderExpVal.Default != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.RightBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(tablixModel.BorderExpVal.Default.BorderBrush, row.Cells[row.Cells.Count - 1].CellBorders.BorderRight.Fill.SolidFill);
                             }
@@ -1253,7 +1253,7 @@ namespace BoldReports.Writer
                         {
                             this.ApplyCellBorder(tablixModel.BorderExpVal.TopBorder, tablixModel.BorderExpVal.Default, cell.CellBorders.BorderTop);
 
-                            if (tablixModel.BorderExpVal.TopBorder != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.TopBorder.BorderBrush))
+                            if (tablixModel.BorderExpVal.TopBorder != null && tablixModel.BorderExpVal.Default != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.TopBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(tablixModel.BorderExpVal.Default.BorderBrush, cell.CellBorders.BorderTop.Fill.SolidFill);
                             }
@@ -1265,7 +1265,7 @@ namespace BoldReports.Writer
                         foreach (ICell cell in pSTable.Rows[pSTable.Rows.Count - 1].Cells)
                         {
                             this.ApplyCellBorder(tablixModel.BorderExpVal.BottomBorder, tablixModel.BorderExpVal.Default, cell.CellBorders.BorderBottom);
-                            if (tablixModel.BorderExpVal.BottomBorder != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.BottomBorder.BorderBrush))
+                            if (tablixModel.BorderExpVal.BottomBorder != null && tablixModel.BorderExpVal.Default != null && string.IsNullOrEmpty(tablixModel.BorderExpVal.BottomBorder.BorderBrush))
                             {
                                 this.ApplyFillColor(tablixModel.BorderExpVal.Default.BorderBrush, cell.CellBorders.BorderBottom.Fill.SolidFill);
                             }
@@ -1606,7 +1606,7 @@ namespace BoldReports.Writer
             BoldReports.RDL.Data.Image map = criModel.GetCriImageData(page, true);
             if (map != null || (criModel.HasVisualization && imageStream != null))
             {
-                if (criModel.ImageSizing == "FitProportional")
+                if (criModel.ImageSizing == "FitProportional" && map != null)
                 {
                     height = map.Height.PixelValue;
                     width = map.Width.PixelValue;
@@ -2193,7 +2193,7 @@ namespace BoldReports.Writer
         {
             if (textRun.Contains("Globals.TotalPages"))
             {
-                textRun = textRun.Replace("Globals.TotalPages", (_currentPageNumber + 1).ToString());
+                textRun = textRun.Replace("Globals.TotalPages", _pageModelFactory.GetOverallTotalPages(ReportItemViewMode.Print).ToString());
             }
 
             if (textRun.Contains("Globals.ExecutionTime"))
@@ -2727,7 +2727,10 @@ namespace BoldReports.Writer
             MemoryStream ms = new MemoryStream();
             if (ReportUtil.IsOSWindows())
             {
-                DRD.Image.FromStream(stream).Save(ms, DRD.Imaging.ImageFormat.Png);
+                using (DRD.Image image = DRD.Image.FromStream(stream))
+                {
+                    image.Save(ms, DRD.Imaging.ImageFormat.Png);
+                }
             }
             return ms.ToArray();
         }
