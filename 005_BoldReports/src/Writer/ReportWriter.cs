@@ -207,6 +207,8 @@ namespace BoldReports.Writer
         {
             if (ReportModel.HasReport)
             {
+                ReportModel.SubreportProcessing -= ReportModel_SubreportProcessing;
+                ReportModel.SubreportProcessing += ReportModel_SubreportProcessing;
                 ReportModel.SetRenderFormat(format.ToString());
                 SetExportCustomProperties(format);
                 byte[] exportArray;
@@ -551,7 +553,7 @@ namespace BoldReports.Writer
             {
                 foreach (CustomPropertyExpVal cpro in ReportModel.ReportBehaviour.CustomPropertiesExpVal)
                 {
-                    if (!string.IsNullOrEmpty(cpro.Name) || !string.IsNullOrEmpty(cpro.Value))
+                    if (!string.IsNullOrEmpty(cpro.Name) && !string.IsNullOrEmpty(cpro.Value))
                     {
                         string name = cpro.Name.ToUpper();
                         if (format == WriterFormat.Excel)
