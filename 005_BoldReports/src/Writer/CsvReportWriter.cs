@@ -1103,7 +1103,7 @@ namespace BoldReports.Writer
 
         bool HasChildGroup(ChartGroupInfo chartGroup)
         {
-            if (chartGroup.Type != ChartGroupTypes.Static)
+            if (chartGroup.Type != ChartGroupTypes.Static && chartGroup.Groups != null && chartGroup.Groups.Count > 0)
             {
                 return true;
             }
@@ -1308,7 +1308,7 @@ namespace BoldReports.Writer
                                 {
                                     if (indicatorProp.IndicatorState[index].EndValue.Value.ToString().Equals(indicator.IndicatorStates[j].EndValue.Value, StringComparison.Ordinal))
                                     {
-                                        nameLine = nameLine + indicator.IndicatorStates[i].Name + ",";
+                                        nameLine = nameLine + indicator.IndicatorStates[j].Name + ",";
                                         foreach (IndicatorState indicatorState in indicator.IndicatorStates)
                                         {
                                             nameLine = nameLine + indicatorState.StartValue.Value + "," + indicatorState.EndValue.Value + ",";

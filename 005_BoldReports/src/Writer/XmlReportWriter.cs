@@ -839,7 +839,7 @@ namespace BoldReports.Writer
                     }
                 }
             }
-            if (chartModel.ChartGroup.Groups[0].GroupExpressions != null && seriesGroupNames.Count == 0)
+            if (chartModel.ChartGroup.Groups[0].GroupExpressions != null)
             {
                 this.WriteEndElement();
             }
@@ -855,7 +855,7 @@ namespace BoldReports.Writer
 
         private bool HasChildGroup(ChartGroupInfo chartGroup)
         {
-            if (chartGroup.Type != ChartInfoType.Dynamic)
+            if (chartGroup.Type != ChartInfoType.Dynamic && chartGroup.Groups != null && chartGroup.Groups.Count > 0)
             {
                 return true;
             }
@@ -969,7 +969,7 @@ namespace BoldReports.Writer
                                     if (panelIndicator.IndicatorState[j].EndValue.Value.ToString() == targetIndicator.IndicatorStates[k].EndValue.Value)
                                     {
                                         this.WriteStartElement("StateIndicator" + IndicatorCount);
-                                        Indicator_Name = $"{targetIndicator.IndicatorStates[i].Name}" ?? "";
+                                        Indicator_Name = $"{targetIndicator.IndicatorStates[k].Name}" ?? "";
                                         this.WriteAttributeString("StateName", Indicator_Name);
                                         this.WriteStartElement("IndicatorState_Collection");
                                         indicatorState_Index = 0;
