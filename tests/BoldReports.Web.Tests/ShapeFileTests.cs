@@ -36,6 +36,26 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void TwoRingPolygonKeepsTheBoundsOfBothRings()
+        {
+            object[] rings =
+            {
+                new object[] { new object[] { 5, 0 }, new object[] { 0, 0 }, new object[] { 0, 5 }, new object[] { 5, 5 }, new object[] { 5, 0 } },
+                new object[] { new object[] { 10, 10 }, new object[] { 20, 10 }, new object[] { 20, 20 }, new object[] { 10, 20 }, new object[] { 10, 10 } }
+            };
+            string vectorData;
+            using (ShapeDataConverter converter = new ShapeDataConverter())
+                vectorData = converter.GetVectorData(rings, "Polygon", 0);
+
+            using (ShapeDataConverter converter = new ShapeDataConverter() { ShapeData = "VectorData" })
+            {
+                converter.ShapeValues = new[] { new Dictionary<string, object> { { "VectorData", Convert.FromBase64String(vectorData) }, { "Name", "Two" } } };
+                JObject json = JObject.FromObject(converter.GetShapeJsonData());
+                Assert.Equal("[0.0,0.0,20.0,20.0]", json["features"][0]["bbox"].ToString(Newtonsoft.Json.Formatting.None));
+            }
+        }
+
+        [Fact]
         public void DesignerTurnsTheShapeFileIntoVectorDataAndBack()
         {
             ReportConfig.DefaultSettings = ReportConfig.DefaultSettings ?? new ReportSettings();
