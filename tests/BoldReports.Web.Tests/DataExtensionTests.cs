@@ -66,6 +66,14 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void OdbcBindsAParameterWhoseNameHasAnUnderscore()
+        {
+            string rows = new DataProvider(new DesignHelperSettings(), Source("ODBC", OdbcConnection), "SELECT region, year, amount FROM orders WHERE region = @Order_Region", string.Empty, new List<Parameter> { new Parameter { Name = "@Order_Region", Value = "East" } }).GetTableData().Item1;
+            Assert.Contains("99.25", rows);
+            Assert.DoesNotContain("West", rows);
+        }
+
+        [Fact]
         public void OdbcListsTheDriversAndDataSources()
         {
             Environment.SetEnvironmentVariable("ODBCINI", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "odbc.ini"));
