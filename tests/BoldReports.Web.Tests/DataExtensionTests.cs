@@ -118,6 +118,19 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void SqlQueryBuilderKeepsANestedExpressionTogether()
+        {
+            var orders = new List<TableInfo> { new TableInfo { Name = "dbo", SchemaTypes = SchemaTypes.DataBase }, new TableInfo { Name = "Orders", SchemaTypes = SchemaTypes.Table } };
+            var design = new QueryBuilderDesignInfo
+            {
+                Tables = new List<Table> { new Table { Name = "Orders", TableInfo = orders, Columns = new List<Field> { new Field { Name = "Amount", IsSelected = true } } } },
+                Expressions = new List<Expression> { new Expression { Name = "Gross", QueryExp = "[Amount] + 5" }, new Expression { Name = "Doubled", QueryExp = "[Gross] * 2" } }
+            };
+            var provider = new DataProvider(new DesignHelperSettings(), Source("SQL", "Data Source=localhost"), string.Empty, string.Empty, null, design);
+            Assert.Contains("([dbo].[Orders].[Amount] + 5) * 2 AS [Doubled]", provider.GetCommandText());
+        }
+
+        [Fact]
         public void RegisteredExtensionIsFoundByItsName()
         {
             ReportConfig.DefaultSettings = ReportConfig.DefaultSettings ?? new ReportSettings();
