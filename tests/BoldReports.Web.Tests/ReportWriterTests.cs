@@ -75,6 +75,22 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void SavesCsvOfATableInARectangleAfterATextBox()
+        {
+            XDocument report = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "HeaderFooterSales.rdlc"));
+            XNamespace ns = report.Root.Name.Namespace;
+            XElement table = report.Descendants(ns + "Tablix").Single();
+            table.ReplaceWith(new XElement(ns + "Rectangle", new XAttribute("Name", "Box"), new XElement(ns + "ReportItems", table),
+                new XElement(ns + "Top", "0.3in"), new XElement(ns + "Left", "0in"), new XElement(ns + "Height", "0.25in"), new XElement(ns + "Width", "2.5in")));
+            ReportDataSourceCollection data = new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = new List<Sale> { new Sale { Product = "Apple", Amount = 20m } } } };
+            using (MemoryStream stream = new MemoryStream())
+            {
+                new ReportWriter(new MemoryStream(Encoding.UTF8.GetBytes(report.ToString())), data).Save(stream, WriterFormat.CSV);
+                Assert.Contains("Apple", Encoding.UTF8.GetString(stream.ToArray()));
+            }
+        }
+
+        [Fact]
         public void SavesXmlInTheShapeOfTheDataElementSettings()
         {
             string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
