@@ -74,6 +74,18 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void AQueryDesignerJoinKeepsItsTablesAndAllItsFields()
+        {
+            string xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Sales2010.rdl")).Replace("</QueryParameters>",
+                "</QueryParameters><QueryDesignerState><Joins><Join LeftTable=\"Orders\" RightTable=\"Regions\" JoinType=\"Inner\"><JoinFields>" +
+                "<JoinField LeftField=\"Region\" RightField=\"Name\" OperatorType=\"=\" /><JoinField LeftField=\"Year\" RightField=\"Year\" OperatorType=\"=\" />" +
+                "</JoinFields></Join></Joins></QueryDesignerState>");
+            Join join = new ReportSerializer().GetReportDefinition(ToStream(xml)).DataSets[0].Query.QueryDesignerState.Joins.Single();
+            Assert.Equal("Regions", join.RightTable);
+            Assert.Equal(new[] { "Region", "Year" }, join.JoinFields.Select(field => field.LeftField));
+        }
+
+        [Fact]
         public void SharedDataSetReadsAndSavesToTheSameDefinition()
         {
             ReportSerializer serializer = new ReportSerializer();
