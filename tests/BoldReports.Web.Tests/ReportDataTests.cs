@@ -110,5 +110,12 @@ namespace BoldReports.Web.Tests
             Assert.All(details, detail => Assert.True(detail.Hidden && detail.IsToggle));
             Assert.True(((TextboxModel)tablix.Data[details[0].StartIndex].CellInfo[1].ItemModel).IsToggle);
         }
+
+        [Fact]
+        public void SortingPlacesZeroBetweenNegativeAndPositiveValues()
+        {
+            Assert.True(((System.Collections.IComparer)new AscendingComparerHelper()).Compare(0, -2) > 0);
+            Assert.True(((System.Collections.IComparer)new DescendingComparerHelper()).Compare(0, -2) < 0);
+        }
     }
 }
