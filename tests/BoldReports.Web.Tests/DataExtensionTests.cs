@@ -13,7 +13,7 @@ using SecurityType = BoldReports.RDL.DOM.SecurityType;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L6: the data extensions as the designer's data actions reach them (DataProvider looks the
+    /// The data extensions as the designer's data actions reach them (DataProvider looks the
     /// extension up by the data source's provider name): ODBC against the PostgreSQL that .ci/run starts
     /// (BOLDREPORTS_TEST_ODBC names it), SQL CE on its SQLite stand-in, SQL Server's query builder, and
     /// an extension that the application registers in ReportConfig.DefaultSettings.Extensions.

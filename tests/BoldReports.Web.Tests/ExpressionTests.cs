@@ -6,7 +6,7 @@ using ReportParameter = BoldReports.Web.ReportParameter;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 6 (job L4): the expression engine of a report evaluates fields, parameters, globals, the user, variables,
+    /// The expression engine of a report evaluates fields, parameters, globals, the user, variables,
     /// aggregates, lookups, the built-in functions and the report's Code block over Cities.rdlc and the caller's data.
     /// </summary>
     public class ExpressionTests

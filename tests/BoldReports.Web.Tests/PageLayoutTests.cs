@@ -11,7 +11,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 10: PageModelFactory lays a report out on pages. PagedSales.rdlc holds a table grouped by region with a
+    /// PageModelFactory lays a report out on pages. PagedSales.rdlc holds a table grouped by region with a
     /// page break between the groups, a header row repeated on each new page and a footer "Page N of M"; each
     /// region goes on a page of its own, under the header, in the print and in the flow layout; the footer is left off
     /// the first page.

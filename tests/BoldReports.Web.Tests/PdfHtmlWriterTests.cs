@@ -11,7 +11,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 13 (job L5, PDF and HTML): ReportWriter saves PdfHtmlSales.rdlc, a title that links to a web page, a table
+    /// PDF and HTML: ReportWriter saves PdfHtmlSales.rdlc, a title that links to a web page, a table
     /// grouped by region with a page break between the regions (East on page 1, West on page 2), a chart under it, the
     /// document-map entries "Sales table" and "Sales chart" and a page footer "Page N of M", as PDF and as HTML. Poppler's
     /// pdftotext reads the values of each PDF page and pdftohtml the outline and the link; the HTML holds the same values.

@@ -13,7 +13,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 8 (job L8): a report evaluates into item models and ReportHelper.GetReportData returns their data as JSON.
+    /// A report evaluates into item models and ReportHelper.GetReportData returns their data as JSON.
     /// SalesByCity.rdlc holds a title text box (a parameter), a total text box (a dataset aggregate) and a table grouped
     /// by country and city, with a subtotal per city and per country, a grand total, detail rows toggled by the city
     /// and an interactive sort on the amount; the table leaves out amounts under 5.

@@ -16,7 +16,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L2: the designer's service as a host (004's DesignerController) drives it: ProcessDesigner with the
+    /// The designer's service as a host (004's DesignerController) drives it: ProcessDesigner with the
     /// requests the designer sends, an uploaded file, and GetImage. The host keeps the designer's items the
     /// way 004's CacheHelper does, a folder per designer token; the data actions reach the PostgreSQL that
     /// .ci/run starts (BOLDREPORTS_TEST_ODBC names it) through ODBC.

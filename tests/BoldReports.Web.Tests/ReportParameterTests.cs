@@ -10,7 +10,7 @@ using ReportParameter = BoldReports.Web.ReportParameter;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 6 (job L7): ParameterHelper loads a report and gets and sets its parameters, whose available and default
+    /// ParameterHelper loads a report and gets and sets its parameters, whose available and default
     /// values come from datasets. In Cities.rdlc the caller supplies the data: Region takes its values from Regions and
     /// its default from DefaultRegion (a dataset filter), City from Cities, which a filter on Region restricts and whose
     /// labels a calculated field makes with a Code function. Orders.rdl reads the same kind of cascade through ODBC from

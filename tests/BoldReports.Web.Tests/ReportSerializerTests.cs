@@ -10,7 +10,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L3: ReportSerializer reads RDL 2008, 2010 and 2016 reports, shared datasets and shared data
+    /// ReportSerializer reads RDL 2008, 2010 and 2016 reports, shared datasets and shared data
     /// sources, and what it saves reads back to the same definition (saving that again gives the same XML).
     /// </summary>
     public class ReportSerializerTests

@@ -15,12 +15,12 @@ using Wordprocessing = DocumentFormat.OpenXml.Wordprocessing;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 11 (job L5, CSV and XML): ReportWriter loads ExportSales.rdlc, a table grouped by region, with the
+    /// CSV and XML: ReportWriter loads ExportSales.rdlc, a table grouped by region, with the
     /// caller's data and saves it as CSV and as XML, to a stream and to a file. The CSV takes its delimiters, header
     /// and formatted or raw values from CsvOptions; the XML takes its element names, attributes and left-out items
     /// from the DataElementName (a group's name where it has none), DataElementStyle and DataElementOutput settings
     /// of the report. Excel (and the CSV that ExcelWriterAdv serves), Word and PowerPoint files read back through
-    /// DocumentFormat.OpenXml. Issue 26: HeaderFooterSales.rdlc (loaded from its path) has a page header and footer and
+    /// DocumentFormat.OpenXml. HeaderFooterSales.rdlc (loaded from its path) has a page header and footer and
     /// text boxes outside the table without a Style; Word writes the header and footer, PowerPoint the text of each.
     /// </summary>
     public class ReportWriterTests

@@ -57,7 +57,7 @@ namespace BoldReports.Web.Tests
     }
 
     /// <summary>
-    /// Job A1: the SSAS data extension (003), registered in ReportConfig.DefaultSettings.Extensions as the report
+    /// The SSAS data extension (003), registered in ReportConfig.DefaultSettings.Extensions as the report
     /// service registers it, reached as the designer's data actions reach it (DataProvider looks it up by the data
     /// source's provider name) against the SSAS stand-in.
     /// </summary>

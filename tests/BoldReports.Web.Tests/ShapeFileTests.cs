@@ -10,7 +10,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L10: the shape file 004 ships (ShapeData/regions.shp and .dbf: the squares West (0,0)-(10,10) and
+    /// The shape file 004 ships (ShapeData/regions.shp and .dbf: the squares West (0,0)-(10,10) and
     /// East (10,0)-(20,10), the rectangle North (0,10)-(20,20)) read through Util/Shape, and the designer's
     /// conversion of it to vector data and back.
     /// </summary>

@@ -14,7 +14,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L9 (SSRS): server reports through SqlReportingServer and its SOAP proxies, against the SSRS stand-in
+    /// SSRS: server reports through SqlReportingServer and its SOAP proxies, against the SSRS stand-in
     /// (stubs/ReportingServicesSoap) on 127.0.0.1 over a folder holding Data/ServerSales.rdl as /Sales/ServerSales
     /// and the shared data source /Data Sources/Sales (SQL CE, Data/Sales.sdf). One stand-in answers the 2005, 2006
     /// and 2010 endpoints, the other only 2010, where the 2005 calls fail and the 2010 ones take over.

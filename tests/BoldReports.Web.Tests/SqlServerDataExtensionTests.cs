@@ -11,7 +11,7 @@ using SecurityType = BoldReports.RDL.DOM.SecurityType;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Job L6 for SQL Server: SqlDataExtension as the designer's data actions reach it by the provider name "SQL",
+    /// SQL Server: SqlDataExtension as the designer's data actions reach it by the provider name "SQL",
     /// against the SQL Server stand-in (stubs/SqlServer) that .ci/run starts and names in BOLDREPORTS_TEST_SQLSERVER.
     /// </summary>
     public class SqlServerDataExtensionTests

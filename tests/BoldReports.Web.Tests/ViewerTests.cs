@@ -14,7 +14,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 14: ReportHelper answers the viewer's requests as a client sends them (no web server: the reports are kept
+    /// ReportHelper answers the viewer's requests as a client sends them (no web server: the reports are kept
     /// in MemoryCache). ViewerSales.rdlc shows a logo and a page of sales per region whose products a click on the region
     /// hides, sorts by Amount, leaves out amounts under its parameter, and ends with a summary that has a bookmark
     /// and a document map label. ViewerChart.rdlc holds a chart, drawn for exports by the "External" browser stand-in.

@@ -11,7 +11,7 @@ using Xunit;
 namespace BoldReports.Web.Tests
 {
     /// <summary>
-    /// Issue 9: Visualizations.rdlc holds a column chart grouped by year (category) and product (series), a gauge panel
+    /// Visualizations.rdlc holds a column chart grouped by year (category) and product (series), a gauge panel
     /// with a radial and a linear gauge, a map whose polygon layer is bound to the rows grouped by region, and a custom
     /// report item. GetReportData evaluates them through ReportModel and returns each item's data.
     /// </summary>
