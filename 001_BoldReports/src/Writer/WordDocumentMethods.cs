@@ -279,7 +279,7 @@ namespace BoldReports.Writer
 		/// <summary>
 		/// Gets or sets the page model factory
 		/// </summary>
-		internal PageModelFactory PageModelFactoty { get; set; }
+		internal PageModelFactory PageModelFactory { get; set; }
 
 		/// <summary>
 		/// Gets or sets report item view mode
@@ -304,20 +304,20 @@ namespace BoldReports.Writer
 			{
 				if (ReportItemViewMode == ReportItemViewMode.Print)
 				{
-					reportModels = PageModelFactoty.PrintLayoutPageDictionary[pageNo].ReportModelCollection;
+					reportModels = PageModelFactory.PrintLayoutPageDictionary[pageNo].ReportModelCollection;
 				}
 				else
 				{
-					reportModels = PageModelFactoty.FlowLayoutDictionary[pageNo].ReportModelCollection;
+					reportModels = PageModelFactory.FlowLayoutDictionary[pageNo].ReportModelCollection;
 				}
 			}
 			else if (updateSection == UpdateSection.Footer)
 			{
-				reportModels = PageModelFactoty.Model.FooterReportItemModels;
+				reportModels = PageModelFactory.Model.FooterReportItemModels;
 			}
 			else if (updateSection == UpdateSection.Header)
 			{
-				reportModels = PageModelFactoty.Model.HeaderReportItemModels;
+				reportModels = PageModelFactory.Model.HeaderReportItemModels;
 			}
 
 			if (reportModels != null)
@@ -568,7 +568,7 @@ namespace BoldReports.Writer
 			}
 			if (updateSection == UpdateSection.Body && !isContainerModel)
 			{
-				rowHeights.Add(PageModelFactoty.BodyBottomGap);
+				rowHeights.Add(PageModelFactory.BodyBottomGap);
 			}
 
 			return rowHeights;
@@ -625,7 +625,7 @@ namespace BoldReports.Writer
 
 			if (updateSection == UpdateSection.Body && !isContainerModel)
 			{
-				double rightValue = ReportUtil.GetRoundValue(this.PageModelFactoty.Model.RoundLayoutMeasures, this.PageModelFactoty.BodyRightGap,0);
+				double rightValue = ReportUtil.GetRoundValue(this.PageModelFactory.Model.RoundLayoutMeasures, this.PageModelFactory.BodyRightGap,0);
 				if (rightValue > 0)
 				{
 					columnWidths.Add(rightValue);

@@ -12,7 +12,7 @@ namespace BoldReports.Writer
     {
         #region Internal Properties
 
-        internal PageModelFactory PageModelFactoty { get; set; }
+        internal PageModelFactory PageModelFactory { get; set; }
         internal ReportItemViewMode ReportItemViewMode { get; set; }
         UpdateSection updateSection { get; set; }
         internal double CurrentTop { get; set; }
@@ -31,14 +31,14 @@ namespace BoldReports.Writer
             if (updateSection == UpdateSection.Body)
             {
                 if (this.ReportItemViewMode == ReportItemViewMode.Print)
-                    models = PageModelFactoty.PrintLayoutPageDictionary[pageNo].ReportModelCollection;
+                    models = PageModelFactory.PrintLayoutPageDictionary[pageNo].ReportModelCollection;
                 else
-                    models = PageModelFactoty.FlowLayoutDictionary[pageNo].ReportModelCollection;
+                    models = PageModelFactory.FlowLayoutDictionary[pageNo].ReportModelCollection;
             }
             else if (updateSection == UpdateSection.Footer)
-                models = PageModelFactoty.Model.FooterReportItemModels;
+                models = PageModelFactory.Model.FooterReportItemModels;
             else if (updateSection == UpdateSection.Header)
-                models = PageModelFactoty.Model.HeaderReportItemModels;
+                models = PageModelFactory.Model.HeaderReportItemModels;
 
             var tablixCellModels = new List<ReportItemCellModel>();
             if (models != null)
@@ -374,7 +374,7 @@ namespace BoldReports.Writer
             }
 
             if (updateSection == UpdateSection.Body && !isContainerModel)
-                rowHeights.Add(this.PageModelFactoty.BodyBottomGap);
+                rowHeights.Add(this.PageModelFactory.BodyBottomGap);
 
             return rowHeights;
         }
@@ -417,7 +417,7 @@ namespace BoldReports.Writer
             }
 
             if (updateSection == UpdateSection.Body && !isContainerModel)
-                columnWidths.Add(this.PageModelFactoty.BodyRightGap);
+                columnWidths.Add(this.PageModelFactory.BodyRightGap);
 
             return columnWidths;
 
@@ -554,7 +554,7 @@ namespace BoldReports.Writer
                 }
             }
             if (updateSection == UpdateSection.Body && !isContainerModel)
-                rowHeight.Add(this.PageModelFactoty.BodyBottomGap);
+                rowHeight.Add(this.PageModelFactory.BodyBottomGap);
             return rowHeight;
         }
 
@@ -674,10 +674,10 @@ namespace BoldReports.Writer
 
         internal void Dispose()
         {
-            if (this.PageModelFactoty != null)
+            if (this.PageModelFactory != null)
             {
-                this.PageModelFactoty.Dispose();
-                this.PageModelFactoty = null;
+                this.PageModelFactory.Dispose();
+                this.PageModelFactory = null;
             }
             if (this.sectionItemModel != null)
             {

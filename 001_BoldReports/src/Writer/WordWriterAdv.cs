@@ -633,14 +633,14 @@ namespace BoldReports.Writer
             _document.ViewSetup.DocumentViewType = DocumentViewType.PrintLayout;
             if (layoutHelper == null)
                 layoutHelper = new WordLayoutHelperAdv();
-            layoutHelper.PageModelFactoty = factory;
+            layoutHelper.PageModelFactory = factory;
             layoutHelper.ReportItemViewMode = this._viewMode;
             layoutHelper.MaxPageHeight = factory.PageHeight - (factory.Margin.Top + factory.Margin.Bottom + factory.HeaderHeight + factory.FooterHeight);
             _pageSection = _document.AddSection();
             _pageSection.PageSetup.FooterDistance = 0;
             _pageSection.PageSetup.HeaderDistance = 0;
-            float lefttopValue=this.PixelToPoint(layoutHelper.PageModelFactoty.HeaderHeight > factory.Margin.Top?layoutHelper.PageModelFactoty.HeaderHeight : factory.Margin.Top);
-            float bottomValue =this.PixelToPoint(layoutHelper.PageModelFactoty.FooterHeight > factory.Margin.Bottom ?layoutHelper.PageModelFactoty.FooterHeight: factory.Margin.Bottom);
+            float lefttopValue=this.PixelToPoint(layoutHelper.PageModelFactory.HeaderHeight > factory.Margin.Top?layoutHelper.PageModelFactory.HeaderHeight : factory.Margin.Top);
+            float bottomValue =this.PixelToPoint(layoutHelper.PageModelFactory.FooterHeight > factory.Margin.Bottom ?layoutHelper.PageModelFactory.FooterHeight: factory.Margin.Bottom);
             float left = this.PixelToPoint(factory.Margin.Left);
             float right = this.PixelToPoint(factory.Margin.Right);
             float height = this.PixelToPoint(factory.PageHeight);
@@ -657,7 +657,7 @@ namespace BoldReports.Writer
                 if (this.WordOptions.ParagraphSpacing.Bottom < 1)
                     this.WordOptions.ParagraphSpacing.Bottom = 1;
             }
-            if (layoutHelper.PageModelFactoty.HeaderHeight > 0)
+            if (layoutHelper.PageModelFactory.HeaderHeight > 0)
             {
                 this._updateSection = UpdateSection.Header;
                 if (reportModel.Report.Page != null && reportModel.Report.Page.PageHeader != null && reportModel.Report.Page.PageHeader.ReportItems.Count != 0)
@@ -670,7 +670,7 @@ namespace BoldReports.Writer
                 }
             }
 
-            if (layoutHelper.PageModelFactoty.FooterHeight > 0)
+            if (layoutHelper.PageModelFactory.FooterHeight > 0)
             {
                 this._updateSection = UpdateSection.Footer;
                 if (reportModel.Report.Page != null && reportModel.Report.Page.PageFooter != null&& reportModel.Report.Page.PageFooter.ReportItems.Count != 0)
@@ -696,7 +696,7 @@ namespace BoldReports.Writer
             _pageSection.PageSetup.PageSize = new SizeF(width, height);
             _pageSection.PageSetup.Margins = new MarginsF(left, lefttopValue, right, bottomValue);
             this._maxPageHeight = height - (lefttopValue + bottomValue + 20);
-            Dictionary<int, ReportPageInfo> pageSectionModel = this._viewMode == ReportItemViewMode.Print ? layoutHelper.PageModelFactoty.PrintLayoutPageDictionary : layoutHelper.PageModelFactoty.FlowLayoutDictionary;
+            Dictionary<int, ReportPageInfo> pageSectionModel = this._viewMode == ReportItemViewMode.Print ? layoutHelper.PageModelFactory.PrintLayoutPageDictionary : layoutHelper.PageModelFactory.FlowLayoutDictionary;
            foreach (var kvp in pageSectionModel)
             {
                 if (kvp.Key + 1 > 1)
@@ -890,7 +890,7 @@ namespace BoldReports.Writer
         private void DrawHeaderFooter(HeaderFooter headerFooter)
         {
             List<SectionItemModel> sectionCellModels = new List<SectionItemModel>();
-            layoutHelper.PageModelFactoty.UpdateHeaderFooterLayout(0, _updateSection == UpdateSection.Header, this._viewMode);
+            layoutHelper.PageModelFactory.UpdateHeaderFooterLayout(0, _updateSection == UpdateSection.Header, this._viewMode);
             sectionCellModels = layoutHelper.GetReportItemCellModels(_updateSection, 0);
             if (sectionCellModels.Count > 0)
             {
