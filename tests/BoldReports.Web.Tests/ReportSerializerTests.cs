@@ -86,6 +86,26 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void ACustomReportItemKeepsItsHierarchiesAndInlineData()
+        {
+            string xml = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Sales2010.rdl"));
+            xml = xml.Insert(xml.IndexOf("<ReportItems>") + "<ReportItems>".Length,
+                "<CustomReportItem Name=\"Custom\"><Type>Sparkline</Type><CustomData><DataSetName>Sales</DataSetName>" +
+                "<DataColumnHierarchy><DataMembers><DataMember><Group Name=\"Years\" /></DataMember></DataMembers></DataColumnHierarchy>" +
+                "<DataRowHierarchy><DataMembers><DataMember /></DataMembers></DataRowHierarchy>" +
+                "<DataRows>\n <DataRow>\n  <DataCell>\n   <DataValue>\n    <Name>X</Name>\n    <Value>=Fields!Year.Value</Value>\n   </DataValue>\n  </DataCell>\n" +
+                "  <DataCell><DataValue><Name>Y</Name><Value>=Sum(Fields!Amount.Value)</Value></DataValue></DataCell>\n </DataRow>\n</DataRows>" +
+                "</CustomData></CustomReportItem>");
+            ReportItems items = new ReportSerializer().GetReportDefinition(ToStream(xml)).ReportSections[0].Body.ReportItems;
+            CustomReportItem item = (CustomReportItem)items[0];
+            Assert.Equal("Years", item.CustomData.DataColumnHierarchy.DataMembers[0].Group.Name);
+            Assert.Single(item.CustomData.DataRowHierarchy.DataMembers);
+            Assert.Equal(new[] { "X", "Y" }, item.CustomData.DataRows.Single().Select(cell => cell.Single().Name));
+            Assert.Equal("=Sum(Fields!Amount.Value)", item.CustomData.DataRows[0][1][0].Value);
+            Assert.IsType<Tablix>(items[1]);
+        }
+
+        [Fact]
         public void SharedDataSetReadsAndSavesToTheSameDefinition()
         {
             ReportSerializer serializer = new ReportSerializer();

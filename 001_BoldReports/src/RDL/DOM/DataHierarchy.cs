@@ -90,6 +90,7 @@ namespace BoldReports.RDL.DOM
             // reading constructor it leaves DataMembers null until a DataMembers child is read.
             while (!serializer.IsEndElement("DataColumnHierarchy"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
                 UpdateBaseProperty(serializer);
             }
@@ -130,6 +131,7 @@ namespace BoldReports.RDL.DOM
             // read.
             while (!serializer.IsEndElement("DataRowHierarchy"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
 
                 UpdateBaseProperty(serializer);

@@ -32,6 +32,7 @@ namespace BoldReports.RDL.DOM
         {
             while (!serializer.IsEndElement("DataRows"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
 
                 // Only DataRow children are added; other elements are not kept.
@@ -77,6 +78,7 @@ namespace BoldReports.RDL.DOM
         {
             while (!serializer.IsEndElement("DataRow"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
                 // Collects DataCell children in document order. A row with no cells gives an empty
                 // list.
@@ -122,6 +124,7 @@ namespace BoldReports.RDL.DOM
         {
             while (!serializer.IsEndElement("DataCell"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
                 // Only DataValue children are added to the cell.
                 if (serializer.IsElement("DataValue"))
@@ -165,6 +168,7 @@ namespace BoldReports.RDL.DOM
         {
             while (!serializer.IsEndElement("DataValue"))
             {
+                serializer.Read();
                 if (serializer.CanIgnore()) continue;
 
                 // When Name or Value occurs more than once, the last one read wins.
