@@ -38,7 +38,7 @@ namespace BoldReports.RDL.ItemModel
                     }
                 }
                 scalePin.PinLabel.LabelStyle = new GaugeStyleExp();
-                if (gaugescale.MinimumPin != null && gaugescale.MinimumPin.PinLabel.Style != null)
+                if (gaugescale.MinimumPin != null && gaugescale.MinimumPin.PinLabel != null && gaugescale.MinimumPin.PinLabel.Style != null)
                 {
                     scalePin.PinLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontSize.size);
                     scalePin.PinLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontStyle);
@@ -66,14 +66,17 @@ namespace BoldReports.RDL.ItemModel
                     scalePin.PinLabel.UseFontPercent = gaugescale.MaximumPin.PinLabel.UseFontPercent;
                     scalePin.PinLabel.Text = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Text);
                     scalePin.PinLabel.RotateLabels = gaugescale.MaximumPin.PinLabel.RotateLabel;
-                    scalePin.PinLabel.TextDecoration = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.TextDecoration);
-                    if (gaugescale.MaximumPin.PinLabel.Style.Color != null)
+                    if (gaugescale.MaximumPin.PinLabel.Style != null)
                     {
-                        scalePin.PinLabel.TextColor = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.Color);
+                        scalePin.PinLabel.TextDecoration = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.TextDecoration);
+                        if (gaugescale.MaximumPin.PinLabel.Style.Color != null)
+                        {
+                            scalePin.PinLabel.TextColor = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.Color);
+                        }
                     }
                 }
                 scalePin.PinLabel.LabelStyle = new GaugeStyleExp();
-                if (gaugescale.MaximumPin.PinLabel.Style != null)
+                if (gaugescale.MaximumPin.PinLabel != null && gaugescale.MaximumPin.PinLabel.Style != null)
                 {
                     scalePin.PinLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontSize.size);
                     scalePin.PinLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontStyle);
