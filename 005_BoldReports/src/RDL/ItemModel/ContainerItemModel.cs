@@ -1059,7 +1059,7 @@ namespace BoldReports.RDL.ItemModel
 
             if (backGroundImgValue.Source == Source.Embedded)
             {
-                this.Model.ValidateEmbeddedImage(ReportItem.Name, backGroundImgValue.Value.ToString(), logEntries: null);
+                this.Model.ValidateEmbeddedImage(ReportItem.Name, backGroundImgValue.Value, logEntries: null);
                 if (backGroundImgValue.Value != null)
                 {
                     // While rendering the nested subreport, the images are duplicated in the resource dictionaryEntries.
