@@ -94,6 +94,21 @@ namespace BoldReports.Web.Tests
             Assert.Equal("49", TotalBadge.EvaluatedTotal);
         }
 
+        [Fact]
+        public void ReportHelperTellsOfTheLoadedReportAndOfTheOneThatFailsToLoad()
+        {
+            bool loaded = false;
+            ReportHelper helper = new ReportHelper { ReportPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Visualizations.rdlc") };
+            helper.ReportLoaded += (sender, e) => loaded = true;
+            helper.LoadReport();
+            Assert.True(loaded);
+
+            string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Missing.rdlc");
+            ReportHelper missing = new ReportHelper { ReportPath = path };
+            Assert.Null(missing.GetReportData());
+            Assert.StartsWith("The underlying report file \"" + path, missing.GetReportErrorDetails());
+        }
+
         private static double?[] Values(JToken values, params string[] names)
         {
             return names.Select(name => values[name].Type == JTokenType.Null ? (double?)null : (double)values[name]).ToArray();

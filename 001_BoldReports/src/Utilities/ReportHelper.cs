@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using BoldReports.RDL.Layout;
 using BoldReports.RDL.ItemModel;
 using BoldReports.RDL.Data;
+using BoldReports.RDL.Internal;
 using Newtonsoft.Json;
 using BoldReports.ServerProcessor;
 using System.Net;
@@ -258,8 +259,10 @@ namespace BoldReports.Utilities
                     }
                 }
             }
-            catch
+            catch (Exception ex)
             {
+                // The error stays on the model, where GetReportErrorDetails reads it.
+                ReportModel.AddExceptionDetails(ex is ReportException ? ((ReportException)ex).ErrorInformation : new ErrorInformation() { Message = ex.Message, Detail = ex.StackTrace });
             }
         }
 
@@ -325,6 +328,8 @@ namespace BoldReports.Utilities
             _isGetDataRequest = !isSchema;
 
             LoadReport();
+            if (!ReportModel.HasReport)
+                return null;
 
             if (_reportParameters.Count > 0)
             {
@@ -381,7 +386,7 @@ namespace BoldReports.Utilities
             {
                 if (ReportModel.ExceptionDetails != null && ReportModel.ExceptionDetails.Count > 0)
                 {
-                    _exceptionDetails = ReportModel.ExceptionDetails.Aggregate(string.Empty, (current, msg) => current + msg + "\n");
+                    _exceptionDetails = ReportModel.ExceptionDetails.Aggregate(string.Empty, (current, msg) => current + msg.Message + "\n");
                 }
                 if (ReportModel.ProcessedData != null && ReportModel.ProcessedData.HasException && ReportModel.ProcessedData.Exception != null && !ReportModel.ProcessedData.Exception.Message.ToLower().Contains("parameter"))
                     _exceptionDetails += ReportModel.ProcessedData.Exception.Message;
@@ -416,6 +421,9 @@ namespace BoldReports.Utilities
                 HasUserId = ReportModel.ExpressionEngine.HasUserId;
                 ReportModel.InitilizeReport();
             }
+            ReportLoadedEventHandler handler = this.ReportLoaded;
+            if (handler != null)
+                handler(this, e);
         }
     }
 }

@@ -2,6 +2,7 @@ namespace BoldReports.Windows.Helper
 {
     using BoldReports.RDL.Data;
     using BoldReports.RDL.DOM;
+    using BoldReports.RDL.Internal;
     using BoldReports.RDL.ServerProcessor;
     using Newtonsoft.Json;
     using System;
@@ -231,7 +232,11 @@ namespace BoldReports.Windows.Helper
                     }
                 }
             }
-            catch { }
+            catch (Exception ex)
+            {
+                // The error stays on the model, where GetReportErrorDetails reads it.
+                ReportModel.AddExceptionDetails(ex is ReportException ? ((ReportException)ex).ErrorInformation : new ErrorInformation() { Message = ex.Message, Detail = ex.StackTrace });
+            }
         }
 
         public bool EnableReportCommonCache(out string errorMsg)
@@ -292,6 +297,10 @@ namespace BoldReports.Windows.Helper
             _isGetSchemaRequest = isSchema;
             _isGetDataRequest = !isSchema;
             this.LoadReport();
+            if (!ReportModel.HasReport)
+            {
+                return null;
+            }
             if (parameters.Count > 0)
             {
                 ReportModel.SetParameters(parameters);
@@ -361,7 +370,7 @@ namespace BoldReports.Windows.Helper
             {
                 if (ReportModel.ExceptionDetails != null && ReportModel.ExceptionDetails.Count > 0)
                 {
-                    errorMessage = ReportModel.ExceptionDetails.Aggregate(string.Empty, (current, msg) => current + msg?.ToString() + "\n");
+                    errorMessage = ReportModel.ExceptionDetails.Aggregate(string.Empty, (current, msg) => current + msg?.Message + "\n");
                 }
                 if (ReportModel.ProcessedData != null && ReportModel.ProcessedData.HasException && ReportModel.ProcessedData.Exception != null)
                 {
@@ -435,6 +444,9 @@ namespace BoldReports.Windows.Helper
                 HasExtendedAttributes = ReportModel.ExpressionEngine.HasExtendedAttributes;
                 ReportModel.InitilizeReport();
             }
+            ReportLoadedEventHandler handler = this.ReportLoaded;
+            if (handler != null)
+                handler(this, e);
         }
     }
 }
