@@ -94,5 +94,16 @@ namespace BoldReports.Web.Tests
             Assert.Null(Act(designer, "designerAction", "SaveServerReport", new { reportInfo, rdlXML = changed })["ExceptionMessage"]);
             Assert.Contains("=\"Sum \"", File.ReadAllText(Path.Combine(this.folder, "Sales", "ServerSales.rdl")));
         }
+
+        [Theory]
+        [InlineData("/Sales/ServerSales")]
+        [InlineData("Sales/ServerSales.rdl")]
+        public void DesignerSavesServerReportsWhereOnlyThe2010EndpointAnswers(string reportPath)
+        {
+            string reportInfo = JsonConvert.SerializeObject(new { reportServerUrl = this.server2010.Url + "ReportServer", reportPath = reportPath.StartsWith("/") ? reportPath : this.server2010.Url + reportPath });
+            string changed = File.ReadAllText(Path.Combine(this.folder, "Sales", "ServerSales.rdl")).Replace("\"Total \"", "\"Sum \"");
+            Assert.Null(Act(new ReportDesignerTests.DesignerController(), "designerAction", "SaveServerReport", new { reportInfo, rdlXML = changed })["ExceptionMessage"]);
+            Assert.Contains("=\"Sum \"", File.ReadAllText(Path.Combine(this.folder, "Sales", "ServerSales.rdl")));
+        }
     }
 }

@@ -64,9 +64,16 @@ namespace BoldReports.Intenal.Server
         {
             IsExecuted = false;
             SetReportingServer();
-            ServiceProxy.SetReportDefinition(ReportPath, reportData);
-            IsExecuted = true;
-            return true;
+            try
+            {
+                ServiceProxy.SetReportDefinition(ReportPath, reportData);
+                IsExecuted = true;
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         public List<CatalogItem> GetCatalogItem(string folderName)

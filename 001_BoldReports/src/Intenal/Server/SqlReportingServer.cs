@@ -432,7 +432,6 @@ namespace BoldReports.Intenal.Server
             }
         }
 
-        [SuppressMessage("Microsoft.Usage", "CA2200:Rethrow to preserve stack details")]
         public override bool SetReportDefinition(byte[] reportData)
         {
             IsExecuted = false;
@@ -444,9 +443,9 @@ namespace BoldReports.Intenal.Server
                 CloseReportingServer();
                 return true;
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                throw ex;
+                return false;
             }
         }
 
