@@ -105,5 +105,14 @@ namespace BoldReports.Web.Tests
             Assert.Null(Act(new ReportDesignerTests.DesignerController(), "designerAction", "SaveServerReport", new { reportInfo, rdlXML = changed })["ExceptionMessage"]);
             Assert.Contains("=\"Sum \"", File.ReadAllText(Path.Combine(this.folder, "Sales", "ServerSales.rdl")));
         }
+
+        [Fact]
+        public void CreatesServerReportsWhereOnlyThe2010EndpointAnswers()
+        {
+            var reportingServer = new BoldReports.Intenal.Server.SqlReportingServer { ReportServerUrl = this.server2010.Url + "ReportServer" };
+            string exception;
+            Assert.True(reportingServer.CreateReport("Copy", "/Sales", File.ReadAllBytes(Path.Combine(this.folder, "Sales", "ServerSales.rdl")), out exception), exception);
+            Assert.True(File.Exists(Path.Combine(this.folder, "Sales", "Copy.rdl")));
+        }
     }
 }

@@ -457,10 +457,17 @@ namespace BoldReports.Intenal.Server
             myProperty.Name = "Description";
             myProperty.Value = reportname;
             var properties = new Microsoft.SqlServer.ReportingServices2005.Property[] { myProperty };
-            ServiceProxy.CreateReport(reportname, folderName, true, reportData, properties);
-            IsExecuted = true;
-            CloseReportingServer();
-            return true;
+            try
+            {
+                ServiceProxy.CreateReport(reportname, folderName, true, reportData, properties);
+                IsExecuted = true;
+                CloseReportingServer();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         public List<CatalogItem> GetCatalogItem(string folderName)
