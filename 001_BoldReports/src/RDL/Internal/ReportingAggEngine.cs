@@ -118,8 +118,8 @@ namespace BoldReports.RDL.Internal
                             {
                                 try
                                 {
-                                    object value = this.Model.GetEvalExpression(field.Expression);
                                     if (field.SummaryInstance == null) field.SummaryInstance = this.Model.ExpressionEngine.GetMiscellaneousField(field).Summary;
+                                    object value = this.Model.GetEvalExpression(field.Expression);
                                     field.SummaryInstance.Combine(value);
                                 }
                                 catch (Exception ex)
