@@ -640,7 +640,7 @@ namespace BoldReports.Base.Utils
             try
             {
                 var rawValue = Encoding.UTF8.GetBytes(value);
-                return MachineKey.Encode(rawValue, MachineKeyProtection.Validation);
+                return MachineKey.Encode(rawValue, MachineKeyProtection.All);
             }
             catch
             {
@@ -656,7 +656,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                var rawValue = MachineKey.Decode(value, MachineKeyProtection.Validation);
+                var rawValue = MachineKey.Decode(value, MachineKeyProtection.All);
                 return Encoding.UTF8.GetString(rawValue);
             }
             catch
