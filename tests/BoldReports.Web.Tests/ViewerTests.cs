@@ -239,5 +239,37 @@ namespace BoldReports.Web.Tests
             Assert.Equal(layer["ShapeColorMappings"].Select(mapping => mapping["value"]), map["MapModelData"].Select(data => data["RangeColorValue"]), JToken.EqualityComparer);
             Assert.Equal("RangeColorValue", (string)layer["ShapeSettings"]["ShapeColorValuePath"]);
         }
+
+        /// <summary>Loads ViewerMap.rdlc with the shape file Source given and answers the polygon layer of its first page.</summary>
+        private JToken MapLayer(string source, string centerPointTemplate = "")
+        {
+            this.report = new MemoryStream(Encoding.UTF8.GetBytes(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ViewerMap.rdlc"))
+                .Replace("SHAPEFILE", source).Replace("<MapShapefile>", centerPointTemplate + "<MapShapefile>")));
+            string token = (string)this.PostJson(new { reportAction = "ReportLoad", reportPath = "ViewerMap" })["reportViewerToken"];
+            JObject page = this.PostJson(new { reportAction = "GetPageModel", reportViewerToken = token, pageIndex = 1 });
+            Assert.Null(page["Exception"]);
+            return page["PageModel"]["BodyItems"].Single(item => item["MapProperties"] != null)["MapProperties"]["MapPolygonLayers"].Single();
+        }
+
+        [Fact]
+        public void AMapReadsAShapeFileNamedByARelativePath()
+        {
+            string folder = "shape data " + Guid.NewGuid();
+            Directory.CreateDirectory(folder);
+            foreach (string extension in new[] { ".shp", ".dbf" })
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions" + extension), Path.Combine(folder, "regions" + extension));
+            }
+
+            try
+            {
+                JToken layer = this.MapLayer(Path.Combine(folder, "regions.shp"));
+                Assert.Equal(new[] { "West", "East", "North" }, layer["MapFields"]["features"].Select(feature => (string)feature["properties"]["Name"]));
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

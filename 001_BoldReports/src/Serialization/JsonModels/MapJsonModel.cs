@@ -661,7 +661,8 @@ namespace BoldReports.Serialization.JsonModels
             {
                 using (ShapeDataConverter converter = new ShapeDataConverter() { CommonProperties = this._mapmodel != null ? this._mapmodel.Model.CommonProperties : null })
                 {
-                    converter.ShapeFileLocation = new System.Uri(polygonLayer.MapSpatialData.MapShapefile.Source, System.UriKind.RelativeOrAbsolute).LocalPath;
+                    System.Uri source = new System.Uri(polygonLayer.MapSpatialData.MapShapefile.Source, System.UriKind.RelativeOrAbsolute);
+                    converter.ShapeFileLocation = source.IsAbsoluteUri ? source.LocalPath : polygonLayer.MapSpatialData.MapShapefile.Source;
                     Dictionary<string, object> polygons = converter.GetShapeJsonData();
                     this._polygonCenterPoints = converter.GetCenterPoints();
                     polygonLayerValue.MapFields = new Dictionary<string, object>(polygons);
