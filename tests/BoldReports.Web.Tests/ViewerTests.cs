@@ -271,5 +271,12 @@ namespace BoldReports.Web.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void AMapCenterPointTemplateWithoutAStyleGivesAMarkerAtEachShapeCenter()
+        {
+            JToken layer = this.MapLayer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ShapeData", "regions.shp"), "<MapMarkerTemplate><Size>6pt</Size></MapMarkerTemplate>");
+            Assert.Equal(new[] { "West 5 5", "East 15 5", "North 10 15" }, layer["MapMarkerData"].Select(marker => marker["Value"] + " " + Math.Round((double)marker["LongitudeValuePath"], 6) + " " + Math.Round((double)marker["LatitudeValuePath"], 6)));
+        }
     }
 }

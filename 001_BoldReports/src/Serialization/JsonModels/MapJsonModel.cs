@@ -815,7 +815,7 @@ namespace BoldReports.Serialization.JsonModels
                             marker.Color = polygonColorRules[datas[i].Value];
                         }
                     }
-                    else
+                    else if (pointTemplate.BackGroundExpVal != null)
                     {
                         marker.Color = pointTemplate.BackGroundExpVal.BackgroundColor;
                     }
