@@ -753,7 +753,7 @@ namespace BoldReports.Serialization.JsonModels
 
                 polygonLayerValue.MapCenterPointRules.MapColorRule = this.GetMapColorRuleExpVal(colorRule);
                 polygonLayerValue.BubbleSettings.ColorValuePath = bubbleColorValuePath;
-                polygonLayerValue.BubbleColorMappings = this.GetColorMapping(colorRule, polygonLayerValData, dataProperty: "RangeColor", mappingItemType: "BubbleColorMappings");
+                polygonLayerValue.BubbleColorMappings = this.GetColorMapping(colorRule, polygonLayerValData, dataProperty: "RangeBubbleColor", mappingItemType: "BubbleColorMappings");
                 if (polygonLayer.MapCenterPointRules.MapMarkerRule != null)
                 {
                     polygonLayerValue.MapCenterPointRules.MapMarkerRule = this.GetMapMarkerRuleExpVal(polygonLayer.MapCenterPointRules.MapMarkerRule);
