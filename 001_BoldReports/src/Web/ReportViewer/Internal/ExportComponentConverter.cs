@@ -438,9 +438,11 @@ namespace BoldReports.Web.ReportViewer.Internal
                                     "fs.write(path,msgStack, 'w');" +
                                     "};" +
                                     "page.open('" + urlPath + "', function() { " +
-                                    "window.setTimeout(function () { " +
+                                    "var waits = 0, timer = window.setInterval(function () { " +
                                     "_base64datas = page.evaluate(function() {" +
                                     "return document.getElementById('imagejsonData').innerHTML;});" +
+                                    "if (!_base64datas && ++waits < 60) return;" +
+                                    "window.clearInterval(timer);" +
                                     "var fs = require('fs');" +
                                     "var filePath ='" + token + "_base64datas.txt';" +
                                     "fs.write(filePath, _base64datas, 'w');" +
