@@ -1154,7 +1154,8 @@ namespace BoldReports.Web.ReportDesigner.Internal.Util
                 MapShapefile jMapFile = mapShapeFile;
                 using (ShapeDataConverter converter = new ShapeDataConverter() { CommonProperties = new CommonProperties() { Logger = designConfig.Logger } })
                 {
-                    converter.ShapeFileLocation = new Uri(jMapFile.Source, UriKind.RelativeOrAbsolute).LocalPath;
+                    Uri source = new Uri(jMapFile.Source, UriKind.RelativeOrAbsolute);
+                    converter.ShapeFileLocation = source.IsAbsoluteUri ? source.LocalPath : jMapFile.Source;
                     var jsonGeoData = converter.GetShapeJsonData();
                     var centerPoint = converter.GetCenterPoints();
                     geoData.Add("GeoJson", jsonGeoData);
