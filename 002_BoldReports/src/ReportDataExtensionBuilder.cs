@@ -31,6 +31,7 @@ namespace BoldReports
             m_ReportDataExtensions = dataExtensions;
             m_model = reportDesigner.ReportDesignerModel;
             ReportDataExtensions = new List<ReportDataExtensionsModule>();
+            m_model.ReportDataExtensions = ReportDataExtensions;
         }
         
         /// <summary>

@@ -8,7 +8,7 @@ using Xunit;
 namespace BoldReports.AspNet.Core.Tests
 {
     /// <summary>
-    /// The serializer's rules: defaults left out, converters, nested objects and lists.
+    /// The serializer's rules: defaults left out, converters, nested objects and lists; what the builders put in the model.
     /// </summary>
     public class SerializerTests
     {
@@ -46,6 +46,15 @@ namespace BoldReports.AspNet.Core.Tests
 
             var dataManager = new DataSourceBuilder(new DataSource { EnableAjaxCache = true }).Headers(headers => headers.Add("Authorization", "token"));
             Assert.Equal("{\"headers\":[{\"Authorization\":\"token\"}]}", Json(dataManager.dataSource));
+        }
+
+        [Fact]
+        public void DesignerExtensionsAddedThroughTheBuildersAreWritten()
+        {
+            var model = new ReportDesignerProperties();
+            new ReportDesignerPropertiesBuilder(new ReportDesigner("designer", model))
+                .ReportDataExtensions(extensions => { extensions.Name("CustomTable").ClassName("CustomTable, Designer"); extensions.Add(); });
+            Assert.Equal("{\"reportDataExtensions\":[{\"name\":\"CustomTable\",\"className\":\"CustomTable, Designer\"}]}", Json(model));
         }
     }
 }
