@@ -31,6 +31,7 @@ namespace BoldReports
             m_ReportItemExtensions = reportItemExtensions;
             m_model = reportDesigner.ReportDesignerModel;
             ReportItemExtensions = new List<ReportItemExtensionsModule>();
+            m_model.ReportItemExtensions = ReportItemExtensions;
         }
 
         /// <summary>

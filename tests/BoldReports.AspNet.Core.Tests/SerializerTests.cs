@@ -53,8 +53,10 @@ namespace BoldReports.AspNet.Core.Tests
         {
             var model = new ReportDesignerProperties();
             new ReportDesignerPropertiesBuilder(new ReportDesigner("designer", model))
-                .ReportDataExtensions(extensions => { extensions.Name("CustomTable").ClassName("CustomTable, Designer"); extensions.Add(); });
-            Assert.Equal("{\"reportDataExtensions\":[{\"name\":\"CustomTable\",\"className\":\"CustomTable, Designer\"}]}", Json(model));
+                .ReportDataExtensions(extensions => { extensions.Name("CustomTable").ClassName("CustomTable, Designer"); extensions.Add(); })
+                .ReportItemExtensions(extensions => { extensions.Name("Slicer").Category("Data"); extensions.Add(); });
+            Assert.Equal("{\"reportItemExtensions\":[{\"name\":\"Slicer\",\"category\":\"Data\"}],"
+                + "\"reportDataExtensions\":[{\"name\":\"CustomTable\",\"className\":\"CustomTable, Designer\"}]}", Json(model));
         }
     }
 }
