@@ -165,7 +165,7 @@ namespace BoldReports.Server.Tests
         }
     }
 
-    /// <summary>A request to the service's designer api on the report server's host.</summary>
+    /// <summary>A request to the service's designer api on the report server's host, with the user's token.</summary>
     internal class ServiceRequest : SimpleWorkerRequest
     {
         private readonly Call call;
@@ -193,12 +193,12 @@ namespace BoldReports.Server.Tests
 
         public override string GetUnknownRequestHeader(string name)
         {
-            return name == "ReportId" ? call.ReportId : null;
+            return name == "ReportId" ? call.ReportId : name == "serviceAuthorizationToken" ? call.Token : null;
         }
 
         public override string[][] GetUnknownRequestHeaders()
         {
-            return call.ReportId == null ? new string[0][] : new[] { new[] { "ReportId", call.ReportId } };
+            return new[] { new[] { "ReportId", call.ReportId }, new[] { "serviceAuthorizationToken", call.Token } }.Where(h => h[1] != null).ToArray();
         }
     }
 }

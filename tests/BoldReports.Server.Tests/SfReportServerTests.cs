@@ -3,14 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
+using BoldReports.Server.Services;
 using BoldReports.ServerProcessor;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace BoldReports.Server.Tests
 {
     /// <summary>
-    /// SfReportServer called as 001's server processor calls a ReportingServer, against the report-server stand-in.
+    /// SfReportServer called as 001's server processor calls a ReportingServer, and as the designer controller hands
+    /// it to that processor, against the report-server stand-in.
     /// </summary>
     public class SfReportServerTests : IClassFixture<ServiceHost>
     {
@@ -107,6 +110,19 @@ namespace BoldReports.Server.Tests
 
             Assert.Equal(new object[] { true, 0, true }, result);
             Assert.True(File.Exists(Path.Combine(host.SitePath, "DesignerCache", "-1", (string)report["Id"], "Product Sales")));
+        }
+
+        [Fact]
+        public void DesignerRequestKeepsItsUsersServerWhileAnotherUserCalls()
+        {
+            // The first user's request has made its controller when a request with a token the server refuses comes.
+            host.Run(new Call(host, host.Token), c => { AppDomain.CurrentDomain.SetData("designer", new DesignerController()); return null; });
+            host.Run(new Call(host, "bearer wrong.token"), c => { new DesignerController(); return null; });
+            string report = (string)host.Run(new Call(host, host.Token), c => JsonConvert.SerializeObject(((DesignerController)AppDomain.CurrentDomain.GetData("designer"))
+                .PostDesignerAction(new Dictionary<string, object> { { "designerAction", "OpenServerReport" }, { "reportInfo", "{\"reportPath\":\"/Sales/Product Sales\"}" } })));
+
+            Assert.DoesNotContain("Sf_Exception", report);
+            Assert.Contains("Northwind", report);
         }
     }
 }

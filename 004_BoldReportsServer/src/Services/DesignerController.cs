@@ -28,7 +28,7 @@ using BoldReports.Server.Services.Draft;
 namespace BoldReports.Server.Services
 {
     [EnableCors("*", "*", "*")]
-    public class DesignerController : ApiController, IReportDesignerController , IReportController,IReportLogger
+    public class DesignerController : ApiController, IReportDesignerController , IReportController,IReportLogger, IReportHelperSettings
     {
         #region Variables
 
@@ -303,6 +303,15 @@ namespace BoldReports.Server.Services
                 LogExtension.LogInfo(message, methodType, "", ServiceUtil.GetServerUriStringFromReportService());
         }
         #region Interface Implementation
+        /// <summary>
+        /// Gives the designer and viewer helpers this request's report server, in place of the one the last request set.
+        /// </summary>
+        /// <param name="helperSettings"></param>
+        public void InitializeSettings(ReportHelperSettings helperSettings)
+        {
+            helperSettings.ReportingServer = this.Server;
+        }
+
         ///<summary>
         ///Process the Save action of Images.
         ///<summary>
