@@ -232,6 +232,7 @@ namespace BoldReports
 
         public ReportDesignerPropertiesBuilder ReportItemExtensions(List<ReportItemExtensionsModule> reportItemExtensions)
         {
+            reportDesigner.ReportDesignerModel.ReportItemExtensions = reportItemExtensions;
             return this;
         }
 
@@ -250,6 +251,7 @@ namespace BoldReports
 
         public ReportDesignerPropertiesBuilder ReportDataExtensions(List<ReportDataExtensionsModule> reportDataExtensions)
         {
+            reportDesigner.ReportDesignerModel.ReportDataExtensions = reportDataExtensions;
             return this;
         }
 

@@ -57,6 +57,12 @@ namespace BoldReports.AspNet.Core.Tests
                 .ReportItemExtensions(extensions => { extensions.Name("Slicer").Category("Data"); extensions.Add(); });
             Assert.Equal("{\"reportItemExtensions\":[{\"name\":\"Slicer\",\"category\":\"Data\"}],"
                 + "\"reportDataExtensions\":[{\"name\":\"CustomTable\",\"className\":\"CustomTable, Designer\"}]}", Json(model));
+
+            var listed = new ReportDesignerProperties();
+            new ReportDesignerPropertiesBuilder(new ReportDesigner("designer", listed))
+                .ReportDataExtensions(new List<Models.ReportDesigner.ReportDataExtensionsModule> { new Models.ReportDesigner.ReportDataExtensionsModule { Name = "CustomTable", ClassName = "CustomTable, Designer" } })
+                .ReportItemExtensions(new List<Models.ReportDesigner.ReportItemExtensionsModule> { new Models.ReportDesigner.ReportItemExtensionsModule { Name = "Slicer", Category = "Data" } });
+            Assert.Equal(Json(model), Json(listed));
         }
     }
 }
