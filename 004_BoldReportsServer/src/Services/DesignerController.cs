@@ -306,7 +306,7 @@ namespace BoldReports.Server.Services
         /// <summary>
         /// Gives the designer and viewer helpers this request's report server, in place of the one the last request set.
         /// </summary>
-        /// <param name="helperSettings"></param>
+        /// <param name="helperSettings">The settings to fill.</param>
         public void InitializeSettings(ReportHelperSettings helperSettings)
         {
             helperSettings.ReportingServer = this.Server;
