@@ -40,7 +40,7 @@ namespace BoldReports.RDL.ItemModel
                 scalePin.PinLabel.LabelStyle = new GaugeStyleExp();
                 if (gaugescale.MinimumPin != null && gaugescale.MinimumPin.PinLabel != null && gaugescale.MinimumPin.PinLabel.Style != null)
                 {
-                    scalePin.PinLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontSize.size);
+                    scalePin.PinLabel.LabelStyle.FontSize = gaugescale.MinimumPin.PinLabel.Style.FontSize != null ? GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontSize.size) : null;
                     scalePin.PinLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontStyle);
                     scalePin.PinLabel.LabelStyle.FontWeight = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontWeight);
                     scalePin.PinLabel.LabelStyle.FontFamily = GetExpressionKey(gaugescale.MinimumPin.PinLabel.Style.FontFamily);
@@ -78,7 +78,7 @@ namespace BoldReports.RDL.ItemModel
                 scalePin.PinLabel.LabelStyle = new GaugeStyleExp();
                 if (gaugescale.MaximumPin.PinLabel != null && gaugescale.MaximumPin.PinLabel.Style != null)
                 {
-                    scalePin.PinLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontSize.size);
+                    scalePin.PinLabel.LabelStyle.FontSize = gaugescale.MaximumPin.PinLabel.Style.FontSize != null ? GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontSize.size) : null;
                     scalePin.PinLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontStyle);
                     scalePin.PinLabel.LabelStyle.FontWeight = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontWeight);
                     scalePin.PinLabel.LabelStyle.FontFamily = GetExpressionKey(gaugescale.MaximumPin.PinLabel.Style.FontFamily);
@@ -145,7 +145,10 @@ namespace BoldReports.RDL.ItemModel
                 gaugeMajorTickMark.TickMarkPlacement = GetExpressionKey(gaugescale.GaugeMajorTickMarks.Placement);
                 gaugeMajorTickMark.TickMarkShape = GetExpressionKey(gaugescale.GaugeMajorTickMarks.Shape);
                 gaugeMajorTickMark.Width = GetExpressionKey(gaugescale.GaugeMajorTickMarks.Width);
-                gaugeMajorTickMark.FillColor = ReportUtil.GetARGBColorString(GetExpressionKey(gaugescale.GaugeMajorTickMarks.Style.BackgroundColor));
+                if (gaugescale.GaugeMajorTickMarks.Style != null)
+                {
+                    gaugeMajorTickMark.FillColor = ReportUtil.GetARGBColorString(GetExpressionKey(gaugescale.GaugeMajorTickMarks.Style.BackgroundColor));
+                }
                 gaugeMajorTickMark.TickMarkStyle = new GaugeStyleExp();
                 if (gaugescale.GaugeMajorTickMarks.Style != null && gaugescale.GaugeMajorTickMarks.Style.Border != null)
                 {
@@ -218,18 +221,18 @@ namespace BoldReports.RDL.ItemModel
             if (gaugescale.ScaleLabels != null)
             {
                 scaleProperties.ScaleLabel.FontAngle = GetExpressionKey(gaugescale.ScaleLabels.FontAngle);
-                scaleProperties.ScaleLabel.FormatString = GetExpressionKey(gaugescale.ScaleLabels.Style.Format);
+                scaleProperties.ScaleLabel.FormatString = gaugescale.ScaleLabels.Style != null ? GetExpressionKey(gaugescale.ScaleLabels.Style.Format) : null;
                 scaleProperties.ScaleLabel.Hidden = GetExpressionKey(gaugescale.ScaleLabels.Hidden);
                 scaleProperties.ScaleLabel.LabelInterval = GetExpressionKey(gaugescale.ScaleLabels.Interval);
                 scaleProperties.ScaleLabel.LabelIntervalOffset = GetExpressionKey(gaugescale.ScaleLabels.IntervalOffset);
                 scaleProperties.ScaleLabel.ScalePlacement = GetExpressionKey(gaugescale.ScaleLabels.Placement);
                 scaleProperties.ScaleLabel.RotateLabels = gaugescale.ScaleLabels.RotateLabels;
                 scaleProperties.ScaleLabel.ShowEndLabels = gaugescale.ScaleLabels.ShowEndLabels;
-                if (gaugescale.ScaleLabels.Style.Color != null)
+                if (gaugescale.ScaleLabels.Style != null && gaugescale.ScaleLabels.Style.Color != null)
                 {
                     scaleProperties.ScaleLabel.TextColor = GetExpressionKey(gaugescale.ScaleLabels.Style.Color);
                 }
-                scaleProperties.ScaleLabel.TextDecoration = GetExpressionKey(gaugescale.ScaleLabels.Style.TextDecoration);
+                scaleProperties.ScaleLabel.TextDecoration = gaugescale.ScaleLabels.Style != null ? GetExpressionKey(gaugescale.ScaleLabels.Style.TextDecoration) : null;
                 scaleProperties.ScaleLabel.UseFontPercent = gaugescale.ScaleLabels.UseFontPercent;
                 scaleProperties.ScaleLabel.AllowUpsideDown = gaugescale.ScaleLabels.AllowUpsideDown;
                 scaleProperties.ScaleLabel.ScaleDistance = GetExpressionKey(gaugescale.ScaleLabels.DistanceFromScale);
@@ -238,7 +241,7 @@ namespace BoldReports.RDL.ItemModel
                 {
                     scaleProperties.ScaleLabel.LabelStyle.FontFamily = GetExpressionKey(gaugescale.ScaleLabels.Style.FontFamily);
                     scaleProperties.ScaleLabel.LabelStyle.FontSizeValue = gaugescale.ScaleLabels.Style.FontSize;
-                    scaleProperties.ScaleLabel.LabelStyle.FontSize = GetExpressionKey(gaugescale.ScaleLabels.Style.FontSize.size);
+                    scaleProperties.ScaleLabel.LabelStyle.FontSize = gaugescale.ScaleLabels.Style.FontSize != null ? GetExpressionKey(gaugescale.ScaleLabels.Style.FontSize.size) : null;
                     scaleProperties.ScaleLabel.LabelStyle.FontStyle = GetExpressionKey(gaugescale.ScaleLabels.Style.FontStyle);
                     scaleProperties.ScaleLabel.LabelStyle.FontWeight = GetExpressionKey(gaugescale.ScaleLabels.Style.FontWeight);
                 }
@@ -267,7 +270,7 @@ namespace BoldReports.RDL.ItemModel
                     gaugefraame.FrameImage.ClipImage = radialgauge.BackFrame.FrameImage.ClipImage;
                 }
                 gaugefraame.BackFrameStyle = new GaugeStyleExp();
-                if (radialgauge.BackFrame.FrameBackground.Style != null)
+                if (radialgauge.BackFrame.FrameBackground != null && radialgauge.BackFrame.FrameBackground.Style != null)
                 {
                     gaugefraame.BackFrameStyle.BackgroundColor = ReportUtil.GetARGBColorString(GetExpressionKey(radialgauge.BackFrame.FrameBackground.Style.BackgroundColor));
                     gaugefraame.BackFrameStyle.BackgroundGradientEndcolor = GetExpressionKey(radialgauge.BackFrame.FrameBackground.Style.BackgroundGradientEndColor);
@@ -460,13 +463,16 @@ namespace BoldReports.RDL.ItemModel
                 linearGaugePointer.PointerStyle.BackgroundGradientEndcolor = GetExpressionKey(pointerStyle.BackgroundGradientEndColor);
                 linearGaugePointer.PointerStyle.BackgroundGradientType = GetExpressionKey(pointerStyle.BackgroundGradientType);
                 linearGaugePointer.PointerStyle.BackgroundHatchType = GetExpressionKey(pointerStyle.BackgroundHatchType);
-                linearGaugePointer.PointerStyle.BorderColor = GetExpressionKey(pointerStyle.Border.Color);
-                linearGaugePointer.PointerStyle.BorderStyle = GetExpressionKey(pointerStyle.Border.Style);
+                if (pointerStyle.Border != null)
+                {
+                    linearGaugePointer.PointerStyle.BorderColor = GetExpressionKey(pointerStyle.Border.Color);
+                    linearGaugePointer.PointerStyle.BorderStyle = GetExpressionKey(pointerStyle.Border.Style);
+                }
                 if (gaugepointer.Style.ShadowOffset != null)
                 {
                     linearGaugePointer.PointerStyle.OffSet = GetExpressionKey(gaugepointer.Style.ShadowOffset.size);
                 }
-                if (pointerStyle.Border.Width != null)
+                if (pointerStyle.Border != null && pointerStyle.Border.Width != null)
                 {
                     linearGaugePointer.PointerStyle.BorderWidth = GetExpressionKey(pointerStyle.Border.Width.size);
                 }
