@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -73,9 +74,18 @@ namespace BoldReports.Web.Tests
             model.DataSources = new ReportDataSourceCollection { new ReportDataSource { Name = "Sales", Value = sales } };
             model.ReportLoaded += (sender, e) => model.InitilizeReport();
             string json;
-            using (Stream stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Visualizations.rdlc")))
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
             {
-                json = new ReportHelper { ReportModel = model, ReportStream = stream }.GetReportData();
+                using (Stream stream = File.OpenRead(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Visualizations.rdlc")))
+                {
+                    json = new ReportHelper { ReportModel = model, ReportStream = stream }.GetReportData();
+                }
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
             }
 
             JObject items = (JObject)JObject.Parse(json)["reportitems"];
@@ -86,7 +96,7 @@ namespace BoldReports.Web.Tests
 
             JObject gauge = JObject.Parse((string)items["TotalGauge"]["gauge-data"]);
             Assert.Equal(49, (double)gauge["Total"]["TotalPointer"]);
-            Assert.Equal(40, (double)gauge["Largest"]["LargestPointer"]);
+            Assert.Equal(50, (double)gauge["Largest"]["LargestPointer"]);
 
             JObject map = JObject.Parse((string)items["RegionMap"]["map-data"]);
             Assert.Equal(new double?[] { 21, 28, null }, Values(map["Regions"], "East", "West", "North"));

@@ -84,7 +84,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                return float.Parse(value);
+                return float.Parse(value, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -100,7 +100,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                return double.Parse(value);
+                return double.Parse(value, CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -1774,7 +1774,7 @@ namespace BoldReports.RDL.Data
 
         internal string GetExpressionKey(object value)
         {
-            return GetExpressionKey(value.ToString());
+            return GetExpressionKey(Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture));
         }
 
         public object GetEvalExpression(string key)

@@ -93,7 +93,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                return float.Parse(value);
+                return float.Parse(value, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -110,7 +110,7 @@ namespace BoldReports.Base.Utils
         {
             try
             {
-                return double.Parse(value);
+                return double.Parse(value, CultureInfo.InvariantCulture);
             }
             catch
             {

@@ -1916,7 +1916,7 @@ namespace BoldReports.RDL.Data
 
         internal string GetExpressionKey(object value)
         {
-            return this.GetExpressionKey(value.ToString());
+            return this.GetExpressionKey(Convert.ToString(value, CultureInfo.InvariantCulture));
         }
 
         /// <summary>
