@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using BoldReports.Data;
 using BoldReports.Web.ReportDesigner;
 using Xunit;
@@ -91,6 +92,19 @@ namespace BoldReports.Web.Tests
             Assert.Contains("\"Total\":219.75", rows);
             Assert.Contains("Ann", rows);
             Assert.DoesNotContain("Bob", rows);
+
+            // Removing a table keeps the joins of one side; the tables of the other side are left without joins.
+            Func<string, string[], string> remove = (table, joins) => new DataProvider(new DesignHelperSettings(), Source()).RemoveQueryTable(new QueryJoinerInfo
+            {
+                TableName = table,
+                TableNames = new List<string> { "e", "d", "c", "b", "a" },
+                Joins = joins.Select(join => new Joiner { LeftTable = join.Split('-')[0], RightTable = join.Split('-')[1] }).ToList()
+            });
+            string removed = remove("a", new[] { "a-b", "b-e", "a-c", "c-d" });
+            Assert.Contains("\"DependentTables\":[\"d\",\"c\"]", removed);
+            Assert.DoesNotContain("\"LeftTable\":\"c\"", removed);
+            Assert.Contains("\"LeftTable\":\"b\",\"RightTable\":\"e\"", removed);
+            Assert.Contains("\"LeftTable\":\"a\",\"RightTable\":\"b\"", remove("e", new[] { "a-b", "b-e" }));
         }
     }
 }

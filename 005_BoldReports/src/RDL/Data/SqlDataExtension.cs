@@ -1559,13 +1559,13 @@ namespace BoldReports.RDL.Data
                 else
                     joiners.Add(joinerList[index]);
             }
-            if (!isDependent && joiners.Count != 0 && relationTableNames.Count > 1)
+            if (!isDependent && joiners.Count != 0 && relationTableNames.Count > 0)
             {
                 relationTableNames = GetRelationTables(joiners, relationTableNames);
             }
             for (int tableIndex = 0; tableIndex < relationTableNames.Count; tableIndex++)
             {
-                DeleteTableNodes(joiners, relationTableNames[tableIndex], true);
+                joiners = DeleteTableNodes(joiners, relationTableNames[tableIndex], true);
             }
             return joiners;
         }
