@@ -2,9 +2,9 @@
 // (native mode) and _vti_bin/ReportServer/ReportService2006.asmx (SharePoint mode), answering the calls
 // of 001's Intenal/Server wrappers (stubs/Microsoft.SqlServer.ReportingServices) from its own folder of
 // files: a folder is a folder, name.rdl a report, name.rds a shared data source (a DataSourceDefinition
-// document), name.rsd a shared dataset. Native item paths name them without extension (/Sales/Orders);
-// SharePoint item paths are URLs whose path names the file (http://host/Sales/Orders.rdl). An HttpListener
-// on 127.0.0.1; own code, written from those calls.
+// document), name.rsd a shared dataset, name.link a linked report (the path of its report). Native item
+// paths name them without extension (/Sales/Orders); SharePoint item paths are URLs whose path names the
+// file (http://host/Sales/Orders.rdl). An HttpListener on 127.0.0.1; own code, written from those calls.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -77,6 +77,11 @@ namespace ReportingServicesSoap
         /// Gets or sets the password that LogonUser accepts.
         /// </summary>
         public string Password { get; set; } = "admin";
+
+        /// <summary>
+        /// Gets or sets a value indicating whether calls other than LogonUser need the cookie of a session that is logged on (forms authentication).
+        /// </summary>
+        public bool FormsAuthentication { get; set; }
 
         /// <summary>
         /// Runs the server: mono ReportingServicesSoap.exe folder port [versions...].
@@ -171,6 +176,15 @@ namespace ReportingServicesSoap
         {
             Func<string, string> arg = name => (string)call.Element(ns + name);
             string item = (string)call.Elements().FirstOrDefault();
+            Cookie logon = context.Request.Cookies["sqlAuthCookie"];
+            lock (this.sessions)
+            {
+                if (this.FormsAuthentication && call.Name.LocalName != "LogonUser" && (logon == null || !this.sessions.Contains(logon.Value)))
+                {
+                    throw new UnauthorizedAccessException("The user is not logged on.");
+                }
+            }
+
             switch (call.Name.LocalName)
             {
                 case "LogonUser":
@@ -271,6 +285,12 @@ namespace ReportingServicesSoap
                             new XElement(ns + "Value", (string)Child(value, "Value"))))))));
                 case "GetReportLink":
                 case "GetItemLink":
+                    string link = this.GetFile(item, null) + ".link";
+                    if (File.Exists(link))
+                    {
+                        return new XElement(ns + "Link", File.ReadAllText(link).Trim());
+                    }
+
                     this.GetReport(item);
                     throw new InvalidOperationException("The report '" + item + "' is not a linked report.");
                 default:
@@ -290,7 +310,8 @@ namespace ReportingServicesSoap
 
         private XElement GetReport(string item)
         {
-            return XDocument.Load(this.GetExistingFile(item)).Root;
+            string link = this.GetFile(item, null) + ".link";
+            return XDocument.Load(this.GetExistingFile(File.Exists(link) ? File.ReadAllText(link).Trim() : item)).Root;
         }
 
         /// <summary>

@@ -66,6 +66,19 @@ namespace BoldReports.Web.Tests
         }
 
         [Fact]
+        public void FormsCredentialsLogOnForTheServerReportsParameters()
+        {
+            this.server.FormsAuthentication = this.server2010.FormsAuthentication = true;
+            File.WriteAllText(Path.Combine(this.folder, "Sales", "LinkedSales.link"), "/Sales/ServerSales");
+            foreach (string url in new[] { this.server.Url + "ReportServer", this.server2010.Url + "ReportServer" })
+            {
+                var reportServer = new BoldReports.Intenal.Server.SqlReportingServer { ReportServerUrl = url, ReportPath = "/Sales/LinkedSales", ReportServerFormsCredential = new ReportServerFormsCredential { UserName = "admin", Password = "admin" } };
+                Assert.NotNull(reportServer.GetReportDefinition(out string exception));
+                Assert.Equal(new[] { "Region" }, reportServer.SSRSReportParameters.Select(parameter => parameter.Name));
+            }
+        }
+
+        [Fact]
         public void ViewerRendersTheServerReportWithItsSharedDataSourceAndParametersOverTheEndpoints()
         {
             foreach (string url in new[] { this.server.Url + "ReportServer/ReportService2005.asmx", this.server2010.Url + "ReportServer/ReportService2010.asmx" })

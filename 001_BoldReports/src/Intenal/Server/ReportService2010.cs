@@ -304,9 +304,11 @@ namespace BoldReports.Intenal.Server
 
         public override ReportParameters GetReportParameters()
         {
+            SetReportingServer();
             try
             {
                 var itemParameters = ServiceProxy.GetItemParameters(this.ReportPath, null, true, null, null);
+                CloseReportingServer();
                 if (itemParameters != null)
                 {
                     ReportParameters definition = new ReportParameters();

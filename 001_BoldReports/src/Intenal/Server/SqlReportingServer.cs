@@ -628,9 +628,11 @@ namespace BoldReports.Intenal.Server
 
         public override RDL.DOM.ReportParameters GetReportParameters()
         {
+            SetReportingServer();
             try
             {
                 Microsoft.SqlServer.ReportingServices2005.ReportParameter[] reportParameters = ServiceProxy.GetReportParameters(this.ReportPath, null, true, null, null);
+                CloseReportingServer();
                 if (reportParameters != null)
                 {
                     ReportParameters  definition = new ReportParameters();
