@@ -1016,7 +1016,7 @@ namespace BoldReports.Writer
                     pointValue.Append(chartSeries.Label != null ? chartSeries.Label.Replace('-', ',') : chartSeries.Label).Append(',');
                     string pointLabel = chartSeries.PointValues[pointIndex].X != null ? (chartSeries.PointValues[pointIndex].X.ToString().Contains(',') ? chartSeries.PointValues[pointIndex].X.ToString().Replace(',', ' ') : chartSeries.PointValues[pointIndex].X.ToString()) : "";
                     pointLabel = pointLabel != null ? pointLabel.Replace('-', ',') : "";
-                    string pointXValue = chartSeries.PointValues[pointIndex].Y != null ? chartSeries.PointValues[pointIndex].Y.ToString().Replace('-', ',') : "";
+                    string pointXValue = chartSeries.PointValues[pointIndex].Y != null ? chartSeries.PointValues[pointIndex].Y.ToString() : "";
                     foreach (string labelName in pointValueLabels)
                     {
                         if (!pointValue.ToString().Contains(pointLabel))
