@@ -202,10 +202,9 @@ namespace ReportingServicesSoap
                     context.Response.AppendHeader("Set-Cookie", "sqlAuthCookie=" + session + "; path=/");
                     return null;
                 case "Logoff":
-                    Cookie cookie = context.Request.Cookies["sqlAuthCookie"];
                     lock (this.sessions)
                     {
-                        return cookie != null && this.sessions.Remove(cookie.Value) ? null : throw new InvalidOperationException("No user is logged on.");
+                        return logon != null && this.sessions.Remove(logon.Value) ? null : throw new InvalidOperationException("No user is logged on.");
                     }
 
                 case "ListChildren":
